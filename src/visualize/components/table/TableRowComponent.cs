@@ -1,0 +1,54 @@
+using System.Text;
+
+namespace DORDANOR.visualize.components.table
+{
+    /// <summary>
+    /// Provides <tr> opening tag generation for table component
+    /// </summary>
+    public class TableRowComponent
+    {
+        #region Properties
+
+        /// <summary>
+        /// Inline CSS style for row tag
+        /// </summary>
+        public string style = null;
+
+        /// <summary>
+        /// CSS class for row tag
+        /// </summary>
+        public string className = null;
+
+        /// <summary>
+        /// "align" attribute for row tag
+        /// </summary>
+        public string align = null;
+
+        /// <summary>
+        /// "valign" attribute for row tag
+        /// </summary>
+        public string valign = null;
+
+        #endregion Properties
+
+        /// <summary>
+        /// Generates <tr> opening tag
+        /// </summary>
+        /// <returns>A string representation of table row in HTML</returns>
+        public override string ToString()
+        {
+            // Builds only the opening tag; each attribute appears only when it is not null, and
+            // backticks are left for the caller to turn into quotes.
+            StringBuilder res = new StringBuilder();
+            res.Append("<tr");
+
+            if (align != null) res.AppendFormat(" align=`{0}`", align);
+            if (valign != null) res.AppendFormat(" valign=`{0}`", valign);
+            if (style != null) res.AppendFormat(" style=`{0}`", style);
+            if (className != null) res.AppendFormat(" class=`{0}`", className);
+
+            res.Append(">");
+            return res.ToString();
+        }
+    }
+}
