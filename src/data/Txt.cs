@@ -10,7 +10,6 @@ using System.Security.Cryptography;
 using System.Xml.XPath;
 
 using DORDANOR.data;
-using DORDANOR.data.dbms;
 
 using DORDANOR.forms;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Text.RegularExpressions;
-using DORDANOR.odb3;
 using DORDANOR.data.files;
 using DORDANOR.data;
 namespace DORDANOR.controllers.stemming

@@ -1,5 +1,4 @@
 using System;
-using DORDANOR.odb3;
 using DORDANOR.data.files;
 namespace DORDANOR.controllers.stemming
 {
