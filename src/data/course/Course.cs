@@ -6,12 +6,9 @@ using System.Windows.Forms;
 using System.Xml;
 using DORDANOR.data.course.glossary;
 using DORDANOR.data.course.items;
-using DORDANOR.data.course.items.entries;
-using DORDANOR.data.course.items.entries.generated;
 using DORDANOR.data.course.images;
 using DORDANOR.data.files;
 using DORDANOR.data.template;
-using DORDANOR.design;
 using DORDANOR.visualize.interfaces;
 
 namespace DORDANOR.data.course

@@ -5,7 +5,6 @@ using System.Text;
 using System.Xml;
 
 using DORDANOR.data.course.items;
-using DORDANOR.data.course.types;
 using DORDANOR.data.files;
 using DORDANOR.data.files.helpers;
 using DORDANOR.data.template.areas;

@@ -1,4 +1,3 @@
-using DORDANOR.data.model;
 
 namespace DORDANOR.data.course.glossary
 {

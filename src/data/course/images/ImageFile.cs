@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using DORDANOR.data.files;
-using DORDANOR.data.model;
 using DORDANOR.data.template.areas;
 using DORDANOR.visualize.helpers;
 

@@ -10,24 +10,12 @@ using DORDANOR;
 using DORDANOR.data;
 using DORDANOR.data.files.helpers;
 using DORDANOR.data.registry;
-using DORDANOR.exceptions;
-using Message = DORDANOR.resources.controls.FlashMessage;
 using DialogResult = System.Windows.Forms.DialogResult;
 using Color = System.Drawing.Color;
 using Application = System.Windows.Forms.Application;
 using TreeNode = System.Windows.Forms.TreeNode;
 
-using DORDANOR.controls;
-using DORDANOR.controls.middle_panel;
-using DORDANOR.controls.right_panel;
 using DORDANOR.forms;
-using DORDANOR.forms.course_manager;
-using DORDANOR.forms.dialogs;
-using DORDANOR.forms.editor;
-using DORDANOR.interfaces;
-using DORDANOR.utils;
-using DORDANOR.utils.properties;
-using DORDANOR.visualize.components.flash;
 using DORDANOR.visualize.components.framework;
 
 namespace DORDANOR.data.course.items {

@@ -196,19 +196,19 @@ namespace DORDANOR.data.course.items
 			string result = name;
 			switch(DORDANOR.data.registry.Reg.personal.uiLang) 
 			{
-				case DORDANOR.language.translator.IOLanguages.PL:
+				case Language.Polish:
                     if (!string.IsNullOrEmpty(this.name_pl))
                     {
 						result = this.name_pl;
 					}
 					break;
-				case DORDANOR.language.translator.IOLanguages.DE:
+				case Language.German:
                     if (!string.IsNullOrEmpty(this.name_de))
                     {
                         result = this.name_de;
                     }
 					break;
-				case DORDANOR.language.translator.IOLanguages.FR:
+				case Language.French:
                     if (!string.IsNullOrEmpty(this.name_fr))
                     {
                         result = this.name_fr;

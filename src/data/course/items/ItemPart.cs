@@ -4,7 +4,7 @@ using System.Diagnostics;
 namespace DORDANOR.data.course.items
 {
     [DebuggerDisplay("Id={id}, Name={name}, Type={type}")]
-    public class Part : IEquatable<Part>
+    public class ItemPart : IEquatable<ItemPart>
     {
         private int id;
         private PART_NAME name;
@@ -28,7 +28,7 @@ namespace DORDANOR.data.course.items
             }
         }
 
-        public Part(int id, PART_NAME name, PART_TYPE type, string value)
+        public ItemPart(int id, PART_NAME name, PART_TYPE type, string value)
         {
             this.id = id;
             this.name = name;
@@ -36,7 +36,7 @@ namespace DORDANOR.data.course.items
             this.Value = value;
         }
 
-        public Part(PART_NAME name, PART_TYPE type, string value)
+        public ItemPart(PART_NAME name, PART_TYPE type, string value)
             :this(0, name, type, value)
         {
         }
@@ -50,7 +50,7 @@ namespace DORDANOR.data.course.items
         /// Id is ignored, so parts with different ids but the same name, type and trimmed value are
         /// equal.
         /// </summary>
-        public bool Equals(Part e)
+        public bool Equals(ItemPart e)
         {
             return name == e.Name && type == e.Type && value == e.Value;
         }
