@@ -72,7 +72,7 @@ namespace DORDANOR.data.course
 			TreeNodeCollection tc = Nodes;
 
 			// In exam mode only the exam's drawn nodes are shown.
-			ItemNode nodeRoot = examMode ? examDef.Items : _data.course.items;
+			ItemNode nodeRoot = examMode ? (ItemNode)examDef.Items : _data.course.items;
 			buildBranch(nodeRoot, tc);
 			EndUpdate();
 		}

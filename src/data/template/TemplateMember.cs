@@ -89,9 +89,9 @@ namespace DORDANOR.data.template
 
 		public TemplateAreaObject areaMediaQ { get { return _area[(int)AREATYPE.MEDIA_Q] as TemplateAreaObject; } }
 		public TemplateAreaObject areaMediaA { get { return _area[(int)AREATYPE.MEDIA_A] as TemplateAreaObject; } }
-		public TemplateAreaObject areaGfx1 { get { return _area[(int)AREATYPE.GFX_1] as TemplateAreaObject; } }
-		public TemplateAreaObject areaGfx2 { get { return _area[(int)AREATYPE.GFX_2] as TemplateAreaObject; } }
-		public TemplateAreaObject areaGfx3 { get { return _area[(int)AREATYPE.GFX_3] as TemplateAreaObject; } }
+		public TemplateAreaObject areaGfx1 { get { return _area[(int)AREATYPE.GFX1] as TemplateAreaObject; } }
+		public TemplateAreaObject areaGfx2 { get { return _area[(int)AREATYPE.GFX2] as TemplateAreaObject; } }
+		public TemplateAreaObject areaGfx3 { get { return _area[(int)AREATYPE.GFX3] as TemplateAreaObject; } }
 
 		public TemplateFont fontQuestion { get { return _fontQuestion; } set { _fontQuestion = value; _changed = true; } }
 		public TemplateFont fontAnswer { get { return _fontAnswer; } set { _fontAnswer = value; _changed = true; } }
@@ -149,11 +149,11 @@ namespace DORDANOR.data.template
 			if (prototype.areaMediaA != null)
 				_area[(int)AREATYPE.MEDIA_A] = TemplateArea.clone(prototype.areaMediaA);
 			if (prototype.areaGfx1 != null)
-				_area[(int)AREATYPE.GFX_1] = TemplateArea.clone(prototype.areaGfx1);
+				_area[(int)AREATYPE.GFX1] = TemplateArea.clone(prototype.areaGfx1);
 			if (prototype.areaGfx2 != null)
-				_area[(int)AREATYPE.GFX_2] = TemplateArea.clone(prototype.areaGfx2);
+				_area[(int)AREATYPE.GFX2] = TemplateArea.clone(prototype.areaGfx2);
 			if (prototype.areaGfx3 != null)
-				_area[(int)AREATYPE.GFX_3] = TemplateArea.clone(prototype.areaGfx3);
+				_area[(int)AREATYPE.GFX3] = TemplateArea.clone(prototype.areaGfx3);
 
 			if (prototype.fontQuestion != null)
 				_fontQuestion = new TemplateFont(prototype.fontQuestion);

@@ -28,9 +28,9 @@ namespace DORDANOR.data.template.areas {
 			Boolean selected = host.mode==Visualizer.MODE.EDIT
 								&& host.selectedArea == this.type;
 
-			// Outside the visualization context the size is forced to 44x44 and the change flag is
+			// Outside the page context the size is forced to 44x44 and the change flag is
 			// cleared so this is not saved as an edit.
-			if (host.context != Visualizer.CONTEXT.PP_VISUALIZATION) {
+			if (host.context != Visualizer.CONTEXT.ITEM) {
 				/* while templates are displayed for organization
 				 *       all objects are rendered at 44x44 pixels */
 				this.size.width = 44;

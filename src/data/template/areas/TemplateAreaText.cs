@@ -87,9 +87,9 @@ namespace DORDANOR.data.template.areas
       // possible onclick
       if (host.mode == Visualizer.MODE.SELECT)
       {
-        if (host.context == DORDANOR.visualize.Visualizer.CONTEXT.SUBJECT)
+        if (host.context == DORDANOR.visualize.Visualizer.CONTEXT.ITEM)
         {
-          // In SUBJECT context the PROBLEM, SECONDARY and TITLE areas get no click handler, so
+          // In the page context the PROBLEM, SECONDARY and TITLE areas get no click handler, so
           // they cannot be picked.
           if (type != AREATYPE.PROBLEM && type != AREATYPE.SECONDARY && type != AREATYPE.TITLE)
           {
@@ -101,7 +101,7 @@ namespace DORDANOR.data.template.areas
         {
           buf.AppendFormat(" onclick=`edClick('{0}');`", areaId);
           buf.Append(" style=`cursor: hand;`");
-        } // if (host.context == CONTEXT.SUBJECT)
+        } // if (host.context == CONTEXT.ITEM)
         // possible mouseover animations
         if (DORDANOR.data.registry.Reg.options.hoverAreas)
         {
@@ -117,7 +117,7 @@ namespace DORDANOR.data.template.areas
 
       // possible edititng of CONTENT
       if ( host.mode == Visualizer.MODE.EDIT 
-        && host.context == Visualizer.CONTEXT.SUBJECT
+        && host.context == Visualizer.CONTEXT.ITEM
         && host.selectedArea==type)
       {
         buf.Append(" contentEditable=`true`");
