@@ -94,3 +94,20 @@ int32_t DwmExtendFrameIntoClientArea(intptr_t hwnd, void *margins) { return DWM_
 
 /* shell32: Linux files carry no Windows icon resources, so none is extracted. */
 int32_t ExtractIconEx(const char *file, int32_t index, intptr_t *large, intptr_t *small, int32_t count) { return 0; }
+
+/* httpapi: Linux has no HTTP namespaces to reserve; any process may listen on a free port, so a
+   URL reservation is granted as soon as it is well formed. */
+#define ERROR_INVALID_PARAMETER 87
+#define HTTP_SERVICE_CONFIG_URLACL_INFO 2
+
+uint32_t HttpInitialize(uint32_t version, uint32_t flags, void *reserved) { return ERROR_SUCCESS; }
+
+uint32_t HttpSetServiceConfiguration(intptr_t service, int32_t configId, void *info, uint32_t length, void *overlapped)
+{
+    const uint16_t **set = info; /* { pUrlPrefix, pStringSecurityDescriptor } */
+    if (configId != HTTP_SERVICE_CONFIG_URLACL_INFO || !set || length < 2 * sizeof(void *) || !set[0] || !set[1])
+        return ERROR_INVALID_PARAMETER;
+    return ERROR_SUCCESS;
+}
+
+uint32_t HttpTerminate(uint32_t flags, void *reserved) { return ERROR_SUCCESS; }

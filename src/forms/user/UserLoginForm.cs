@@ -5,7 +5,6 @@ namespace DORDANOR.forms.user
     using System.Xml;
     using System.Windows.Forms;
     using System.ComponentModel;
-    using core;
     using data;
     using data.database;
     using data.learn;
