@@ -40,9 +40,9 @@ namespace DORDANOR.data.files
         }
 
         /// <summary> If the archive has been locked with write once property</summary>
-        public Boolean locked { get { return ((flags & DataFile.ARCHFLAGS.ARCH_LOCKED) > 0); } }
+        public Boolean locked { get { return ((flags & DataFile.ARCHFLAGS.LOCKED) > 0); } }
         /// <summary> If the archive is secured, meaning it has password protection </summary>
-        public Boolean secured { get { return ((flags & DataFile.ARCHFLAGS.ARCH_SECURED) > 0); } }
+        public Boolean secured { get { return ((flags & DataFile.ARCHFLAGS.SECURED) > 0); } }
         /// <summary> creator version major. Ready only! </summary>
         public Int32 versionMajor { get { return _versionMajor; } }
         /// <summary> creator version minor. Ready only! </summary>
@@ -176,7 +176,7 @@ namespace DORDANOR.data.files
                     // archives always count as unsecured with product id 0.
                     DataFile.ARCHFLAGS f = (DataFile.ARCHFLAGS)r.ReadInt16();
                     productId = r.ReadInt16();
-                    if ((f & DataFile.ARCHFLAGS.ARCH_SECURED) > 0)
+                    if ((f & DataFile.ARCHFLAGS.SECURED) > 0)
                     {
                         return true;
                     }
@@ -282,7 +282,7 @@ namespace DORDANOR.data.files
 
         public Boolean isEntryDeflated()
         {
-            return ((entry.flags & DataFile.ENTRYFLAGS.ENT_DEFLATED) > 0);
+            return ((entry.flags & DataEntry.FLAGS.COMPRESSED) > 0);
         }
 
         public override void Write(Byte[] b, int off, int len)

@@ -139,7 +139,7 @@ namespace DORDANOR.data.files
             fileName = fileName.Replace("\\", "/");
             int start = 0;
             int limit = this.numEntries;
-            int middle = 0;
+            int middle = -1;
             int pos, lastMiddle;
             byte[] hash = NameHash.computeHash(fileName);
 

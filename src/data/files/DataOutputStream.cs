@@ -47,10 +47,10 @@ namespace DORDANOR.data.files
         }
 
         public bool locked {
-            get { return (flags & DataFile.ARCHFLAGS.LOCK) > 0; }
+            get { return (flags & DataFile.ARCHFLAGS.LOCKED) > 0; }
             set { 
-                flags &= ~DataFile.ARCHFLAGS.LOCK; 
-                if (value) flags |= DataFile.ARCHFLAGS.LOCK; 
+                flags &= ~DataFile.ARCHFLAGS.LOCKED; 
+                if (value) flags |= DataFile.ARCHFLAGS.LOCKED; 
             }
         }
 
@@ -270,7 +270,7 @@ namespace DORDANOR.data.files
             if (!format2) throw new FormatException();
             securePassword = passwd;
             secureProdId = productId;
-            flags |= DataFile.ARCHFLAGS.XORCRYPT;
+            flags |= DataFile.ARCHFLAGS.SECURED;
         }
     }
 }
