@@ -1533,7 +1533,7 @@ namespace DORDANOR.controllers
 			{
 				// A single child still awaiting or dismissed keeps the parent, and all its
 				// ancestors, unchanged.
-				if (p.Value == ITEM_STATUS.AWAITS  || p.Value == ITEM_STATUS.DISMISSED ) return;
+				if (p.Value == ITEM_STATUS.UNTOUCHED || p.Value == ITEM_STATUS.DISMISSED ) return;
 			}
 
 			MemoItem mi = memoCourse.GetMemoItem(parent.pageNum);

@@ -313,6 +313,8 @@ namespace DORDANOR.controllers {
                             f.categoryName = rdr.GetString(0);
                             f.parentId = rdr.GetInt32(1);
                         }
+                        else
+                            break;
                     }
                 }
             }

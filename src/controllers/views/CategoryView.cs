@@ -9,21 +9,15 @@ using DORDANOR.visualize;
 using DORDANOR.visualize.components.framework;
 
 using DORDANOR.controllers;
-using DORDANOR.controllers.commands;
 using DORDANOR.controllers.views;
 
 using DORDANOR.data;
-using DORDANOR.data.extract;
 using DORDANOR.data.course;
 using DORDANOR.data.database;
 using DORDANOR.data.learn;
-using DORDANOR.data.learn.history;
 using DORDANOR.data.learn.course;
 using DORDANOR.data.learn.plan;
-using DORDANOR.data.learn.plan.dates;
 using DORDANOR.data.task;
-using DORDANOR.data.tutor;
-using DORDANOR.data.aggregation;
 using items = DORDANOR.data.course.items;
 
 namespace DORDANOR.controllers.views

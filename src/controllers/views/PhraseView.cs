@@ -7,7 +7,6 @@ using System.Xml;
 using System.Data.SQLite;
 
 using DORDANOR.controllers;
-using DORDANOR.controllers.services;
 using DORDANOR.controllers.views;
 using DORDANOR.data;
 using DORDANOR.data.registry;

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using DORDANOR.data;
 using DORDANOR.data.learn.plan.interfaces;
 using DORDANOR.data.registry;
-using DORDANOR.forms.navi.button;
 using DORDANOR.forms.navi.interfaces;
 
 namespace DORDANOR.forms.navi {

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Collections.Generic;
 using DORDANOR.data;
 using DORDANOR.data.database;
-using DORDANOR.data.utils;
 using DORDANOR.data.course;
 using DORDANOR.data.course.items;
 using DORDANOR.data.learn;

@@ -116,7 +116,7 @@ namespace DORDANOR.forms.sins
 
 		private void bOK_Click(object sender, EventArgs e)
 		{
-			AnyFilter.MODE mode = (rbExam.Checked)? AnyFilter.MODE.EXAM : AnyFilter.MODE.ALL;
+			AnyFilter.MODE mode = (rbExam.Checked)? AnyFilter.MODE.EXAM : AnyFilter.MODE.LEVEL;
 
 			COURSE_SORTING sorting = COURSE_SORTING.CATEGORY;
 			if (rbMostFreqFirst.Checked)
