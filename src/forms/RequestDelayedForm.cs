@@ -76,7 +76,6 @@ namespace DORDANOR.forms
             this.panel.Controls.Add(this.LabelText);
             this.panel.Controls.Add(this.bYes);
             this.panel.Controls.Add(this.bNo);
-            this.panel.Dock = DockStyle.Fill;
             this.panel.Location = new Point(0, 0);
             this.panel.Name = "panel";
             this.panel.Size = new Size(360, 110);

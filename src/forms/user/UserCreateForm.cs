@@ -9,7 +9,8 @@ namespace DORDANOR.forms.user {
 
     /// <summary>
     /// Asks for the name, login and password of a new user. The login names the user's data
-    /// folder, so it has a minimum length and no other user may have it.
+    /// folder, so it has a minimum length and no other user may have it. OK closes the dialog
+    /// only when all is right (a button with a DialogResult would close it on Mono even then).
     /// </summary>
     public class UserCreateForm : CustomForm {
         private const int MIN_LOGIN = 3;
@@ -62,6 +63,7 @@ namespace DORDANOR.forms.user {
             result.fullName = FullName.Text.Trim();
             result.login = login;
             result.password = Txt.md5(Password1.Text);
+            DialogResult = DialogResult.OK;
         }
 
         private void InitializeComponent() {
@@ -92,7 +94,6 @@ namespace DORDANOR.forms.user {
             this.panel.Controls.Add(this.Password2);
             this.panel.Controls.Add(this.bOK);
             this.panel.Controls.Add(this.bCancel);
-            this.panel.Dock = System.Windows.Forms.DockStyle.Fill;
             this.panel.Location = new System.Drawing.Point(0, 0);
             this.panel.Name = "panel";
             this.panel.Size = new System.Drawing.Size(332, 157);
@@ -166,7 +167,6 @@ namespace DORDANOR.forms.user {
             // 
             // bOK
             // 
-            this.bOK.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.bOK.Location = new System.Drawing.Point(164, 122);
             this.bOK.Name = "bOK";
             this.bOK.Size = new System.Drawing.Size(75, 23);

@@ -59,7 +59,6 @@ namespace DORDANOR.forms.user {
             this.panel.Controls.Add(this.bRemove);
             this.panel.Controls.Add(this.bOK);
             this.panel.Controls.Add(this.bCancel);
-            this.panel.Dock = System.Windows.Forms.DockStyle.Fill;
             this.panel.Location = new System.Drawing.Point(0, 0);
             this.panel.Name = "panel";
             this.panel.Size = new System.Drawing.Size(332, 131);

@@ -147,7 +147,6 @@ namespace DORDANOR.forms.user
             // bOK
             // 
             resources.ApplyResources(this.bOK, "bOK");
-            this.bOK.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.bOK.Name = "bOK";
             this.bOK.UseVisualStyleBackColor = true;
             this.bOK.Click += new System.EventHandler(this.bOK_Click);

@@ -40,6 +40,7 @@ namespace DORDANOR.forms.user {
                 return;
             }
             result = Txt.md5(Password1.Text);
+            DialogResult = DialogResult.OK;
 		}
 
 		/// <summary>
@@ -128,7 +129,6 @@ namespace DORDANOR.forms.user {
 			this.bOK.AccessibleName = null;
 			resources.ApplyResources(this.bOK, "bOK");
 			this.bOK.BackgroundImage = null;
-			this.bOK.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.bOK.Font = null;
 			this.bOK.Name = "bOK";
 			this.bOK.UseVisualStyleBackColor = true;
