@@ -63,7 +63,7 @@ namespace DORDANOR.Tests
                 Assert.Equal(4, dfis.getNumEntries());
                 Assert.Equal(xml, Read(dfis, "course.xml"));
                 Assert.Equal(sound, Read(dfis, "media/00001a.mp3"));
-                Assert.Equal(sound, Read(dfis, "media/00001b.mp3"));
+                Assert.Equal(sound, Read(dfis, "Media\\00001B.mp3"));
                 Assert.Equal(sound.Length, dfis.getFileSize("media/00001b.mp3"));
                 Assert.False(dfis.SeekEntry("media/00001c.mp3", false));
 

@@ -50,7 +50,7 @@ namespace DORDANOR.data.files {
         }
 
         public override bool SeekEntry(string name, bool throwOnFileNotFound) {
-            name = name.Replace(@"\", "/");
+            name = name.Replace(@"\", "/").ToLower();
             this.entry = null;
             this.entry = new DataEntry(name);
             int i = entries.BinarySearch(this.entry);

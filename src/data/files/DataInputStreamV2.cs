@@ -136,7 +136,7 @@ namespace DORDANOR.data.files
 
         private DataEntry searchHashTab(String fileName)
         {
-            fileName = fileName.Replace("\\", "/");
+            fileName = fileName.Replace("\\", "/").ToLower();
             int start = 0;
             int limit = this.numEntries;
             int middle = -1;
