@@ -8,7 +8,6 @@ using DORDANOR.controllers;
 using DORDANOR.forms.settings;
 using DORDANOR.data.learn.plan.interfaces;
 using DORDANOR.data.learn.plan;
-using DORDANOR.data.exception;
 using DORDANOR.controllers.interfaces;
 using DORDANOR.data.course;
 
