@@ -4,45 +4,13 @@ using System.Windows.Forms;
 using mshtml;
 
 using DORDANOR.data;
-using DORDANOR.data.storage;
-using DORDANOR.data.formula;
-using DORDANOR.data.media;
 using DORDANOR.data.database;
-using DORDANOR.data.adaptation;
 using DORDANOR.data.learn.plan;
 using DORDANOR.data.learn.plan.interfaces;
 using DORDANOR.data.template.areas;
-using DORDANOR.data.learn.plan.dummies;
-using DORDANOR.graphics.gfxobjects;
 using DORDANOR.forms.components.attachments;
 using DORDANOR.forms;
-using DORDANOR.forms.text;
-using DORDANOR.forms.text.formatting;
 using DORDANOR.forms.components.media;
-using DORDANOR.forms.components.lists;
-using DORDANOR.forms.components.gfx;
-using DORDANOR.forms.components.math;
-using DORDANOR.forms.components.math.charting;
-using DORDANOR.forms.components.math.custom;
-using DORDANOR.forms.components.formulas;
-using DORDANOR.forms.components.tables;
-using DORDANOR.forms.components.buttons;
-using DORDANOR.forms.components.texts;
-using DORDANOR.forms.components.lines;
-using DORDANOR.forms.components.video;
-using DORDANOR.forms.components.clock;
-using DORDANOR.forms.components.mouse;
-using DORDANOR.forms.components.example;
-using DORDANOR.forms.components.clipart;
-using DORDANOR.forms.components.counter;
-using DORDANOR.forms.components.hyperlink;
-using DORDANOR.forms.components.timedgfx;
-using DORDANOR.forms.components.calendar;
-using DORDANOR.forms.components.flashcard;
-using DORDANOR.forms.components.smweb;
-using DORDANOR.forms.components.listinput;
-using DORDANOR.forms.components.variables;
-using DORDANOR.forms.components.fields;
 using DORDANOR.visualize.components.framework;
 
 using DORDANOR.controllers;
@@ -130,7 +98,7 @@ namespace DORDANOR.visualize
 
                 // In the sample context, graphic areas ignore the edit request and media areas
                 // open MediaForm instead of entering edit mode.
-                if (vis.context == Visualizer.CONTEXT.SAMPLE)
+                if (vis.context == Visualizer.CONTEXT.ITEM)
                 {
                     switch (area)
                     {

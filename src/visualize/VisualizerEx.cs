@@ -123,7 +123,7 @@ namespace DORDANOR.visualize {
          else {
             question = renderComponents(ex.renderQuestion());
             // question media
-            if (data.itemBody.questionAudio && mode != MODE.NONE) {
+            if (data.itemBody.questionAudio && mode != MODE.EDIT) {
                // Substitute is true only while the question itself is being asked.
                bool substitute = (mode == MODE.QUESTION);
                SfxComponent q = new SfxComponent();
@@ -181,7 +181,7 @@ namespace DORDANOR.visualize {
          else {
             answer = renderComponents(ex.renderAnswer());
             // answer media
-            if (data.itemBody.answerAudio && mode != MODE.NONE) {
+            if (data.itemBody.answerAudio && mode != MODE.EDIT) {
                bool substitute = (mode == MODE.ANSWER);
                SfxComponent q = new SfxComponent();
                answerMedia = q.render(this, 'a', substitute);

@@ -4,7 +4,6 @@ using System.Text;
 using mshtml;
 using System.Collections.Generic;
 using DORDANOR.visualize.helpers;
-using DORDANOR.visualize.interchange;
 using DORDANOR.visualize.components.framework;
 using DORDANOR.data.course.items;
 using DORDANOR.data;

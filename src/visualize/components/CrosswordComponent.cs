@@ -346,7 +346,7 @@ namespace DORDANOR.visualize.components
 
             //---------------------------------------
             // layout
-            if (host.mode == Visualizer.MODE.DISPLAY)
+            if (host.mode == Visualizer.MODE.EDIT)
             {
                 res.Append("<table class=`cwPuzzleTab`");
                 res.AppendFormat(" id=`{0}` ondblclick=`edDblClick('{0}');` contentEditable=`false`", elementId);
@@ -397,7 +397,7 @@ namespace DORDANOR.visualize.components
                     // The cell id cwY{row}X{column} is the key retrieveAnswer uses to read the
                     // typed letter back, so the two formats must stay identical.
                     res.AppendFormat("<td id=`cwY{0}X{1}` style=`width: {2}px; height: {2}px;` ", i, j, boxSize);
-                    if (host.mode == Visualizer.MODE.DISPLAY)
+                    if (host.mode == Visualizer.MODE.EDIT)
                         res.Append("unselectable=`on` ");
                     // tableChars uses 0 for no letter and 255 for a cell where crossing phrases
                     // disagree, as set by prepareTable.
@@ -456,7 +456,7 @@ namespace DORDANOR.visualize.components
 
             // end of table
             res.Append("</table>");
-            if (host.mode != Visualizer.MODE.DISPLAY)
+            if (host.mode != Visualizer.MODE.EDIT)
             {
                 res.Append("</div>");
             }

@@ -16,7 +16,6 @@ using System.Text.RegularExpressions;
 using DORDANOR.forms.speech;
 using DORDANOR.data.course.items;
 using DORDANOR.forms.components.labels;
-using DORDANOR.data.storage;
 
 namespace DORDANOR.visualize.components
 {
@@ -217,7 +216,7 @@ namespace DORDANOR.visualize.components
                     if (label.Opacity < 100) result.AppendFormat(" opacity=`{0}`"    , label.Opacity);
                     if (label.BorderColor != String.Empty) result.AppendFormat(" border-color=`{0}`" , label.BorderColor);
                     if (label.BgTransparent == true) result.Append(" bg-transparent=`true`");
-                    if (label.ArrowType != LabelArrow.Type.NONE) result.AppendFormat(" arrow=`{0}`"      , LabelArrow.TypeToString(label.ArrowType));
+                    if (label.ArrowType != LabelArrow.TYPE.NONE) result.AppendFormat(" arrow=`{0}`"      , LabelArrow.TypeToString(label.ArrowType));
 
                     result.AppendFormat(">{0}</{1}>", label.Text, "label");
                 }
@@ -368,7 +367,7 @@ namespace DORDANOR.visualize.components
                 }
             }
 
-            if (align == ALIGN.CENTER && host.mode != Visualizer.MODE.RENDER)
+            if (align == ALIGN.CENTER && host.mode != Visualizer.MODE.EDIT)
             {
                 res.Append("<div style=`text-align: center;`>");
                 res.Append(tag);

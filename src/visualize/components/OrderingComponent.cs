@@ -4,7 +4,6 @@ using System.Text;
 using System.Xml;
 using mshtml;
 using DORDANOR.data;
-using DORDANOR.data.course.interfaces;
 using DORDANOR.data.course.items;
 using DORDANOR.visualize;
 using DORDANOR.visualize.components.framework;

@@ -254,7 +254,7 @@ namespace DORDANOR.visualize.components
             }
             // Only components written by hand in the page get the double-click editor. Auto-added
             // ones are edited through their media area.
-            if (!autoAdded && host.mode == Visualizer.MODE.INDEX)
+            if (!autoAdded && host.mode == Visualizer.MODE.EDIT)
                 res.AppendFormat(" ondblclick=`return edDblClick('{0}');`", elementId);
 
             res.AppendFormat(" onmousedown=`sfxMouseDown1('{0}', {1});` onmouseup=`sfxMouseOver('{0}', {1});`", elementId, resWidth1);

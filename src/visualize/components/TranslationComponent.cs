@@ -141,7 +141,7 @@ namespace DORDANOR.visualize.components {
       // In question type, a matching UI-language translation is used. Otherwise, if the course
       // sets another translation language, translation is suppressed; with none set, the
       // unlabelled -1 translation can still show.
-      if (this.host.type == Visualizer.TYPE.QUESTION) {
+      if (this.host.type == Visualizer.TYPE.STANDARD) {
         if (translations.ContainsKey(host.uiLang)) {
           translationNumber = host.uiLang;
         } else if (host.data.course.languageTranslations != -1 && host.data.course.languageTranslations != host.uiLang) {

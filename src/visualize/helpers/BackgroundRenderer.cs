@@ -224,7 +224,7 @@ namespace DORDANOR.visualize.helpers
             try
             {
                 // do a frame stuff
-                FRAMETYPE type = frame.type;
+                TemplateFrame.TYPE type = frame.type;
                 // alpha is a percentage scaled to 0 to 255; for example 50 gives 127.
                 Color color = Color.FromArgb(255 * alpha / 100, frame.color.color);
                 brush = new SolidBrush(color);

@@ -15,25 +15,25 @@ namespace DORDANOR.visualize.helpers {
     /// </summary>
     public static string GetMapFileName(int lang) {
       switch (lang) {
-        case Language.ENG:
+        case Language.English:
           return "gadgets/kbrd/misc_kbrd_eng.gif";
-        case Language.FRA:
+        case Language.French:
           return "gadgets/kbrd/misc_kbrd_fre.gif";
-        case Language.GER:
+        case Language.German:
           return "gadgets/kbrd/misc_kbrd_ger.gif";
-        case Language.ITA:
+        case Language.Italian:
           return "gadgets/kbrd/misc_kbrd_ita.gif";
-        case Language.POL:
+        case Language.Polish:
           return "gadgets/kbrd/misc_kbrd_pol.gif";
-        case Language.SPA:
+        case Language.Spanish:
           return "gadgets/kbrd/misc_kbrd_spa.gif";
-        case Language.RUS:
+        case Language.Russian:
           return "gadgets/kbrd/misc_kbrd_rus.gif";
-        case Language.DAN:
+        case Language.Danish:
           return "gadgets/kbrd/misc_kbrd_dan.gif";
-        case Language.NOR:
+        case Language.Norwegian:
           return "gadgets/kbrd/misc_kbrd_nor.gif";
-        case Language.SWE:
+        case Language.Swedish:
           return "gadgets/kbrd/misc_kbrd_swe.gif";
         default:
           return null;
@@ -46,16 +46,16 @@ namespace DORDANOR.visualize.helpers {
     /// </summary>
     public static int[] GetLanguagesWithCharPad() {
       return new int[] {
-        Language.ENG,
-        Language.FRA,
-        Language.GER,
-        Language.ITA,
-        Language.POL,
-        Language.SPA,
-        Language.RUS,
-        Language.DAN,
-        Language.NOR,
-        Language.SWE
+        Language.English,
+        Language.French,
+        Language.German,
+        Language.Italian,
+        Language.Polish,
+        Language.Spanish,
+        Language.Russian,
+        Language.Danish,
+        Language.Norwegian,
+        Language.Swedish
       };
     }
   
@@ -70,7 +70,7 @@ namespace DORDANOR.visualize.helpers {
       StringBuilder sb = new StringBuilder();
       // Returns an empty string for languages without a keyboard.
       switch(lang) {
-        case Language.ENG:
+        case Language.English:
           // The map is named after Language.ToString, so the page image must use that same name to
           // bind to it.
           sb.AppendFormat("<map name=`{0}`>", Language.ToString(lang)).AppendLine()
@@ -79,7 +79,7 @@ namespace DORDANOR.visualize.helpers {
             .AppendLine("<area href=`#` onClick=`return keyLC('&#239;')` onDblClick=`return keyUC('&#239;')` shape=`rect` coords=`19,14,37,32`>")
             .AppendLine("</map>");
           break;
-        case Language.FRA:
+        case Language.French:
           sb.AppendFormat("<map name=`{0}`>", Language.ToString(lang)).AppendLine()
             .AppendLine("<area href=`#` onClick=`spMouseOut();` shape=`rect` coords=`0,0,94,13`>")
             .AppendLine("<area href=`#` onClick=`return keyLC('&#233;')` onDblClick=`return keyUC('&#233;')` shape=`rect` coords= `0,14,18,32`>")
@@ -98,7 +98,7 @@ namespace DORDANOR.visualize.helpers {
             .AppendLine("<area href=`#` onClick=`return keyLC('&#244;')` onDblClick=`return keyUC('&#244;')` shape=`rect` coords=`57,52,75,70`>")
             .AppendLine("</map>");
           break;
-        case Language.GER:
+        case Language.German:
           sb.AppendFormat("<map name=`{0}`>", Language.ToString(lang)).AppendLine()
             .AppendLine("<area href=`#` onClick=`spMouseOut();` shape=`rect` coords=`0,0,56,13`>")
             .AppendLine("<area href=`#` onClick=`return keyLC('&#228;')` onDblClick=`return keyUC('&#228;')` shape=`rect` coords= `0,14,18,32`>")
@@ -108,7 +108,7 @@ namespace DORDANOR.visualize.helpers {
             .AppendLine("<area href=`#` onClick=`return keyLC('&#233;')` onDblClick=`return keyUC('&#233;')` shape=`rect` coords=`19,33,37,51`>")
             .AppendLine("</map>");
           break;
-        case Language.ITA:
+        case Language.Italian:
           sb.AppendFormat("<map name=`{0}`>", Language.ToString(lang)).AppendLine()
             .AppendLine("<area href=`#` onClick=`spMouseOut();` shape=`rect` coords=`0,0,56,13`>")
             .AppendLine("<area href=`#` onClick=`return keyLC('&#224;')` onDblClick=`return keyUC('&#224;')` shape=`rect` coords= `0,14,18,32`>")
@@ -120,7 +120,7 @@ namespace DORDANOR.visualize.helpers {
             .AppendLine("<area href=`#` onClick=`return keyLC('&#249;')` onDblClick=`return keyUC('&#249;')` shape=`rect` coords= `0,52,18,70`>")
             .AppendLine("</map>");
           break;
-        case Language.POL:
+        case Language.Polish:
           sb.AppendFormat("<map name=`{0}`>", Language.ToString(lang)).AppendLine()
             .AppendLine("<area href=`#` onClick=`spMouseOut();` shape=`rect` coords=`0,0,56,13`>")
             .AppendLine("<area href=`#` onClick=`return keyLC('&#261;')` onDblClick=`return keyUC('&#261;')` shape=`rect` coords= `0,14,18,32`>")
@@ -134,7 +134,7 @@ namespace DORDANOR.visualize.helpers {
             .AppendLine("<area href=`#` onClick=`return keyLC('&#380;')` onDblClick=`return keyUC('&#380;')` shape=`rect` coords=`38,52,56,70`>")
             .AppendLine("</map>");
           break;
-        case Language.SPA:
+        case Language.Spanish:
           sb.AppendFormat("<map name=`{0}`>", Language.ToString(lang)).AppendLine()
             .AppendLine("<area href=`#` onClick=`spMouseOut();` shape=`rect` coords=`0,0,56,13`>")
             .AppendLine("<area href=`#` onClick=`return keyLC('&#225;')` onDblClick=`return keyUC('&#225;')` shape=`rect` coords= `0,14,18,32`>")
@@ -148,7 +148,7 @@ namespace DORDANOR.visualize.helpers {
             .AppendLine("<area href=`#` onClick=`return keyLC('&#191;')` onDblClick=`return keyUC('&#191;')` shape=`rect` coords=`38,52,56,70`>")
             .AppendLine("</map>");
           break;
-        case Language.RUS:
+        case Language.Russian:
           sb.AppendFormat("<map name=`{0}`>", Language.ToString(lang)).AppendLine()
             .AppendLine("<area href=`#` onClick=`spMouseOut();` shape=`rect` coords=`0,0,133,13`>")
             .AppendLine("<area href=`#` onClick=`return keyLC2('&#1072;')` onDblClick=`return keyUC2('&#1040;')` shape=`rect` coords= `0,14,18,32`>")
@@ -186,7 +186,7 @@ namespace DORDANOR.visualize.helpers {
             .AppendLine("<area href=`#` onClick=`return keyLC2('&#1103;')` onDblClick=`return keyUC2('&#1071;')` shape=`rect` coords= `76,90,94,108`>")
             .AppendLine("</map>");
           break;
-        case Language.DAN:
+        case Language.Danish:
           sb.AppendFormat("<map name=`{0}`>", Language.ToString(lang)).AppendLine()
             .AppendLine("<area href=`#` onClick=`spMouseOut();` shape=`rect` coords=`0,0,56,13`>")
             .AppendLine("<area href=`#` onClick=`return keyLC('&#230;')` onDblClick=`return keyUC('&#198;')` shape=`rect` coords= `0,14,18,32`>")
@@ -194,7 +194,7 @@ namespace DORDANOR.visualize.helpers {
             .AppendLine("<area href=`#` onClick=`return keyLC('&#229;')` onDblClick=`return keyUC('&#197;')` shape=`rect` coords=`38,14,56,32`>")
             .AppendLine("</map>");
           break;
-        case Language.NOR:
+        case Language.Norwegian:
           sb.AppendFormat("<map name=`{0}`>", Language.ToString(lang)).AppendLine()
             .AppendLine("<area href=`#` onClick=`spMouseOut();` shape=`rect` coords=`0,0,75,13`>")
             .AppendLine("<area href=`#` onClick=`return keyLC('&#230;')` onDblClick=`return keyUC('&#198;')` shape=`rect` coords= `0,14,18,32`>")
@@ -203,7 +203,7 @@ namespace DORDANOR.visualize.helpers {
             .AppendLine("<area href=`#` onClick=`return keyLC('&#233;')` onDblClick=`return keyUC('&#233;')` shape=`rect` coords=`57,14,75,32`>")
             .AppendLine("</map>");
           break;
-        case Language.SWE:
+        case Language.Swedish:
           sb.AppendFormat("<map name=`{0}`>", Language.ToString(lang)).AppendLine()
             .AppendLine("<area href=`#` onClick=`spMouseOut();` shape=`rect` coords=`0,0,56,13`>")
             .AppendLine("<area href=`#` onClick=`return keyLC('&#229;')` onDblClick=`return keyUC('&#197;')` shape=`rect` coords= `0,14,18,32`>")

@@ -1,8 +1,6 @@
 using DORDANOR.data;
-using DORDANOR.data.Extensions;
 using System.Text;
 
-using DORDANOR.visualize.components.album;
 using DORDANOR.visualize.components.framework;
 using DORDANOR.forms.components.labels;
 using System.Text.RegularExpressions;

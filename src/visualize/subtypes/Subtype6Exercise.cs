@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DORDANOR.data.course.properties;
 using DORDANOR.visualize.components;
 using DORDANOR.data.course;
 using DORDANOR.data.course.items;
 using DORDANOR.controllers.interfaces;
-using DORDANOR.data.utils.validators;
 
 namespace DORDANOR.visualize.subtypes {
 	class Subtype6Exercise : AnySubtypeExerscise {

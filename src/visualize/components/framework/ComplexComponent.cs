@@ -8,7 +8,6 @@ using DORDANOR;
 using DORDANOR.visualize.components.framework;
 using DORDANOR.data.course;
 using DORDANOR.visualize;
-using DORDANOR.data.storage.media;
 using DORDANOR.forms.player;
 using DORDANOR.forms.speech;
 using DORDANOR.data.course.items;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Text;
 using DORDANOR.visualize.components.framework;
-using DORDANOR.visualize.components.math;
 using DORDANOR.data;
 using DORDANOR.data.course.items;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using DORDANOR.visualize.components.framework;
-using DORDANOR.visualize.components.math;
 using DORDANOR.data;
 using DORDANOR.data.course.items;
 
