@@ -433,6 +433,8 @@ namespace DORDANOR.visualize
                 if (tmpl == null || templates.family == null)
                     tmpl = templates.family.selectFit(_maxSize);
             }
+            // Components scale to the resolution of the template fitted above.
+            resolution = tmpl.family.selected;
             if (templates.family != null)
                 host.DrawFill(data.course.guid, templates.family.fill);
 
