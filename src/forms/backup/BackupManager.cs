@@ -10,9 +10,6 @@ using Microsoft.Win32;
 using DORDANOR.controllers;
 using DORDANOR.data;
 using DORDANOR.data.database;
-using DORDANOR.misc;
-using DORDANOR.misc.win32;
-using DORDANOR.mod.win32;
 
 namespace DORDANOR.forms.backup
 {
@@ -98,15 +95,14 @@ namespace DORDANOR.forms.backup
             {
                 if (Txt.MessageRequest_Yes(Txt.get("backup-restore.backup.alert.close-learn")) == DialogResult.Yes)
                 {
-                    // EndInvoke blocks until the session stops on the UI thread, so the database
-                    // is not closed while the session is still in use.
-                    Txt.MainForm.EndInvoke(Txt.MainForm.BeginInvoke(
+                    // The session stops on the UI thread before the database is closed.
+                    runOnMainForm(
                        (MethodInvoker)delegate
                        {
                            if (mgr.stage == LearnManager.STAGE.EDIT)
                                mgr.stopEdit();
                            mgr.stopLearn(); //must be called on main form's thread
-                       }));
+                       });
                 }
                 else return;
             }
@@ -220,7 +216,7 @@ namespace DORDANOR.forms.backup
                 // make sure back tracks, i.e. the LearnMgr.lastItem is up to date
                 if (mgr != null && Txt.MainForm != null)
                 {
-                    Txt.MainForm.EndInvoke(Txt.MainForm.BeginInvoke((MethodInvoker)delegate { mgr.prepareLearning(mgr.user); }));
+                    runOnMainForm((MethodInvoker)delegate { mgr.prepareLearning(mgr.user); });
                 }
             }
 
@@ -542,13 +538,13 @@ namespace DORDANOR.forms.backup
                 {
                     if (Txt.MainForm != null && mgr != null && mgr.stage != LearnManager.STAGE.START)
                     {
-                        Txt.MainForm.EndInvoke(Txt.MainForm.BeginInvoke(
+                        runOnMainForm(
                             (MethodInvoker)delegate
                             {
                                 if (mgr.stage == LearnManager.STAGE.EDIT)
                                     mgr.stopEdit();
                                 mgr.stopLearn();
-                            }));
+                            });
                     }
                     // During closing the learn manager must not be touched again, including the
                     // reload after the backup.
@@ -559,6 +555,15 @@ namespace DORDANOR.forms.backup
             makeBackup = true;
             if (makeBackup) Backup(true);
             return makeBackup;
+        }
+
+        /// <summary>
+        /// Runs the call on the main form's thread and returns when it is done.
+        /// </summary>
+        private static void runOnMainForm(MethodInvoker call)
+        {
+            if (Txt.MainForm.InvokeRequired) Txt.MainForm.Invoke(call);
+            else call();
         }
 
         /// <summary>

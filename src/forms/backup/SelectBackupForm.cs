@@ -2,9 +2,7 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 using System.Collections.Generic;
-using SMWinterop;
 using DORDANOR.data;
-using DORDANOR.decoding;
 
 namespace DORDANOR.forms.backup {
 

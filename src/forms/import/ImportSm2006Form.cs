@@ -493,7 +493,7 @@ namespace DORDANOR.forms.import
             if (title.Length > 0) { node.name = Txt.getFirstNChars(title, 32); }
 
             // type
-            node.type = (elem.Type.Equals("Topic") || node.hasChildren) ? ITEM_TYPE.ITEM_TYPE_HEADER : ITEM_TYPE.ITEM_TYPE_STANDARD;
+            node.type = (elem.Type.Equals("Topic") || node.hasChildren) ? ITEM_TYPE.PRESENTATION : ITEM_TYPE.EXERCISE_REPEATIBLE;
 
             // save body
             using (ItemBody body = new ItemBody(data.storage))
@@ -542,9 +542,9 @@ namespace DORDANOR.forms.import
             {
                elem = elements[node.pageNum];
                item.lastRepetition = elem.LastRepetition;
-               // Only choice records receive interval, factors and counters; every other type
+               // Only repeatable exercises receive interval, factors and counters; every other type
                // keeps just the last repetition day.
-               if (item.type == RECORD_TYPE.RECORD_TYPE_CHOICE)
+               if (item.type == ITEM_TYPE.EXERCISE_REPEATIBLE)
                {
                   repetible = (MemoItemExerRepeatible)item;
                   // The cast to byte keeps only the low 8 bits in the default unchecked context,
