@@ -5,7 +5,6 @@ using System.Data.Common;
 using DORDANOR.forms.updating;
 using System.IO;
 using System.Windows.Forms;
-using DORDANOR.io.xml;
 
 namespace DORDANOR.data.database
 {

@@ -6,7 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using DORDANOR.data.learn;
-using DORDANOR.forms.helpers;
 
 namespace DORDANOR.data.task
 {
@@ -40,7 +39,7 @@ namespace DORDANOR.data.task
 		/// error are kept. Calling it twice appends duplicates.
 		/// </summary>
 		public void load() {
-			XmlReader reader = null;
+			XmlNodeReader reader = null;
 			if (!File.Exists(path)) {
 				return;
 			}

@@ -8,7 +8,6 @@ using DORDANOR.data.learn.course;
 using System.Collections.Generic;
 using System.Drawing;
 using DORDANOR.data.database;
-using DORDANOR.data.exam.course;
 
 namespace DORDANOR.forms.calendar
 {

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Globalization;
 using System.Threading;
 using DORDANOR.data.learn.plan;
-using DORDANOR.controls;
 
 namespace DORDANOR.forms.calendar
 {

@@ -21,7 +21,9 @@ namespace DORDANOR.forms.controls {
       GRAPH,
       TEXTS,
       FACES,
-      PLAYER
+      PLAYER,
+      PLAYER_LINE_TOC,
+      LINE_TOC
     };
 
     public delegate void graphModeChangedDelegate(MODE graphMode);

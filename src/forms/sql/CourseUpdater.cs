@@ -13,7 +13,6 @@ using DORDANOR.data.database;
 using DORDANOR.data.files;
 using DORDANOR.data.files.helpers;
 using DORDANOR.data.learn.course;
-using DORDANOR.data.user;
 
 using DORDANOR.forms.activation;
 using DORDANOR.forms.backup;

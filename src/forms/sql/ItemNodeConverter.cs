@@ -67,6 +67,8 @@ namespace DORDANOR.forms.sql {
             SQLite db = SQLite.getInstance();
             db.setCommand(cmdUpdate);
             setDbParamsForSave(it);            
+            db.addParam("CourseId", _courseId);
+            db.addParam("PageNum", it.pageNum);
             if (db.executeNonQuery() <=0) {
                 db.setCommand(cmdSave);
                 setDbParamsForSave(it);

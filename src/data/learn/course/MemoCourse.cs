@@ -10,15 +10,12 @@ using DORDANOR.data.learn.items;
 using DORDANOR.data.learn.course.filters;
 using DORDANOR.data.learn.plan;
 using DORDANOR.data.course;
-using DORDANOR.data.course.md;
 using DORDANOR.data.files;
 using DORDANOR.data.database;
 using DORDANOR.forms.sql;
 using DORDANOR.forms;
 using DORDANOR.data.registry;
 using DORDANOR.forms.calendar;
-using DORDANOR.data.simpleproperties;
-using DORDANOR.forms.repeat;
 
 namespace DORDANOR.data.learn.course
 {
@@ -880,7 +877,7 @@ namespace DORDANOR.data.learn.course
             db.addParam("date", days);
             using (SQLiteDataReader rs = db.executeReader()) {
                 while (rs.Read()) {
-                    ITEM_TYPE type = (ITEM_TYPE)rs.GetInt16(2);
+                    ITEM_TYPE type = (ITEM_TYPE)rs.GetInt16(1);
                     MemoItem item = MemoItem.create(type, _id);
                     item.loadFromReader(rs);
                     item.Serialize(xml, days);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using DORDANOR.data.learn.interfaces;
 using DORDANOR.data.learn.course.interfaces;
 using DORDANOR.data.learn.plan.interfaces;
 

@@ -61,7 +61,7 @@ namespace DORDANOR.data.learn.items
 
         #region GETTERS
 
-        public int courseId { get { return _courseId; } }
+        public int courseId { get { return _courseId; } set { _courseId = value; } }
 		public int pageNum { get { return _pageNum; } set { _pageNum = value; } }
         public ITEM_TYPE type { get { return _type; } }
         public ITEM_STATUS status { get { return _status; } set { _status = value; } }

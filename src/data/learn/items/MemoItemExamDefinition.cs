@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DORDANOR.controllers;
-using DORDANOR.data.course.interfaces;
 using DORDANOR.data.course.items;
 using DORDANOR.data.learn.items;
 using DORDANOR.forms.navi;

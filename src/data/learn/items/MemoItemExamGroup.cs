@@ -2,7 +2,6 @@ using System.Data.SQLite;
 
 using DORDANOR.data.course.items;
 using DORDANOR.data.files;
-using DORDANOR.data.statistics;
 
 namespace DORDANOR.data.learn.items
 {
@@ -21,12 +20,12 @@ namespace DORDANOR.data.learn.items
         /// During review the question screen also offers resume; every other stage gets the plain
         /// next button.
         /// </summary>
-        public override forms.navi.NaviHelper.CONFIGS getButtonsQuestion(controllers.LearnManager.STAGE stage)
+        public override global::DORDANOR.forms.navi.NaviHelper.CONFIGS getButtonsQuestion(controllers.LearnManager.STAGE stage)
         {
             if (stage == controllers.LearnManager.STAGE.REVIEW)
-                return forms.navi.NaviHelper.CONFIGS.QUESTION_RESUME_NEXT;
+                return global::DORDANOR.forms.navi.NaviHelper.CONFIGS.QUESTION_RESUME_NEXT;
             else
-                return forms.navi.NaviHelper.CONFIGS.QUESTION_NEXT;
+                return global::DORDANOR.forms.navi.NaviHelper.CONFIGS.QUESTION_NEXT;
         }
 
         protected override void SerializeAttributes(System.Xml.XmlTextWriter xml)

@@ -1,7 +1,5 @@
 using DORDANOR.controllers.interfaces;
-using DORDANOR.data.course.interfaces;
 using DORDANOR.data.course.items;
-using DORDANOR.data.learn.interfaces;
 using DORDANOR.forms.navi;
 using DORDANOR.visualize;
 using DORDANOR.visualize.components.framework;

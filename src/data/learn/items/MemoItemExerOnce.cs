@@ -4,7 +4,6 @@ using DORDANOR.controllers;
 using DORDANOR.controllers.interfaces;
 using DORDANOR.data.course.items;
 using DORDANOR.forms.navi;
-using DORDANOR.misc;
 
 namespace DORDANOR.data.learn.items
 {
@@ -61,11 +60,11 @@ namespace DORDANOR.data.learn.items
             // A grade of 4 or more memorizes the item; lower grades send it to the final drill.
             if (gr >= 4)
             {
-                this.status = MemoItem.ITEM_STATUS.MEMORIZED;
+                this.status = ITEM_STATUS.MEMORIZED;
             }
             else
             {
-                this.status = MemoItem.ITEM_STATUS.FINAL_DRILL;
+                this.status = ITEM_STATUS.FINAL_DRILL;
                 data.memoCourse.drillsAdd(data.memoItem.pageNum);
             }
 
@@ -77,7 +76,7 @@ namespace DORDANOR.data.learn.items
             if (grade >= 4)
             {
                 data.memoCourse.drillsRemove(data.memoItem.pageNum);
-                this.status = MemoItem.ITEM_STATUS.MEMORIZED;
+                this.status = ITEM_STATUS.MEMORIZED;
                 this._lastRepetition = _today;
             }
             else

@@ -4,7 +4,6 @@ using DORDANOR.controllers;
 using DORDANOR.controllers.interfaces;
 using DORDANOR.data.course.items;
 using DORDANOR.forms.navi;
-using DORDANOR.misc;
 
 namespace DORDANOR.data.learn.items
 {
