@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using DORDANOR.forms.speech;
 using DORDANOR.data;
-using DORDANOR.data.storage.media;
 using System.IO;
 using Microsoft.DirectX.AudioVideoPlayback;
 

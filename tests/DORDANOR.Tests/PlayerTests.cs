@@ -1,0 +1,171 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using DORDANOR.data.registry;
+using DORDANOR.forms.player;
+using DORDANOR.forms.speech;
+using Xunit;
+
+namespace DORDANOR.Tests
+{
+    public class PlayerTests : IDisposable
+    {
+        class Host : ISpeechHost
+        {
+            public readonly Panel owner = new Panel();
+            public readonly List<string> analysed = new List<string>();
+            public Control OwnerCtrl { get { return owner; } }
+            public bool IsSpeechAnalyserAvailable() { return true; }
+            public void AnalyseSpeech(string file) { analysed.Add(file); }
+        }
+
+        readonly string dir = Path.Combine(Path.GetTempPath(), "DORDANOR.Tests." + Guid.NewGuid());
+        readonly string wav, mp3;
+        readonly Host host = new Host();
+        readonly List<string> started = new List<string>();
+
+        public PlayerTests()
+        {
+            Directory.CreateDirectory(dir);
+            Reg.personal = new UserOptionsFile();
+            Reg.personal.mediaPlayer = PLAYER_TYPE.WMP;
+            // one second of 16 kHz 16-bit mono silence
+            wav = Path.Combine(dir, "page.wav");
+            using (BinaryWriter w = new BinaryWriter(File.Create(wav)))
+            {
+                w.Write("RIFF".ToCharArray()); w.Write(36 + 32000); w.Write("WAVEfmt ".ToCharArray());
+                w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(16000); w.Write(32000); w.Write((short)2); w.Write((short)16);
+                w.Write("data".ToCharArray()); w.Write(32000); w.Write(new byte[32000]);
+            }
+            // 100 frames of MPEG 1 layer III, 44.1 kHz: 2.612 s
+            mp3 = Path.Combine(dir, "glossary.mp3");
+            List<byte> b = new List<byte>();
+            for (int i = 0; i < 100; i++) MP3HeaderTests.Frame(b, 0xFB, 0x90, 417);
+            File.WriteAllBytes(mp3, b.ToArray());
+            Player.OnPlayStarted += Started;
+        }
+
+        public void Dispose()
+        {
+            Player.OnPlayStarted -= Started;
+            Player.Stop();
+            Directory.Delete(dir, true);
+        }
+
+        void Started(string file) { started.Add(file); }
+
+        static void Pump(int ms)
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (sw.ElapsedMilliseconds < ms) { Application.DoEvents(); Thread.Sleep(10); }
+        }
+
+        static Button Find(Control player, string name)
+        {
+            return (Button)player.Controls.Find(name, true)[0];
+        }
+
+        [Fact]
+        public void PageSoundStartsControlThenFloatingForm()
+        {
+            List<Player.MODE> modes = new List<Player.MODE>();
+            Player.playerModeChangedDelegate changed = m => modes.Add(m);
+            Player.OnPlayerModeChanged += changed;
+            try
+            {
+                Player.Init(host, Player.MODE.CONTROL);
+                Player.PlayHidden(wav);
+                PlayerCtrl ctrl = Assert.IsType<PlayerCtrlWMP>(Player.GetCurrentPlayerInstance);
+                Assert.Same(host.owner, ctrl.Parent);
+                Assert.Equal(wav, Player.GetCurrentPlayerInstance.CurrentFileName);
+
+                Player.Mode = Player.MODE.FORM;
+                PlayerForm form = Assert.IsType<PlayerFormWMP>(Player.GetCurrentPlayerInstance);
+                Assert.True(ctrl.IsDisposed);
+                Player.Play(mp3, true);
+                Assert.True(form.Visible);
+                Assert.Equal(mp3, Player.GetCurrentPlayerInstance.CurrentFileName);
+                Assert.Equal(new[] { wav, mp3 }, started);
+                Assert.Equal(Player.MODE.FORM, Assert.Single(modes));
+                Player.Stop();
+                Assert.False(form.Visible);
+            }
+            finally
+            {
+                Player.OnPlayerModeChanged -= changed;
+            }
+        }
+
+        [Fact]
+        public void PauseResumeStopAndReplay()
+        {
+            Player.Init(host, Player.MODE.CONTROL);
+            IPlayer player = Player.GetCurrentPlayerInstance;
+            Player.PlayHidden(wav);
+            Pump(300);
+            int playing = player.CurrentPosition;
+            Assert.InRange(playing, 150, 700);
+
+            Player.Pause();
+            int paused = player.CurrentPosition;
+            Pump(200);
+            Assert.Equal(paused, player.CurrentPosition);
+            Player.Pause();
+            Pump(200);
+            Assert.True(player.CurrentPosition > paused);
+
+            Player.Stop();
+            Assert.Equal(0, player.CurrentPosition);
+            Find((Control)player, "bPlay").PerformClick();
+            Pump(200);
+            Assert.InRange(player.CurrentPosition, 100, 600);
+        }
+
+        [Fact]
+        public void LengthOfPlayedMp3AndMicrophoneSendsItToAnalysis()
+        {
+            Player.Init(host, Player.MODE.CONTROL);
+            Player.PlayHidden(mp3);
+            Assert.Equal(0, Player.GetAudioLength(wav));
+            Pump(300);
+            Assert.Equal(2612, Player.GetAudioLength(mp3)); // 100 * 1152 / 44.1 ms
+
+            Find((Control)Player.GetCurrentPlayerInstance, "bSpeech").PerformClick();
+            Assert.Equal(new[] { mp3 }, host.analysed);
+        }
+
+        // A fresh Player (own application domain): with no Init, as with the Flash player, every call is ignored.
+        [Fact]
+        public void NothingIsPlayedWhenNeverInitialised()
+        {
+            AppDomain domain = AppDomain.CreateDomain("uninitialised", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.DoCallBack(CallUninitialised);
+                Assert.Equal("ok", domain.GetData("result"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        static void CallUninitialised()
+        {
+            Player.PlayHidden("a.mp3");
+            Player.PlayHidden("a.mp3", true);
+            Player.Play("a.mp3", true);
+            Player.PlayBackground("a.mp3");
+            Player.Pause();
+            Player.Stop();
+            Player.Clear();
+            Player.Mode = Player.MODE.CONTROL;
+            bool ok = !Player.IsInitialized && Player.GetCurrentPlayerInstance == null
+                && Player.GetAudioLength("a.mp3") == 0 && Player.Mode == Player.MODE.CONTROL;
+            AppDomain.CurrentDomain.SetData("result", ok ? "ok" : "failed");
+        }
+    }
+}
