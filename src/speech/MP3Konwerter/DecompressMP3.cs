@@ -1,5 +1,6 @@
 namespace DORDANOR.speech.MP3Konwerter {
     using System;
+    using DORDANOR.speech.ZgywaczOnline;
 
 
     public class DecompressMP3 {

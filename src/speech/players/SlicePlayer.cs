@@ -3,6 +3,7 @@
 using System;
 using System.IO;
 using DORDANOR.speech.Dzwieki;
+using DORDANOR.speech.ZgywaczOnline;
 using DORDANOR.forms.player;
 using DORDANOR.data.files;
 
