@@ -1,7 +1,5 @@
 using System.Drawing;
-using DORDANOR.audio;
 using DORDANOR.speech.Ztablicowane;
-using DORDANOR.speech.Wykresy;
 using DORDANOR.data.files;
 
 

@@ -1,7 +1,6 @@
 using System;
 using DORDANOR.speech.ObrabiaczeWykresow;
 using DORDANOR.speech.PodsFuncje;
-using DORDANOR.speech.PodsFuncje.MaximaClass;
 
 namespace DORDANOR.speech.DawaczeWykresow
 {
