@@ -1007,6 +1007,44 @@ namespace DORDANOR.forms
             }
         }
 
+        private void mToolsSynchronizationStart_Click(object sender, EventArgs e)
+        {
+            synchro.SyroTroNetPeer peer = new synchro.SyroTroNetPeer(new synchro.UserLog());
+            System.Collections.Generic.List<synchro.Course> courses = peer.GetCourses();
+            // null: the service refused the account
+            if (courses == null)
+            {
+                data.Txt.MessageError(data.Txt.get("synchro.login-failed"));
+                return;
+            }
+            System.Collections.Generic.List<string> validCourses = peer.ValidateCourses(new synchro.XMLSerializer().CreateCourseList());
+            using (MultiSelectCourseForm selectForm = new MultiSelectCourseForm(courses, validCourses, this))
+            {
+                if (selectForm.ShowDialog(this) != DialogResult.OK) return;
+                // the progress form works through its Owner, so it is shown with one
+                new synchro.SynchroProgressForm(selectForm.Courses, mgr, user, peer, this).ShowDialog(this);
+            }
+        }
+
+        private void mToolsSynchronizationConfiguration_Click(object sender, EventArgs e)
+        {
+            using (synchro.SynchroConfigurationForm configurationForm = new synchro.SynchroConfigurationForm())
+                configurationForm.ShowDialog(this);
+        }
+
+        /// <summary>
+        /// The next synchronisation sends every page and item again, as the first one did.
+        /// </summary>
+        private void resetStateToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            data.database.SQLite db = data.database.SQLite.getInstance();
+            db.prepareQuery("UPDATE Courses SET LastSynchro=$LastSynchro");
+            db.addParam("LastSynchro", data.learn.plan.DateInDays.zeroDate);
+            db.executeNonQuery();
+            if (mgr.memoCourse != null)
+                mgr.memoCourse.lastSynchro = data.learn.plan.DateInDays.zeroDate;
+        }
+
         #endregion
         #endregion
 

@@ -8,7 +8,6 @@ using DORDANOR.synchro;
 using DORDANOR.data;
 using DORDANOR.data.database;
 using DORDANOR.data.learn.course;
-using DORDANOR.data.learn.smpak;
 
 namespace DORDANOR.forms
 {

@@ -27,7 +27,7 @@ namespace DORDANOR.synchro
 		private bool handledRequest = true;
 		private static MainForm mainForm;
 		private static LearnManager mgr;
-		private ProgressForm progressForm; // Fenetre de progression
+		private forms.ProgressForm progressForm; // Fenetre de progression
 
 		#region Static
 		static HttpServer thiz = null;
@@ -171,7 +171,7 @@ namespace DORDANOR.synchro
 					taskbar = new DORDANOR.data.Windows7.Taskbar();
 					taskbar.Indeterminate = true;
 
-					progressForm = new ProgressForm(System.Windows.Forms.ProgressBarStyle.Marquee, false);
+					progressForm = new forms.ProgressForm(System.Windows.Forms.ProgressBarStyle.Marquee, false);
 					progressForm.setLabelText(Txt.get("synchro.connection") + clientAddress);
 					progressForm.setTitleText(Txt.get("synchro.title"));
 					progressForm.ShowDialog(mainForm);

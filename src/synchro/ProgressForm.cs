@@ -274,7 +274,7 @@ namespace DORDANOR.synchro
                                 {
                                     stg = Storage.create(courseTitleFile, true, !det.editable);
 
-                                    Course c = new Course(null, stg);
+                                    DORDANOR.data.course.Course c = new DORDANOR.data.course.Course(null, stg);
                                     c.author = det.author;
                                     c.created = det.created;
                                     c.guid = det.guid;

@@ -16,7 +16,6 @@ using DORDANOR.data.learn.course;
 using DORDANOR.data.learn.plan;
 using DORDANOR.data.learn.items;
 using DORDANOR.data;
-using DORDANOR.vectors;
 using DORDANOR.visualize.interfaces;
 using DORDANOR.controllers;
 using DORDANOR.forms.sql;
@@ -172,12 +171,12 @@ namespace DORDANOR.synchro
 				}
 
 				if (courseNode["media"] != null) {
-					mediaPath += courseNode["media"].Attributes["path"].Value;
+					string downloadPath = mediaPath + courseNode["media"].Attributes["path"].Value;
 					foreach (XmlNode item in courseNode["media"].SelectNodes("item")) {
 						string fileName = item.Attributes["name"].Value;
 						string absoluteMediaFile = Path.Combine(mediaDirectory, fileName);
 						bool fileWasDownloaded = IsInsideDirectory(mediaDirectory, absoluteMediaFile) &&
-							Utils.DownloadFile(mediaPath + "/" + fileName, absoluteMediaFile);
+							Utils.DownloadFile(downloadPath + "/" + fileName, absoluteMediaFile);
 						if (!fileWasDownloaded) {
 							log.failedDownloadMedia++;
 						} else {
@@ -591,7 +590,7 @@ namespace DORDANOR.synchro
 			int lastRepetitionDays = Utils.StringDate2Days(Utils.GetAttribute("lastRep", itemNode.Attributes));
 			int lapses = Utils.GetAttributeInt("lap", itemNode.Attributes);
 			int repetitions = Utils.GetAttributeInt("rep", itemNode.Attributes);
-			ITEM_STATUS newStatus = ItemStatus.FromString(Utils.GetAttribute("stat", itemNode.Attributes));
+			ITEM_STATUS newStatus = ItemStatus.FromString(Utils.GetAttribute("stat", itemNode.Attributes) ?? ItemStatus.ToString(ITEM_STATUS.MEMORIZED));
 			int flags = Utils.GetAttributeInt("flags", itemNode.Attributes);
 			if (newStatus == ITEM_STATUS.MEMORIZED && (flags & IFLAG_REMEMBER_PERMANENTLY) > 0) {
 				newStatus = ITEM_STATUS.DISMISSED;

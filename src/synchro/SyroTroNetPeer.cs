@@ -7,7 +7,6 @@ using System.Net;
 using DORDANOR.data;
 using System.Security.Cryptography.X509Certificates;
 using System.Web.Services.Protocols;
-using DORDANOR.synchro.syrotronet;
 using DORDANOR.data.registry;
 
 namespace DORDANOR.synchro
@@ -52,7 +51,6 @@ namespace DORDANOR.synchro
             this.userLog = userLog;
             this.smnet = new DORDANOR.SyroTroNet.SynchroPOJOService();
             this.smnet.CookieContainer = new CookieContainer();
-            this.smnet.Url = "https://www.sync-service.example/synchro";
             this.smnet.Proxy = WebRequest.DefaultWebProxy;
             ServicePoint p = ServicePointManager.FindServicePoint(
                     new Uri(this.smnet.Url), this.smnet.Proxy);
