@@ -160,6 +160,7 @@ def send_receive_items(account, xml):
         values = dict(node.attrib)
         since = values.pop('lastSynchro', '')[:10]
         del values['guid']
+        c['private'] = values.get('private', c['private'])
         if values.get('today', '') >= c['values'].get('today', ''):
             c['values'].update(values)
         free = node.find('freeDays')
