@@ -10,7 +10,6 @@ using DORDANOR.controllers.interfaces;
 using DORDANOR.data.learn;
 using DORDANOR.data.sync;
 using DORDANOR.data.learn.course;
-using DORDANOR.forms.learn;
 
 namespace DORDANOR
 {
