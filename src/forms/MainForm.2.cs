@@ -8,45 +8,22 @@ using DORDANOR.controllers.interfaces;
 using DORDANOR.forms.backup;
 using DORDANOR.forms.controls;
 using DORDANOR.forms.glossary;
-using DORDANOR.forms.glossary.reports;
-using DORDANOR.forms.link_adder;
-using DORDANOR.forms.media;
-using DORDANOR.forms.media.controls;
-using DORDANOR.forms.media.players;
 using DORDANOR.forms.note;
-using DORDANOR.forms.repetitions;
 using DORDANOR.forms.settings;
-using DORDANOR.forms.settings.stages;
 using DORDANOR.forms.speech;
-using DORDANOR.forms.speech.exercises;
-using DORDANOR.visualize.elements.questions;
 
 using DORDANOR.data;
 using DORDANOR.data.course;
-using DORDANOR.data.course.content;
 using DORDANOR.data.course.glossary;
 using DORDANOR.data.course.items;
-using DORDANOR.data.course.items.media;
 using DORDANOR.data.learn;
 using DORDANOR.data.registry;
 using DORDANOR.visualize;
 using DORDANOR.visualize.components.framework;
-using DORDANOR.visualize.elements;
-using DORDANOR.data.course.progress;
 using DORDANOR.data.files;
 using System.Windows.Forms.VisualStyles;
-using DORDANOR.forms.link_adder.detaildView;
-using DORDANOR.visualize.model;
 using DORDANOR.visualize.interfaces;
-using DORDANOR.controllers.helper_managers;
-using DORDANOR.forms.exercises;
-using DORDANOR.forms.controls.gradingList;
-using DORDANOR.forms.persons;
-using DORDANOR.forms.media.extractors;
 using ICSharpCode.SharpZipLib.Zip;
-using DORDANOR.controllers.helper_managers.itemAssembly;
-using DORDANOR.data.writer;
-using DORDANOR.data.writer.MemoItems;
 
 namespace DORDANOR.forms
 {

@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Threading;
 using System.Media;
 using System.Management;
-using Ini;
 using mshtml;
 
 namespace DORDANOR.forms
