@@ -356,7 +356,7 @@ namespace DORDANOR.forms
 
         private void ctxConfigureExercise_Configure_Click(object sender, EventArgs e)
         {
-            using (VocabularyExerciseSettingsForm form = new VocabularyExerciseSettingsForm(mgr))
+            using (DORDANOR.forms.sins.VocabularySettingsForm form = new DORDANOR.forms.sins.VocabularySettingsForm(mgr.memoCourse))
             {
                 // The item is re-rendered only when the settings were accepted.
                 if (DialogResult.OK == form.ShowDialog())
