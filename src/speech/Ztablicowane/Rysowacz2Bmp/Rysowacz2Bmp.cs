@@ -181,9 +181,10 @@ namespace DORDANOR.speech.Ztablicowane.Rysowacz2Bmp
                 for (x = 0; x < nWidth; ++x)
                 {
                     // The same byte goes into red, green and blue, giving a grey level; 250 is
-                    // near white on black. dane must be at least as wide and tall as the bitmap.
+                    // near white on black. The pixel is opaque. dane must be at least as wide and
+                    // tall as the bitmap.
                     xx = dane[x, y];
-                    *p = (xx << 16) + (xx << 8) + xx;
+                    *p = unchecked((int)0xFF000000) | (xx << 16) + (xx << 8) + xx;
 
                     p++;
                 }
