@@ -69,7 +69,7 @@ namespace DORDANOR.forms.activation
 				}
 				return true;
 			}
-			catch (COMException)
+			catch (Exception e) when (e is COMException || e is NotImplementedException)
 			{
 				Txt.MessageError(Txt.get("activation.error.no-wmi"));
 				return false;
@@ -180,7 +180,7 @@ namespace DORDANOR.forms.activation
 				}
 				return true;
 			}
-			catch (COMException)
+			catch (Exception e) when (e is COMException || e is NotImplementedException)
 			{
 				Txt.MessageError(Txt.get("activation.error.no-wmi"));
 				return false;
@@ -229,7 +229,7 @@ namespace DORDANOR.forms.activation
 				DORDANOR.data.Txt.logException(e);
 				return -1;
 			}
-			catch (COMException)
+			catch (Exception e) when (e is COMException || e is NotImplementedException)
 			{
 				return -2;
 			}

@@ -1,6 +1,6 @@
 namespace DORDANOR.forms.activation
 {
-    partial class DeactivateForm
+    partial class DeactivateCourseForm
     {
         private System.ComponentModel.IContainer components = null;
 
@@ -15,7 +15,7 @@ namespace DORDANOR.forms.activation
 
         private void InitializeComponent()
         {
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(DeactivateForm));
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(DeactivateCourseForm));
             this.TitleLabel = new System.Windows.Forms.Label();
             this.label2 = new System.Windows.Forms.Label();
             this.bCancel = new System.Windows.Forms.Button();
@@ -80,7 +80,7 @@ namespace DORDANOR.forms.activation
             resources.ApplyResources(this.panel1, "panel1");
             this.panel1.Name = "panel1";
             // 
-            // DeactivateForm
+            // DeactivateCourseForm
             // 
             resources.ApplyResources(this, "$this");
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
@@ -89,7 +89,7 @@ namespace DORDANOR.forms.activation
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedToolWindow;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
-            this.Name = "DeactivateForm";
+            this.Name = "DeactivateCourseForm";
             this.ShowIcon = false;
             this.ShowInTaskbar = false;
             this.panel1.ResumeLayout(false);

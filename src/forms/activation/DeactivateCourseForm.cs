@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
 using DORDANOR.data.Windows7;
 using DORDANOR.forms;
@@ -8,17 +9,20 @@ using System.Threading;
 
 namespace DORDANOR.forms.activation
 {
-    public partial class DeactivateForm : CustomForm
+    public partial class DeactivateCourseForm : CustomForm
     {
         public string error;
         private short prodId;
+        private List<short> patches;
 
-        public DeactivateForm(short prodId)
+        public DeactivateCourseForm(short prodId, string courseName, List<short> patches)
             : base()
         {
             this.prodId = prodId;
+            this.patches = patches;
 
             InitializeComponent();
+            Text = courseName;
 
             InitializeForm(panel1);
         }
@@ -54,7 +58,10 @@ namespace DORDANOR.forms.activation
 
         private void deactivateWorker()
         {
-            deactivateResult(Activation.Deactivate(prodId, ref error));                            
+            bool status = Activation.Deactivate(prodId, ref error);
+            foreach (short patchId in patches)
+                status = status && Activation.Deactivate(patchId, ref error);
+            deactivateResult(status);
         }
 
         private delegate void deactivateResultCallback(bool res);
