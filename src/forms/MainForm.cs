@@ -1007,6 +1007,12 @@ namespace DORDANOR.forms
             }
         }
 
+        private void mToolsUpgrade_Click(object sender, EventArgs e)
+        {
+            using (updating.UpdateForm dlg = new updating.UpdateForm(mgr, false))
+                dlg.ShowDialog(this);
+        }
+
         #endregion
         #endregion
 
