@@ -414,12 +414,6 @@ namespace DORDANOR.forms
                 f.ShowDialog(this);
         }
 
-        private void mToolsUpgrade_Click(object sender, EventArgs e)
-        {
-            using (updating.UpdateForm f = new updating.UpdateForm(mgr, true))
-                f.ShowDialog(this);
-        }
-
         /// <summary>
         /// Shows the source (item XML) of the page being shown.
         /// </summary>

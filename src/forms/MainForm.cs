@@ -1044,6 +1044,12 @@ namespace DORDANOR.forms
                 mgr.memoCourse.lastSynchro = data.learn.plan.DateInDays.zeroDate;
         }
 
+        private void mToolsUpgrade_Click(object sender, EventArgs e)
+        {
+            using (updating.UpdateForm dlg = new updating.UpdateForm(mgr, false))
+                dlg.ShowDialog(this);
+        }
+
         #endregion
         #endregion
 
