@@ -5,6 +5,7 @@ using DORDANOR.data.database;
 using DORDANOR.data.learn.course;
 using DORDANOR.data.learn.items;
 using DORDANOR.data.learn.plan;
+using DORDANOR.data.registry;
 using DORDANOR.forms.calendar;
 using Xunit;
 
@@ -17,6 +18,7 @@ namespace DORDANOR.Tests
 
         public LearnTests()
         {
+            if (Reg.personal == null) Reg.personal = new UserOptionsFile();
             SQLite.Close();
             SQLite.Path = path;
             DbSchema.checkAndUpdateTables(true);
@@ -61,6 +63,8 @@ namespace DORDANOR.Tests
             engine.InitializeOptRec();
             engine.ComputeNewInterval();
             engine.CommitOptRec();
+            // As assessItemNew leaves it: a passed page is memorized, a failed one drilled.
+            item.status = grade >= 4 ? ITEM_STATUS.MEMORIZED : ITEM_STATUS.FINAL_DRILL;
             item.save();
             return Load(page);
         }
