@@ -22,6 +22,16 @@ static __thread int32_t last_error;
 
 int32_t GetLastError(void) { return last_error; }
 
+/* The error mode only decides which error boxes Windows shows; it is kept and handed back. */
+static uint32_t error_mode;
+
+uint32_t SetErrorMode(uint32_t mode)
+{
+    uint32_t previous = error_mode;
+    error_mode = mode;
+    return previous;
+}
+
 void RtlZeroMemory(void *destination, size_t length) { memset(destination, 0, length); }
 
 /* A named mutex is a locked file in the temporary folder; the lock lives as long as the

@@ -327,8 +327,8 @@ namespace DORDANOR.data.database
         {
             try
             {
-                // A transaction whose connection is already gone is skipped, and SQLite errors
-                // from the rollback are ignored.
+                // A transaction whose connection is already gone, or that was already committed
+                // and disposed, is skipped, and SQLite errors from the rollback are ignored.
                 if (trans != null && trans.Connection != null)
                 {
                     trans.Rollback();
@@ -337,6 +337,9 @@ namespace DORDANOR.data.database
                 }
             }
             catch(SQLiteException)
+            {
+            }
+            catch(ObjectDisposedException)
             {
             }
         }

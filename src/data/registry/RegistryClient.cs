@@ -21,14 +21,15 @@ namespace DORDANOR.data.registry
         }
 
         /// <summary>
-        /// The major version of Internet Explorer, 0 when none is installed.
+        /// The major version of Internet Explorer; where no installation of it is registered, the
+        /// version of the browser control the program is built with.
         /// </summary>
         public static int getWebBrowserVersion()
         {
             using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Internet Explorer"))
             {
                 if (key == null)
-                    return 0;
+                    return typeof(AxSHDocVw.AxWebBrowser).Assembly.GetName().Version.Major;
                 string version = (key.GetValue("svcVersion") ?? key.GetValue("Version") ?? String.Empty).ToString();
                 int major;
                 return Int32.TryParse(version.Split('.')[0], out major) ? major : 0;
