@@ -112,6 +112,8 @@ namespace DORDANOR.forms.backup
             dest = getValidatedBackupPath(dest);
             if (dest == String.Empty) return;
 
+            // Shown, which starts the work, is raised once per form: each run gets a new one.
+            form = new ProgressForm();
             form.resetForm();
             form.ExecuteMethod = makeBackup;
             form.MethodParameters = dest;
@@ -253,6 +255,8 @@ namespace DORDANOR.forms.backup
                 mgr.stopLearn();
 
 
+            // Shown, which starts the work, is raised once per form: each run gets a new one.
+            form = new ProgressForm();
             form.resetForm();
             form.ExecuteMethod = makeRestore;
             form.MethodParameters = bak;
