@@ -354,6 +354,7 @@ namespace DORDANOR.forms.import
                         } // switch
                      } break;
                   case XmlNodeType.Text:
+                  case XmlNodeType.CDATA: // the Title, Question and Answer texts come as CDATA sections
                      {
                         switch (tagName)
                         {
