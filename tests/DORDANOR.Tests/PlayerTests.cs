@@ -4,9 +4,15 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
+using DORDANOR.controllers;
+using DORDANOR.data;
+using DORDANOR.data.course;
+using DORDANOR.data.course.items;
+using DORDANOR.data.files;
 using DORDANOR.data.registry;
 using DORDANOR.forms.player;
 using DORDANOR.forms.speech;
+using DORDANOR.visualize;
 using Xunit;
 
 namespace DORDANOR.Tests
@@ -96,6 +102,66 @@ namespace DORDANOR.Tests
             finally
             {
                 Player.OnPlayerModeChanged -= changed;
+            }
+        }
+
+        // A page whose question has its sound (the Item menu's question media): the question shown
+        // plays the course's file; the page being edited plays nothing.
+        [Fact]
+        public void TheQuestionSoundOfAPageStartsThePlayerWithItsFile()
+        {
+            Txt.init(Language.English);
+            if (Reg.options == null) Reg.options = GlobalOptionsFactory.GetGlobalOptions();
+            string name = "Player" + Guid.NewGuid().ToString("N"), path;
+            try
+            {
+                using (Storage storage = Storage.create(name, true))
+                using (Course course = new Course(null, storage))
+                {
+                    path = Path.Combine(storage.openedPath, "course.smpak");
+                    course.title = name;
+                    course.defTemplateId = 1;
+                    using (ItemBody body = new ItemBody(storage))
+                    {
+                        body.init(1, 1);
+                        body.question = "<p>Say it</p>";
+                        body.questionAudio = true;
+                        body.save();
+                    }
+                    storage.copyFile(mp3, Media.getMediaNameNoExtension(1, "q") + ".mp3");
+                    ItemNode node = new ItemNode();
+                    node.Init();
+                    node.pageNum = 1;
+                    course.items.Nodes.Add(node);
+                    course.save();
+                    storage.closeArchive();
+                }
+
+                Player.Init(host, Player.MODE.CONTROL);
+                using (PageHost page = new PageHost())
+                {
+                    page.Show();
+                    Visualizer vis = new Visualizer(page);
+                    using (CourseManager mgr = new CourseManager(vis))
+                    {
+                        mgr.openCourse(path, null, null, COURSE_SORTING.CATEGORY);
+                        vis.context = Visualizer.CONTEXT.ITEM;
+                        mgr.goTo(1);
+                        string played = Assert.Single(started);
+                        Assert.Equal(File.ReadAllBytes(mp3), File.ReadAllBytes(played));
+                        Assert.Equal(played, Player.GetCurrentPlayerInstance.CurrentFileName);
+
+                        started.Clear();
+                        vis.mode = Visualizer.MODE.EDIT;
+                        vis.render();
+                        Assert.Empty(started);
+                    }
+                }
+            }
+            finally
+            {
+                string dir = Path.Combine(Storage.myCoursesPath, name);
+                if (Directory.Exists(dir)) Directory.Delete(dir, true);
             }
         }
 
