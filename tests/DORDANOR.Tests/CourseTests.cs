@@ -206,5 +206,41 @@ namespace DORDANOR.Tests
                 storage.closeArchive();
             }
         }
+    
+        [Fact]
+        public void GlossarySavedWithTheCourseIsReadBackAndSought()
+        {
+            create("<p>one</p>");
+            using (Storage storage = new Storage())
+            {
+                storage.openArchive(path);
+                using (Course course = new Course(null, storage))
+                {
+                    course.load();
+                    Assert.False(course.isGlossary);
+                    data.course.glossary.Glossary glossary = course.glossary;
+                    foreach (string key in new[] { "zebra", "apple", "mango" })
+                        glossary.Add(new data.course.glossary.Phrase() { key = key, value = "<b>" + key + "</b>" });
+                    glossary.Sort();
+                    glossary.save();
+                }
+                storage.closeArchive();
+            }
+
+            using (Storage storage = new Storage())
+            {
+                storage.openArchive(path);
+                using (Course course = new Course(null, storage))
+                {
+                    course.load();
+                    Assert.True(course.isGlossary);
+                    data.course.glossary.Glossary glossary = course.glossary;
+                    Assert.Equal(3, glossary.Count);
+                    Assert.Equal("mango", glossary[glossary.Seek("man")].key);
+                    Assert.Equal("<b>zebra</b>", glossary[glossary.Seek("zebra")].value);
+                }
+                storage.closeArchive();
+            }
+        }
     }
 }
