@@ -54,8 +54,13 @@ namespace DORDANOR.data.learn
 		/**
 		 * Builds learn plan tree.
 		 */
+		// Mono's tree selects another node by itself while its nodes are cleared and added; such a
+		// selection is not the user's and sets no stage.
+		private bool building;
+
 		private void buildTree(bool holdUpdating)
 		{
+			building = true;
 			tree.BeginUpdate();
 			tree.Nodes.Clear();
 
@@ -126,6 +131,7 @@ namespace DORDANOR.data.learn
 				}
 			}
 
+			building = false;
 			// With holdUpdating true the tree stays inside BeginUpdate, and the caller must call
 			// EndUpdate itself.
 			if(!holdUpdating) {
@@ -254,7 +260,7 @@ namespace DORDANOR.data.learn
 		 */
 		private void tree_AfterSelect(object sender, TreeViewEventArgs e)
 		{
-			if (e.Node.Tag == null) return;
+			if (e.Node.Tag == null || building) return;
 
 			string[] tags = ((string)e.Node.Tag).Split('|');
 			int stage = 0;

@@ -47,13 +47,20 @@ namespace DORDANOR.forms.sql
 			userRequest.Set();
 		}
 
+		/// <summary>
+		/// Keeps the job's first result and closes the dialog without waiting for it: closing
+		/// aborts the job's thread, so the job must not be blocked in the dialog's thread then.
+		/// </summary>
 		public void finished(DialogResult result)
 		{
-			if (InvokeRequired) {
-				Invoke(new finishedCallback(finished), new object[] { result });
+			if (isFinished)
 				return;
-			}
 			isFinished = true;
+			BeginInvoke(new finishedCallback(close), new object[] { result });
+		}
+
+		private void close(DialogResult result)
+		{
 			setFinish();
 			DialogResult = result;
 		}
