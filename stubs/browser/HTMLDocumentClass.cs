@@ -1,9 +1,11 @@
 // Stand-in for the Internet Explorer control's interop (mshtml): the document. write() parses the
 // page with HtmlAgilityPack into the tree that the DOM interfaces read and change. There is no
-// layout, no editor and no script engine: page scripts don't run, no command is carried out, no
-// point has an element under it and the selection is an empty caret.
+// layout and no script engine: page scripts don't run and no point has an element under it. The
+// selection is an empty caret at the end of the focused element; of the editor's commands only
+// Delete (of that empty selection) and InsertButton are carried out.
 using System;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Text;
 using HtmlAgilityPack;
 using MsHtmHstInterop;
@@ -96,8 +98,34 @@ namespace mshtml
 
         public IHTMLSelectionObject selection => new HTMLSelection(this);
 
+        /// <summary>The element that focus() was last called on, per parsed page.</summary>
+        private static readonly ConditionalWeakTable<HtmlDocument, StrongBox<HtmlNode>> focused = new ConditionalWeakTable<HtmlDocument, StrongBox<HtmlNode>>();
+
+        internal static StrongBox<HtmlNode> focusOf(HtmlDocument page)
+        {
+            return focused.GetOrCreateValue(page);
+        }
+
+        /// <summary>
+        /// Delete removes the (always empty) selection; InsertButton puts a button with the given id
+        /// at the caret when the focused element is editable. Other commands are not carried out.
+        /// </summary>
         public bool execCommand(string cmdID, bool showUI, object value)
         {
+            HtmlNode caret = focusOf(page).Value;
+            bool editable = caret != null && caret.AncestorsAndSelf().Any(n => n.GetAttributeValue("contenteditable", "") == "true");
+            switch (cmdID)
+            {
+                case "Delete":
+                    return editable;
+                case "InsertButton":
+                    if (!editable) return false;
+                    HtmlNode button = page.CreateElement("button");
+                    if (value != null) button.Id = Convert.ToString(value);
+                    caret.AppendChild(button);
+                    Changed?.Invoke(this, EventArgs.Empty);
+                    return true;
+            }
             return false;
         }
 

@@ -92,9 +92,10 @@ namespace mshtml
             set { setAttribute("value", value, 0); }
         }
 
-        /// <summary>Nothing to focus: the stand-in has no input fields of its own.</summary>
+        /// <summary>Puts the caret at the end of this element.</summary>
         public void focus()
         {
+            HTMLDocumentClass.focusOf(node.OwnerDocument).Value = node;
         }
 
         public string innerText

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Collections.Generic;
+using System.Linq;
 using DORDANOR.visualize.components;
 using DORDANOR.visualize.components.framework;
 
@@ -79,7 +80,7 @@ namespace DORDANOR.forms.components
         private void clbCorrect_ItemCheck(object sender, ItemCheckEventArgs e)
         {
             if (e.NewValue != CheckState.Checked) return;
-            foreach (int i in clbCorrect.CheckedIndices)
+            foreach (int i in new List<int>(clbCorrect.CheckedIndices.Cast<int>()))
                 if (i != e.Index) clbCorrect.SetItemCheckState(i, CheckState.Unchecked);
         }
 

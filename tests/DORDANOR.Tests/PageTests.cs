@@ -1,0 +1,218 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using DORDANOR.controllers;
+using DORDANOR.data;
+using DORDANOR.data.course;
+using DORDANOR.data.course.items;
+using DORDANOR.data.files;
+using DORDANOR.data.registry;
+using DORDANOR.data.template.areas;
+using DORDANOR.visualize;
+using DORDANOR.visualize.components.framework;
+using mshtml;
+using Xunit;
+
+namespace DORDANOR.Tests
+{
+    /// <summary>
+    /// A course page in the visualizer as the main window shows it: edited areas, components
+    /// inserted through their forms, answers read back from the page.
+    /// </summary>
+    public class PageTests : IDisposable
+    {
+        readonly string name = "Page" + Guid.NewGuid().ToString("N");
+        string path;
+        Visualizer vis;
+
+        public PageTests()
+        {
+            Txt.init(Language.English);
+            if (Reg.options == null) Reg.options = GlobalOptionsFactory.GetGlobalOptions();
+            if (Reg.personal == null) Reg.personal = new UserOptionsFile();
+        }
+
+        public void Dispose()
+        {
+            string dir = Path.Combine(Storage.myCoursesPath, name);
+            if (Directory.Exists(dir)) Directory.Delete(dir, true);
+        }
+
+        // A course of one page with the given question, made as CourseTests makes it, opened in a
+        // visualizer on its first page.
+        CourseManager open(PageHost host, string question)
+        {
+            using (Storage storage = Storage.create(name, true))
+            using (Course course = new Course(null, storage))
+            {
+                path = Path.Combine(storage.openedPath, "course.smpak");
+                course.title = name;
+                course.defTemplateId = 1;
+                using (ItemBody body = new ItemBody(storage))
+                {
+                    body.init(1, course.defTemplateId);
+                    body.question = question;
+                    body.save();
+                    ItemNode node = new ItemNode();
+                    node.Init();
+                    node.pageNum = body.pageNum;
+                    course.items.Nodes.Add(node);
+                }
+                course.save();
+                storage.closeArchive();
+            }
+            host.Show();
+            vis = new Visualizer(host);
+            CourseManager mgr = new CourseManager(vis);
+            mgr.openCourse(path, null, null, COURSE_SORTING.CATEGORY);
+            vis.context = Visualizer.CONTEXT.ITEM;
+            mgr.goTo(1);
+            return mgr;
+        }
+
+        IHTMLElement element(string id)
+        {
+            return ((IHTMLDocument3)vis.doc).getElementById(id);
+        }
+
+        // Clicks OK in the next form of the given type that opens, after fill has set its fields.
+        static void acceptForm<T>(Action<T> fill) where T : Form
+        {
+            Timer timer = new Timer();
+            timer.Interval = 50;
+            timer.Tick += (sender, e) =>
+            {
+                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Modal);
+                if (form == null || !form.Visible) return;
+                timer.Stop();
+                timer.Dispose();
+                if (fill != null) fill(form);
+                ((Button)form.Controls.Find("bOK", true)[0]).PerformClick();
+            };
+            timer.Start();
+        }
+
+        static T field<T>(Form form, string name) where T : Control
+        {
+            return (T)form.Controls.Find(name, true)[0];
+        }
+
+        [Fact]
+        public void EditModeSelectsTheQuestionAreaAndSavesItsTextStyled()
+        {
+            using (PageHost host = new PageHost())
+            using (CourseManager mgr = open(host, "<p>plain</p>"))
+            {
+                vis.mode = Visualizer.MODE.SELECT;
+                vis.editAreaNext();
+                Assert.Equal(AREATYPE.QUESTION, vis.selectedArea);
+                Assert.Equal("true", element("question").getAttribute("contentEditable", 0));
+
+                element("question").innerHTML = "<P>a <STRONG>bold</STRONG> <U>word</U></P>";
+                vis.mode = Visualizer.MODE.SELECT;   // the main window's QuitEditing
+                Assert.Equal("a <span style=\"font-weight: bold;\">bold</span> <span style=\"text-decoration: underline;\">word</span><br />"
+                    + Environment.NewLine + "<br />" + Environment.NewLine, mgr.itemBody.question);
+            }
+        }
+
+        [Fact]
+        public void EachComponentIsInsertedIntoTheEditedAreaAndRendered()
+        {
+            using (PageHost host = new PageHost())
+            using (CourseManager mgr = open(host, "<p>text</p>"))
+            {
+                string png = Path.Combine(Path.GetTempPath(), name + ".png");
+                using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(40, 30)) bmp.Save(png);
+                mgr.storage.copyFile(png, Media.getMediaNameNoExtension(1, "b") + ".png");
+                File.Delete(png);
+                vis.mode = Visualizer.MODE.SELECT;
+                vis.editAreaNext();
+                foreach (string tag in new[] { "table", "gfx", "sfx", "spellpad", "radio", "checkbox", "droplist", "true-false", "text", "preview" })
+                {
+                    acceptForm<Form>(form =>
+                    {
+                        if (tag == "gfx") field<ListView>(form, "EmbFiles").Items[1].Selected = true;
+                    });
+                    ComponentFactory.insert(tag, vis);
+                    Assert.Contains("<" + tag, mgr.itemBody.question);
+                    string id = vis.usedComponents.Last(c => c.tag == tag).elementId;
+                    Assert.True(element(id) != null, tag + " " + id + " " + mgr.itemBody.question + " ### " + element("question").innerHTML);
+                }
+            }
+        }
+
+        // The exercises of a page and, per tag, the hidden input that its page script fills, with a
+        // right and a wrong value.
+        const string exercises = "<spellpad correct=\"library\" /> <checkbox><option correct=\"true\">a</option><option>b</option><option correct=\"true\">c</option></checkbox>"
+            + "<radio><option>a</option><option correct=\"true\">b</option></radio> <droplist><option>a</option><option correct=\"true\">b</option></droplist>"
+            + "<true-false correct=\"false\" /> <ordering-list><option>one</option><option>two</option><option>three</option></ordering-list>";
+        static readonly string[][] inputs = {
+            new[] { "spell", "spell{0}", " Library ", "librarian" }, new[] { "chkbox", "cb{0}", "5", "2" },
+            new[] { "radio", "rd{0}", "1", "0" }, new[] { "droplist", "dd{0}_res", "1", "0" },
+            new[] { "truefalse", "tf{0}", "0", "1" }, new[] { "ordering", "rl{0}", "0,1,2", "1,0,2" } };
+
+        void answer(int column)
+        {
+            foreach (AnyComponent comp in vis.usedComponents)
+                foreach (string[] input in inputs)
+                    if (System.Text.RegularExpressions.Regex.IsMatch(comp.elementId, "^" + input[0] + "\\d+$"))
+                        ((IHTMLInputElement)element(string.Format(input[1], comp.elementId.Substring(input[0].Length)))).value = input[column];
+        }
+
+        [Fact]
+        public void AnswersReadFromThePageAreScoredAndRestoredIntoTheRenderedPage()
+        {
+            using (PageHost host = new PageHost())
+            using (CourseManager mgr = open(host, exercises))
+            {
+                vis.mode = Visualizer.MODE.QUESTION;
+                vis.render();
+                Assert.Equal(6, vis.usedComponents.Count(c => c.isInteractive));
+
+                answer(2);
+                Assert.Equal(100, vis.retriveAnswersEx());
+                foreach (AnyComponent comp in vis.usedComponents)
+                    Assert.True(comp.checkAnswer() == 100, comp.elementId);
+
+                answer(3);
+                Assert.Equal(0, vis.retriveAnswersEx());
+                foreach (AnyComponent comp in vis.usedComponents)
+                    Assert.True(comp.checkAnswer() < 100, comp.elementId);
+
+                string spell = vis.usedComponents.First(c => c.tag == "spellpad").elementId;
+                vis.render();
+                Assert.Equal("librarian", ((IHTMLInputElement)element(spell)).value);
+                Assert.Equal(0, vis.retriveAnswersEx());
+            }
+        }
+
+        [Fact]
+        public void ComponentDoubleClickedInTheEditedAreaOpensItsFormAndTheChangeIsSaved()
+        {
+            using (PageHost host = new PageHost())
+            using (CourseManager mgr = open(host, "<p>Pick:</p><radio><option correct=\"true\">one</option><option>two</option></radio>"))
+            {
+                BrowserBridge page = new BrowserBridge(vis);
+                vis.mode = Visualizer.MODE.SELECT;
+                page.AreaEdit("question");
+                Assert.Equal(AREATYPE.QUESTION, vis.selectedArea);
+
+                string[] shown = null;
+                acceptForm<forms.components.RadioForm>(form =>
+                {
+                    TextBox options = field<TextBox>(form, "tbOptions");
+                    shown = options.Lines;
+                    options.Text += Environment.NewLine + "three";
+                    field<CheckedListBox>(form, "clbCorrect").SetItemChecked(2, true);
+                });
+                page.ComponentEdit(vis.usedComponents.First(c => c.tag == "radio").elementId);
+
+                Assert.Equal(new[] { "one", "two" }, shown.Where(l => l.Length > 0));
+                Assert.Contains("<option>one</option>", mgr.itemBody.question);
+                Assert.Contains("<option correct=\"true\">three</option>", mgr.itemBody.question);
+                Assert.Contains("three", element("question").innerText);
+            }
+        }
+    }
+}
