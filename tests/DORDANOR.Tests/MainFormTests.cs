@@ -37,16 +37,24 @@ namespace DORDANOR.Tests
         [Fact]
         public void MainWindowOpensOnTheStartPageAndKeepsItsPlaceWhenClosed()
         {
+            string title = null;
             using (MainForm mf = new MainForm(user))
             {
-                mf.Show();
-                Application.DoEvents();
-                Assert.Contains(user.login, mf.Text);
+                // Run as Program.Main runs it (the window shows itself while it is built); it is
+                // then moved and closed.
+                Timer close = new Timer() { Interval = 100 };
+                close.Tick += delegate
+                {
+                    close.Stop();
+                    title = mf.Text;
+                    mf.Bounds = new System.Drawing.Rectangle(30, 40, 900, 650);
+                    mf.Close();
+                };
+                close.Start();
+                Application.Run(mf);
                 Assert.Null(mf.switchUser);
-
-                mf.Bounds = new System.Drawing.Rectangle(30, 40, 900, 650);
-                mf.Close();
             }
+            Assert.Contains(user.login, title);
 
             UserOptionsFile saved = new UserOptionsFile();
             saved.load(user);
