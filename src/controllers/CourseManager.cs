@@ -869,7 +869,7 @@ namespace DORDANOR.controllers
 
                 afterAddedHook(newItemNode);
             
-                UndoRedoMgr.SavePageState(itemNode, UNDOREDO_ACTION_TYPE.INSERT);
+                UndoRedoMgr.SavePageState(newItemNode, UNDOREDO_ACTION_TYPE.INSERT);
             }
 
             if (rebuildTree)

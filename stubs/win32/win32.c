@@ -5,6 +5,8 @@
  * zeroing memory, the thread's last error) and otherwise answers as Windows does when the thing
  * asked for is absent.
  */
+#define _GNU_SOURCE
+#include <dlfcn.h>
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -84,9 +86,27 @@ int32_t SetWindowLong(intptr_t hwnd, int32_t index, int32_t value)
 
 int32_t SetLayeredWindowAttributes(intptr_t hwnd, uint32_t key, uint8_t alpha, uint32_t flags) { return 1; }
 
-/* No native window receives WM_COPYDATA here: answered as for a window that does not exist. */
+/* Mono's windows are this process's windows: a message is handed to Mono's own SendMessage
+   (System.Windows.Forms.XplatUI), which calls the window's WndProc and returns its result, as
+   Windows does. Other processes' windows cannot be reached here: answered as for a window that
+   does not exist. */
 intptr_t SendMessage(intptr_t hwnd, int32_t msg, intptr_t wparam, void *lparam)
 {
+    void *(*image_loaded)(const char *) = dlsym(RTLD_DEFAULT, "mono_image_loaded");
+    void *(*class_from_name)(void *, const char *, const char *) = dlsym(RTLD_DEFAULT, "mono_class_from_name");
+    void *(*method_from_name)(void *, const char *, int) = dlsym(RTLD_DEFAULT, "mono_class_get_method_from_name");
+    void *(*runtime_invoke)(void *, void *, void **, void **) = dlsym(RTLD_DEFAULT, "mono_runtime_invoke");
+    void *(*object_unbox)(void *) = dlsym(RTLD_DEFAULT, "mono_object_unbox");
+    void *forms = image_loaded ? image_loaded("System.Windows.Forms") : NULL;
+    void *xplatui = forms ? class_from_name(forms, "System.Windows.Forms", "XplatUI") : NULL;
+    void *send = xplatui ? method_from_name(xplatui, "SendMessage", 4) : NULL;
+    if (send) {
+        void *exception = NULL;
+        void *args[] = { &hwnd, &msg, &wparam, &lparam };
+        void *result = runtime_invoke(send, NULL, args, &exception);
+        if (!exception && result)
+            return *(intptr_t *)object_unbox(result);
+    }
     last_error = ERROR_INVALID_WINDOW_HANDLE;
     return 0;
 }

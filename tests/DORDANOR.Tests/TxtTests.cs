@@ -45,7 +45,7 @@ namespace DORDANOR.Tests
         [Fact]
         public void AnotherLanguageFallsBackToEnglish()
         {
-            Assert.Equal(Txt.get("global.title.error"), Txt.get("global.title.error", Language.Polish));
+            Assert.Equal(Txt.get("learn.misc.start"), Txt.get("learn.misc.start", Language.Polish));
         }
     }
 }

@@ -57,6 +57,9 @@ namespace DORDANOR.data.learn
 		private void buildTree(bool holdUpdating)
 		{
 			tree.BeginUpdate();
+			// Cleared with no node selected: Mono's Clear would select each next node in turn
+			// (AfterSelect, setStage), where Windows selects none.
+			tree.SelectedNode = null;
 			tree.Nodes.Clear();
 
 			int statCountRepsTotal = 0;

@@ -7,8 +7,8 @@ namespace DORDANOR.forms.sql
 {
 	/// <summary>
 	/// The progress dialog of a CourseConverter job: when shown, it runs cc.process() on its own
-	/// thread, shows the job's progress, asks the job's questions, and closes with the result the
-	/// job gives to finished (Cancel if the job ends without one).
+	/// thread, shows the job's progress, asks the job's questions, and closes with the first result
+	/// the job gives to finished (Cancel if the job ends without one).
 	/// </summary>
 	public class SqlConverterForm : ProgressForm
 	{
@@ -16,16 +16,20 @@ namespace DORDANOR.forms.sql
 
 		private ManualResetEvent userRequest;
 		private bool isFinished;
+		private DialogResult result;
 		public DialogResult requestResult;
 
 		public SqlConverterForm(CourseConverter cc, string title)
 			: base(ProgressBarStyle.Blocks, false, title)
 		{
 			ExecuteMode = EXECUTE_MODE.ASYNC;
+			// The dialog closes when the job has ended (closing it aborts the job's thread).
 			ExecuteMethod = (arg) => {
-				cc.process();
-				if (!isFinished)
-					finished(DialogResult.Cancel);
+				try {
+					cc.process();
+				} finally {
+					BeginInvoke(new finishedCallback(close), new object[] { isFinished ? result : DialogResult.Cancel });
+				}
 			};
 			userRequest = cc.userRequest;
 		}
@@ -49,11 +53,13 @@ namespace DORDANOR.forms.sql
 
 		public void finished(DialogResult result)
 		{
-			if (InvokeRequired) {
-				Invoke(new finishedCallback(finished), new object[] { result });
-				return;
-			}
+			if (!isFinished)
+				this.result = result;
 			isFinished = true;
+		}
+
+		private void close(DialogResult result)
+		{
 			setFinish();
 			DialogResult = result;
 		}
