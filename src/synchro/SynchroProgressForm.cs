@@ -224,9 +224,11 @@ namespace DORDANOR.synchro {
 						}
 
 						//check in the user's courses folder
+						bool existing = false;
 						{
 							string privateFolder = Path.Combine(Path.Combine(Storage.myCoursesPath, folderName), "course.smpak");
 							if(File.Exists(privateFolder)) {
+								existing = true;
 								storage = new Storage();
 								storage.openArchive(privateFolder);
 							} else {
@@ -241,6 +243,10 @@ namespace DORDANOR.synchro {
 							}
 						}
 						DORDANOR.data.course.Course course = new DORDANOR.data.course.Course((IVisualizerHost) null, storage);
+						// an existing course keeps its pages
+						if(existing) {
+							course.load();
+						}
 						course.author = cd.author;
 						course.created = cd.created;
 						course.guid = cd.guid;
@@ -253,7 +259,10 @@ namespace DORDANOR.synchro {
 						// below.
 						GC.SuppressFinalize(storage);
 						Owner.EndInvoke(Owner.BeginInvoke(new MethodInvoker(delegate {
-							mgr.subscribe(Path.Combine(storage.openedPath, "course.smpak"), cd.title);
+							// a course of the user's folder may be subscribed already
+							if(Utils.GetCourseId(cd.guid) == -1) {
+								mgr.subscribe(Path.Combine(storage.openedPath, "course.smpak"), cd.title);
+							}
 							Utils.SetCourseSelectedFlag(cd.guid, SQLite.getInstance());
 							storage.closeArchive();
 							course.Dispose();

@@ -49,8 +49,12 @@ namespace DORDANOR.forms.sql
 
 		public void finished(DialogResult result)
 		{
+			// The job does not wait: closing the dialog aborts its thread, and the first result counts.
 			if (InvokeRequired) {
-				Invoke(new finishedCallback(finished), new object[] { result });
+				bool first = !isFinished;
+				isFinished = true;
+				if (first)
+					BeginInvoke(new finishedCallback(finished), new object[] { result });
 				return;
 			}
 			isFinished = true;
