@@ -1,0 +1,64 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using DORDANOR.data;
+using DORDANOR.data.database;
+using DORDANOR.data.learn;
+using DORDANOR.data.registry;
+using DORDANOR.forms;
+using Xunit;
+
+namespace DORDANOR.Tests
+{
+    public class MainFormTests : IDisposable
+    {
+        readonly User user = new User() { login = "main-" + Guid.NewGuid().ToString("N"), fullName = "Main Form" };
+        readonly UserOptionsFile personal = Reg.personal;
+
+        // The session that Program.Main starts for a user who logged in.
+        public MainFormTests()
+        {
+            Txt.init(Language.English);
+            Reg.options = GlobalOptionsFactory.GetGlobalOptions();
+            Reg.personal = new UserOptionsFile();
+            Reg.personal.load(user);
+            SQLite.Close();
+            SQLite.Path = Path.Combine(user.dataPath, "Repetitions.dat");
+            DbSchema.checkAndUpdateTables(true);
+        }
+
+        public void Dispose()
+        {
+            SQLite.Close();
+            Reg.personal = personal;
+            Directory.Delete(user.dataPath, true);
+        }
+
+        [Fact]
+        public void MainWindowOpensOnTheStartPageAndKeepsItsPlaceWhenClosed()
+        {
+            string title = null;
+            using (MainForm mf = new MainForm(user))
+            {
+                // Run as Program.Main runs it (the window shows itself while it is built); it is
+                // then moved and closed.
+                Timer close = new Timer() { Interval = 100 };
+                close.Tick += delegate
+                {
+                    close.Stop();
+                    title = mf.Text;
+                    mf.Bounds = new System.Drawing.Rectangle(30, 40, 900, 650);
+                    mf.Close();
+                };
+                close.Start();
+                Application.Run(mf);
+                Assert.Null(mf.switchUser);
+            }
+            Assert.Contains(user.login, title);
+
+            UserOptionsFile saved = new UserOptionsFile();
+            saved.load(user);
+            Assert.Equal(new System.Drawing.Rectangle(30, 40, 900, 650), saved.windowBounds);
+        }
+    }
+}
