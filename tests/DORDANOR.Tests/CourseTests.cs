@@ -35,6 +35,13 @@ namespace DORDANOR.Tests
         // page with the given question, saved into the course's override folder.
         void create(string question)
         {
+            path = Create(name, question);
+        }
+
+        // The archive path of the course made under the given name.
+        internal static string Create(string name, string question)
+        {
+            string path;
             using (Storage storage = Storage.create(name, true))
             using (Course course = new Course(null, storage))
             {
@@ -54,6 +61,7 @@ namespace DORDANOR.Tests
                 course.save();
                 storage.closeArchive();
             }
+            return path;
         }
 
         [Fact]

@@ -1,12 +1,25 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using DORDANOR.controllers;
+using DORDANOR.data;
+using DORDANOR.data.course;
 using DORDANOR.data.course.items;
+using DORDANOR.data.files;
+using DORDANOR.data.learn;
+using DORDANOR.data.learn.plan.interfaces;
 using DORDANOR.data.database;
 using DORDANOR.data.learn.course;
 using DORDANOR.data.learn.items;
 using DORDANOR.data.learn.plan;
 using DORDANOR.data.registry;
 using DORDANOR.forms.calendar;
+using DORDANOR.forms.controls;
+using DORDANOR.forms.navi.control;
+using DORDANOR.forms.sql;
+using DORDANOR.visualize;
 using Xunit;
 
 namespace DORDANOR.Tests
@@ -89,6 +102,24 @@ namespace DORDANOR.Tests
         }
 
         [Fact]
+        public void AnOlderDatabaseIsUpgradedStepByStepKeepingItsItems()
+        {
+            // The database as version 1025 left it: no exercise-part table, no fingerprint serial.
+            SQLite db = SQLite.getInstance();
+            db.executeNonQuery("DROP TABLE SubtypeParts");
+            db.executeNonQuery("ALTER TABLE Fingerprints DROP COLUMN Serial");
+            db.executeNonQuery("UPDATE Version SET Minor = 25");
+            SQLite.Close();
+
+            DbSchema.checkAndUpdateTables(true);
+            Assert.Equal(DbSchema.CURRENT_VERSION, DbSchema.getDbVersion());
+            db = SQLite.getInstance();
+            Assert.Equal(3, db.executeInt("SELECT COUNT(*) FROM Items"));
+            Assert.Equal(0, db.executeInt("SELECT COUNT(*) FROM SubtypeParts"));
+            Assert.Equal(0, db.executeInt("SELECT COUNT(Serial) FROM Fingerprints"));
+        }
+
+        [Fact]
         public void AHigherRequestedForgettingIndexGivesLongerIntervals()
         {
             MemoItemExerRepeatible low = null, high = null;
@@ -113,6 +144,134 @@ namespace DORDANOR.Tests
             Assert.Equal(1, mc.id);
             mc.QueryRepetitions(reps);
             Assert.Equal(2, reps.days[due.Day - 1]);
+        }
+    }
+
+    // The learning side as the main window joins it, from a new user's first start: a course made
+    // by the new-course code is subscribed, learnt and graded through the learning manager.
+    public class LearnFromStartTests : IDisposable
+    {
+        readonly string name = "Course" + Guid.NewGuid().ToString("N");
+        readonly User user = new User() { login = "learner" + Guid.NewGuid().ToString("N") };
+        readonly PageHost host = new PageHost(new TreeCourseLearn());
+        readonly LearningPlan plan = new LearningPlan();
+        readonly RepsGraph graph = new RepsGraph() { Size = new System.Drawing.Size(220, 120) };
+        readonly LearnManager mgr;
+
+        public LearnFromStartTests()
+        {
+            Txt.init(Language.English);
+            if (Reg.options == null) Reg.options = GlobalOptionsFactory.GetGlobalOptions();
+            if (Reg.personal == null) Reg.personal = new UserOptionsFile();
+            // As Program.Main opens a user who has no repetitions database yet.
+            SQLite.Close();
+            SQLite.Path = Path.Combine(user.dataPath, "Repetitions.dat");
+            Assert.Equal(DialogResult.OK, CourseConverter.convertAllCourses(user));
+            host.Controls.Add(plan);
+            host.Show();
+            mgr = new LearnManager(new VisualizerEx(host), plan, graph, null);
+            mgr.naviForm = new NaviControl(host, mgr);
+            mgr.prepareLearning(user);
+        }
+
+        public void Dispose()
+        {
+            host.Dispose();
+            SQLite.Close();
+            Directory.Delete(user.dataPath, true);
+            Directory.Delete(Path.Combine(Storage.myCoursesPath, name), true);
+        }
+
+        string[] planNodes()
+        {
+            TreeView tree = plan.Controls.OfType<TreeView>().Single();
+            return tree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
+        }
+
+        // Subscribes the new course, learns its page and grades it 5 with the navigation panel.
+        MemoItem learnt;
+
+        MemoCourse learnPage()
+        {
+            mgr.subscribe(CourseTests.Create(name, "<p>Where is the library?</p>"), name, false);
+            MemoCourse mc = Assert.Single(mgr);
+            Assert.Equal(1, mc.newCount);
+            Assert.Contains(name + " - 1", planNodes());
+
+            mgr.startLearn();
+            Assert.Equal(LearnManager.STAGE.NEW_MATERIAL, mgr.stage);
+            ((INavigation)mgr).showAnswer();
+            learnt = mgr.memoItem;
+            ((INavigation)mgr).assessItem(5);
+            Assert.Equal(0, mc.newCount);
+            Assert.Contains(name + " - 0", planNodes());
+            return mc;
+        }
+
+        static int dueDay(MemoCourse mc)
+        {
+            SQLite db = SQLite.getInstance();
+            db.prepareQuery("SELECT NextRepetition FROM Items WHERE CourseId = $id AND Status = $status");
+            db.addParam("id", mc.id);
+            db.addParam("status", ITEM_STATUS.MEMORIZED);
+            return db.executeInt();
+        }
+
+        [Fact]
+        public void ASubscribedCourseIsLearntAndItsRepetitionFallsDueOnALaterDay()
+        {
+            Assert.Equal(DbSchema.CURRENT_VERSION, DbSchema.getDbVersion());
+            MemoCourse mc = learnPage();
+            int due = dueDay(mc);
+            Assert.True(due > DateInDays.today);
+            MemoCourse later = new MemoCourse();
+            later.load(mc.id);
+            later.prepareLearning(due, false);
+            Assert.Equal(1, later.repsCount);
+        }
+
+        [Fact]
+        public void AFreeDayMovesTheRepetitionOffItAndBackWhenEnabledAgain()
+        {
+            MemoCourse mc = learnPage();
+            int due = dueDay(mc);
+            DateTime date = DateInDays.fromDays(due);
+            RepsTable reps = new RepsTable(date.Year, date.Month);
+
+            mc.SaveCalendarFreeDays(reps, new List<int> { due }, new List<int>(), true);
+            mc.MoveFreeDayRepetitions();
+            Assert.Equal(due + 1, dueDay(mc));
+
+            // As the calendar enables a day: the days listed are the ones that stay free.
+            mc.SaveCalendarFreeDays(reps, new List<int>(), new List<int>(), false);
+            mc.MoveFreeDayRepetitions();
+            Assert.Equal(due, dueDay(mc));
+        }
+
+        [Fact]
+        public void ResettingTheCourseMakesItsPageNewAgain()
+        {
+            MemoCourse mc = learnPage();
+            CourseConverter.resetCourse(mc, mgr.course);
+            MemoCourse reset = new MemoCourse();
+            reset.load(mc.id);
+            reset.prepareLearning(DateInDays.today, true);
+            Assert.Equal(1, reset.newCount);
+            Assert.Equal(0, dueDay(reset));
+        }
+    
+        [Fact]
+        public void TheRepsGraphPaintsTheProjectedIntervalsLeavingThePageAsGraded()
+        {
+            MemoCourse mc = learnPage();
+            MemoItemExerRepeatible page = (MemoItemExerRepeatible)learnt;
+            int interval = page.newInterval;
+            graph.GraphMode = RepsGraph.MODE.GRAPH;
+            graph.update(page, mc.GetMemorizedData(), true);
+            using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(graph.Width, graph.Height))
+                graph.DrawToBitmap(bmp, graph.ClientRectangle);
+            Assert.Equal(interval, page.newInterval);
+            Assert.Equal(DateInDays.today, page.lastRepetition);
         }
     }
 }
