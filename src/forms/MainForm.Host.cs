@@ -43,6 +43,7 @@ namespace DORDANOR.forms
         private const int LEFT_PANEL_WIDTH = 240;
         private const int PLAN_HEIGHT = 160;
         private const int GRAPH_HEIGHT = 130;
+        private const int PLAYER_LINE_HEIGHT = 40;
 
         [DllImport("kernel32.dll")]
         private static extern int SetErrorMode(int mode);
@@ -147,19 +148,21 @@ namespace DORDANOR.forms
             }
             bool toc = !hideLeftPanel && Reg.personal.showTOC;
             bool graph = toc && Reg.personal.showGraph;
+            // Without the reps panel the player, a control then, keeps a line under the contents.
+            bool playerLine = toc && !graph && repsGraph.Player != null;
             treePlan.SetBounds(area.Left + 4, area.Top + 4, LEFT_PANEL_WIDTH - 8, toc ? PLAN_HEIGHT : area.Height - 8);
             treeCourse.Visible = toc;
-            repsGraph.Visible = graph;
+            repsGraph.Visible = graph || playerLine;
             panelRepsButtons.Visible = graph;
             if (toc)
             {
-                int bottom = area.Bottom - 4 - (graph ? GRAPH_HEIGHT + panelRepsButtons.Height : 0);
+                int height = graph ? GRAPH_HEIGHT : PLAYER_LINE_HEIGHT;
+                int bottom = area.Bottom - 4 - (graph ? GRAPH_HEIGHT + panelRepsButtons.Height : playerLine ? height : 0);
                 treeCourse.SetBounds(area.Left + 4, treePlan.Bottom + 4, LEFT_PANEL_WIDTH - 8, Math.Max(bottom - treePlan.Bottom - 4, 20));
                 if (graph)
-                {
                     panelRepsButtons.SetBounds(area.Left + 4, bottom, LEFT_PANEL_WIDTH - 8, panelRepsButtons.Height);
-                    repsGraph.SetBounds(area.Left + 4, panelRepsButtons.Bottom, LEFT_PANEL_WIDTH - 8, GRAPH_HEIGHT);
-                }
+                if (graph || playerLine)
+                    repsGraph.SetBounds(area.Left + 4, graph ? panelRepsButtons.Bottom : bottom, LEFT_PANEL_WIDTH - 8, height);
             }
             filterChange.Location = new Point(area.Left + LEFT_PANEL_WIDTH - filterChange.Width - 6, treePlan.Top + 2);
             filterChange.BringToFront();
@@ -363,14 +366,15 @@ namespace DORDANOR.forms
 
         private void player_OnPlayStarted(string file)
         {
-            // The reps panel shows the player while a sound plays.
-            if (player.Player.Mode == player.Player.MODE.PLAYER_AND_TOC && repsGraph.Visible)
+            // The reps panel shows the player, where it is the panel's control, while a sound plays.
+            if (repsGraph.Player != null && repsGraph.Visible && repsGraph.GraphMode == controls.RepsGraph.MODE.GRAPH)
                 repsGraph.GraphMode = controls.RepsGraph.MODE.PLAYER;
         }
 
         private void player_OnModeChanged(player.Player.MODE mode)
         {
             repsGraph.Player = player.Player.GetCurrentPlayerInstance as player.PlayerCtrl;
+            OnResize(EventArgs.Empty);
         }
 
         private void mgr_OnShowPhrases(object sender, EventArgs e)
