@@ -157,6 +157,7 @@ namespace DORDANOR.Tests
         readonly LearningPlan plan = new LearningPlan();
         readonly RepsGraph graph = new RepsGraph() { Size = new System.Drawing.Size(220, 120) };
         readonly LearnManager mgr;
+        readonly VisualizerEx vis;
 
         public LearnFromStartTests()
         {
@@ -169,7 +170,8 @@ namespace DORDANOR.Tests
             Assert.Equal(DialogResult.OK, CourseConverter.convertAllCourses(user));
             host.Controls.Add(plan);
             host.Show();
-            mgr = new LearnManager(new VisualizerEx(host), plan, graph, null);
+            vis = new VisualizerEx(host);
+            mgr = new LearnManager(vis, plan, graph, null);
             mgr.naviForm = new NaviControl(host, mgr);
             mgr.prepareLearning(user);
         }
@@ -272,6 +274,42 @@ namespace DORDANOR.Tests
                 graph.DrawToBitmap(bmp, graph.ClientRectangle);
             Assert.Equal(interval, page.newInterval);
             Assert.Equal(DateInDays.today, page.lastRepetition);
+        }
+
+        [Fact]
+        public void TheStartPageListsTheCoursesTasksAndATipOfTheDay()
+        {
+            mgr.subscribe(CourseTests.Create(name, "<p>Where is the library?</p>"), name, false);
+            mgr.tasks.addOrUpdate(new DORDANOR.data.task.Task() { title = "Read chapter one" });
+            vis.render(mgr);
+            Assert.Equal(Visualizer.CONTEXT.CUSTOM, vis.context);
+            string page = ((mshtml.IHTMLDocument3)vis.doc).getElementById("question").innerText;
+            Assert.Contains(name.Substring(0, 20), page);   // titles are cut to 35 characters
+            Assert.Contains("Read chapter one", page);
+            Assert.Contains(Txt.get("learn.tip-of-day.title"), page);
+            Assert.Contains("window.external.StartLearn('" + Assert.Single(mgr).guid + "')",
+                ((mshtml.IHTMLDocument3)vis.doc).getElementById("dragTable").innerHTML);
+        }
+
+        [Fact]
+        public void PageCallbacksThroughTheBridgeStartLearningAndGradeThePage()
+        {
+            mgr.subscribe(CourseTests.Create(name, "<p>Where is the library?</p>"), name, false);
+            MemoCourse mc = Assert.Single(mgr);
+            BrowserBridge page = new BrowserBridge(vis, mgr);
+            page.StartLearn(mc.guid);
+            Assert.Equal(LearnManager.STAGE.NEW_MATERIAL, mgr.stage);
+            ((INavigation)mgr).showAnswer();
+            page.AssessItem(5);
+            DateTime end = DateTime.Now.AddSeconds(10);
+            while (mc.newCount > 0 && DateTime.Now < end) Application.DoEvents();
+            Assert.Equal(0, mc.newCount);
+
+            DORDANOR.controllers.views.SinsCommand clicked = null;
+            page.SinsClicked += (sender, cmd) => clicked = cmd;
+            page.SinsClick(2, 3, 4, "library");
+            Assert.Equal("library", clicked.phrase);
+            Assert.Equal(3, clicked.arg1);
         }
     }
 }

@@ -214,5 +214,26 @@ namespace DORDANOR.Tests
                 Assert.Contains("three", element("question").innerText);
             }
         }
+
+        [Fact]
+        public void TheCompositeBackgroundIsPaintedAtTheTemplateSize()
+        {
+            bool custom = Reg.personal.customBgndRenderer;
+            Reg.personal.customBgndRenderer = true;
+            try
+            {
+                using (PageHost host = new PageHost())
+                using (CourseManager mgr = open(host, "<p>text</p>"))
+                {
+                    foreach (string old in Directory.GetFiles(mgr.storage.tempPath, "*.bmp")) File.Delete(old);
+                    vis.mode = Visualizer.MODE.QUESTION;
+                    vis.render();
+                    string bg = Assert.Single(Directory.GetFiles(mgr.storage.tempPath, "*.bmp"));
+                    using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(bg))
+                        Assert.Equal(new System.Drawing.Size(vis.tmpl.width, vis.tmpl.height), bmp.Size);
+                }
+            }
+            finally { Reg.personal.customBgndRenderer = custom; }
+        }
     }
 }
