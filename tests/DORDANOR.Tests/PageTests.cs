@@ -235,5 +235,27 @@ namespace DORDANOR.Tests
             }
             finally { Reg.personal.customBgndRenderer = custom; }
         }
+
+        [Fact]
+        public void EachVocabularySubtypeBuildsItsExerciseFromTheItemParts()
+        {
+            using (PageHost host = new PageHost())
+            using (CourseManager mgr = open(host, ""))
+            {
+                mgr.itemBody.parts.Add(new ItemPart(PART_NAME.PHRASE, PART_TYPE.TEXT, "library"));
+                mgr.itemBody.parts.Add(new ItemPart(PART_NAME.PHRASE, PART_TYPE.TRANSLATION_EN, "biblioteka"));
+                mgr.itemBody.parts.Add(new ItemPart(PART_NAME.DEFINITION, PART_TYPE.TEXT, "a place with books"));
+                for (int id = 1; id <= 6; id++)
+                {
+                    Subtype subtype = new Subtype(id, "s" + id, true, null, null, null, null);
+                    foreach (SubtypePart.TYPE part in new[] { SubtypePart.TYPE.KEYWORD, SubtypePart.TYPE.TRANSLATIONS_DEFAULT, SubtypePart.TYPE.DEFINITION_TEXT })
+                        subtype.parts.AddPart(part, true);
+                    var ex = DORDANOR.visualize.subtypes.SubtypeExerciseFactory.Create(subtype, vis.data);
+                    string question = ex.renderQuestion(), answer = ex.renderAnswer();
+                    Assert.True((question + answer).Contains("library") || (question + answer).Contains("biblioteka"), id + ": " + question + " | " + answer);
+                    Assert.NotEqual(question, answer);
+                }
+            }
+        }
     }
 }
