@@ -214,5 +214,48 @@ namespace DORDANOR.Tests
                 Assert.Contains("three", element("question").innerText);
             }
         }
+
+        [Fact]
+        public void TheCompositeBackgroundIsPaintedAtTheTemplateSize()
+        {
+            bool custom = Reg.personal.customBgndRenderer;
+            Reg.personal.customBgndRenderer = true;
+            try
+            {
+                using (PageHost host = new PageHost())
+                using (CourseManager mgr = open(host, "<p>text</p>"))
+                {
+                    foreach (string old in Directory.GetFiles(mgr.storage.tempPath, "*.bmp")) File.Delete(old);
+                    vis.mode = Visualizer.MODE.QUESTION;
+                    vis.render();
+                    string bg = Assert.Single(Directory.GetFiles(mgr.storage.tempPath, "*.bmp"));
+                    using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(bg))
+                        Assert.Equal(new System.Drawing.Size(vis.tmpl.width, vis.tmpl.height), bmp.Size);
+                }
+            }
+            finally { Reg.personal.customBgndRenderer = custom; }
+        }
+
+        [Fact]
+        public void EachVocabularySubtypeBuildsItsExerciseFromTheItemParts()
+        {
+            using (PageHost host = new PageHost())
+            using (CourseManager mgr = open(host, ""))
+            {
+                mgr.itemBody.parts.Add(new ItemPart(PART_NAME.PHRASE, PART_TYPE.TEXT, "library"));
+                mgr.itemBody.parts.Add(new ItemPart(PART_NAME.PHRASE, PART_TYPE.TRANSLATION_EN, "biblioteka"));
+                mgr.itemBody.parts.Add(new ItemPart(PART_NAME.DEFINITION, PART_TYPE.TEXT, "a place with books"));
+                for (int id = 1; id <= 6; id++)
+                {
+                    Subtype subtype = new Subtype(id, "s" + id, true, null, null, null, null);
+                    foreach (SubtypePart.TYPE part in new[] { SubtypePart.TYPE.KEYWORD, SubtypePart.TYPE.TRANSLATIONS_DEFAULT, SubtypePart.TYPE.DEFINITION_TEXT })
+                        subtype.parts.AddPart(part, true);
+                    var ex = DORDANOR.visualize.subtypes.SubtypeExerciseFactory.Create(subtype, vis.data);
+                    string question = ex.renderQuestion(), answer = ex.renderAnswer();
+                    Assert.True((question + answer).Contains("library") || (question + answer).Contains("biblioteka"), id + ": " + question + " | " + answer);
+                    Assert.NotEqual(question, answer);
+                }
+            }
+        }
     }
 }
