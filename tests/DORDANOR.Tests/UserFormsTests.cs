@@ -16,7 +16,7 @@ namespace DORDANOR.Tests
             Txt.init(Language.English);
         }
 
-        private static void Type(Form form, string control, string text)
+        internal static void Type(Form form, string control, string text)
         {
             form.Controls.Find(control, true)[0].Text = text;
         }
@@ -25,7 +25,7 @@ namespace DORDANOR.Tests
         /// Clicks the button and returns the texts of the message boxes that the click showed,
         /// each answered as soon as it is open.
         /// </summary>
-        private static List<string> Click(Form form, string button)
+        internal static List<string> Click(Form form, string button)
         {
             List<string> shown = new List<string>();
             using (Timer timer = new Timer() { Interval = 50 })

@@ -57,7 +57,10 @@ namespace DORDANOR.data.learn
 		private void buildTree(bool holdUpdating)
 		{
 			tree.BeginUpdate();
+			// Mono selects another node while the selected one is removed: no choice of the user.
+			tree.AfterSelect -= tree_AfterSelect;
 			tree.Nodes.Clear();
+			tree.AfterSelect += tree_AfterSelect;
 
 			int statCountRepsTotal = 0;
 			int statCountNewTotal = 0;

@@ -50,7 +50,11 @@ namespace DORDANOR.forms.sql
 		public void finished(DialogResult result)
 		{
 			if (InvokeRequired) {
-				Invoke(new finishedCallback(finished), new object[] { result });
+				// The job gives one result and does not wait for the dialog: closing it aborts the
+				// job's thread.
+				if (isFinished) return;
+				isFinished = true;
+				BeginInvoke(new finishedCallback(finished), new object[] { result });
 				return;
 			}
 			isFinished = true;
