@@ -1957,9 +1957,11 @@ namespace DORDANOR.controllers
 			if (verboseForm.Visible) verboseForm.Hide();
 
 			if (vis.context == Visualizer.CONTEXT.HTML_INJECTED) vis.context = Visualizer.CONTEXT.CUSTOM;
+			// The start page is drawn here unless an outer caller holds rendering suspended.
+			bool outermost = !vis.suspendedRender;
 			vis.suspendRender();
 			renderItem();
-			vis.resumeRender(false);
+			vis.resumeRender(outermost);
 
 			updateUI(UpdateUIEventArgs.MODE.HIDE_TOC);
 		}

@@ -15,11 +15,14 @@ namespace DORDANOR.Tests
     public class PageHost : Form, IVisualizerHost
     {
         public readonly AxWebBrowser web = new AxWebBrowser();
-        public readonly TreeCourse tree = new TreeCourse();
+        public readonly TreeCourse tree;
         public bool editable;
 
-        public PageHost()
+        public PageHost() : this(new TreeCourse()) { }
+
+        public PageHost(TreeCourse tree)
         {
+            this.tree = tree;
             web.Size = new System.Drawing.Size(800, 600);
             Controls.Add(web);
             Controls.Add(tree);

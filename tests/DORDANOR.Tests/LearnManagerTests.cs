@@ -1,0 +1,189 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using DORDANOR.controllers;
+using DORDANOR.data;
+using DORDANOR.data.course;
+using DORDANOR.data.course.items;
+using DORDANOR.data.database;
+using DORDANOR.data.files;
+using DORDANOR.data.learn;
+using DORDANOR.data.learn.items;
+using DORDANOR.data.learn.plan.interfaces;
+using DORDANOR.data.registry;
+using DORDANOR.forms.backup;
+using DORDANOR.forms.controls;
+using DORDANOR.forms.navi;
+using DORDANOR.forms.navi.control;
+using DORDANOR.forms.navi.interfaces;
+using DORDANOR.visualize;
+using Xunit;
+
+namespace DORDANOR.Tests
+{
+    /// <summary>
+    /// The learning manager joined as the main window joins it: a visualizer on the page host, the
+    /// learning plan, the reps graph and the embedded navigation panel, over a course subscribed
+    /// into a fresh repetitions database.
+    /// </summary>
+    public class LearnManagerTests : IDisposable, IBackupHost
+    {
+        readonly string name = "Learn" + Guid.NewGuid().ToString("N");
+        readonly string db = Path.Combine(Path.GetTempPath(), "DORDANOR.Tests." + Guid.NewGuid() + ".dat");
+        readonly PageHost host = new PageHost(new TreeCourseLearn());
+        internal LearnManager mgr;
+        internal VisualizerEx vis;
+        internal INaviForm navi;
+        internal string path;
+
+        public LearnManagerTests()
+        {
+            Txt.init(Language.English);
+            if (Reg.options == null) Reg.options = GlobalOptionsFactory.GetGlobalOptions();
+            Reg.personal = new UserOptionsFile();
+            SQLite.Close();
+            SQLite.Path = db;
+            DbSchema.checkAndUpdateTables(true);
+        }
+
+        public BackupManager BackupMgr { get { return null; } }
+
+        public void Dispose()
+        {
+            if (mgr != null) mgr.Dispose();
+            host.Dispose();
+            SQLite.Close();
+            File.Delete(db);
+            string dir = Path.Combine(Storage.myCoursesPath, name);
+            if (Directory.Exists(dir)) Directory.Delete(dir, true);
+        }
+
+        /// <summary>
+        /// Creates a course of the given pages as the new-course dialog does, lets the course
+        /// change before it is saved, and subscribes to it.
+        /// </summary>
+        internal void Start(Action<Course, Storage> build, params string[] questions)
+        {
+            using (Storage storage = Storage.create(name, true))
+            using (Course course = new Course(null, storage))
+            {
+                path = Path.Combine(storage.openedPath, "course.smpak");
+                course.title = name;
+                course.defTemplateId = 1;
+                foreach (string question in questions)
+                    using (ItemBody body = new ItemBody(storage))
+                    {
+                        body.init(course.items.countPages + 1, course.defTemplateId);
+                        body.question = question;
+                        body.save();
+                        ItemNode node = new ItemNode();
+                        node.Init();
+                        node.pageNum = body.pageNum;
+                        node.name = question;
+                        course.items.Nodes.Add(node);
+                    }
+                if (build != null) build(course, storage);
+                course.save();
+                storage.closeArchive();
+            }
+            host.Show();
+            vis = new VisualizerEx(host);
+            mgr = new LearnManager(vis, new LearningPlan(), new RepsGraph(), this);
+            NaviControl panel = new NaviControl(host, mgr);
+            host.Controls.Add(panel);
+            mgr.naviForm = navi = panel;
+            mgr.prepareLearning(new User() { login = "tester" });
+            mgr.subscribe(path, name, false);
+        }
+
+        /// <summary>
+        /// Runs the action, answering each message box it opens as soon as it is open.
+        /// </summary>
+        internal static void Answering(DialogResult answer, Action action)
+        {
+            using (Timer timer = new Timer() { Interval = 50 })
+            {
+                timer.Tick += delegate
+                {
+                    foreach (Form open in Application.OpenForms)
+                        if (open.GetType().Name == "MessageBoxForm")
+                        {
+                            open.DialogResult = answer;
+                            return;
+                        }
+                };
+                timer.Start();
+                action();
+            }
+        }
+
+        internal string Page
+        {
+            get { return ((mshtml.IHTMLDocument3)vis.doc).getElementById("question").innerText; }
+        }
+
+        ITEM_STATUS Status(int page)
+        {
+            SQLite sql = SQLite.getInstance();
+            sql.prepareQuery("SELECT Status FROM Items WHERE PageNum = " + page);
+            using (var rs = sql.executeReader())
+            {
+                rs.Read();
+                return (ITEM_STATUS)rs.GetInt32(0);
+            }
+        }
+
+        [Fact]
+        public void ASessionRunsFromTheStartPageThroughGradesBackToTheStartPage()
+        {
+            Start(null, "<p>first</p>", "<p>second</p>");
+            Assert.Contains(name.Substring(0, 20), Page);
+            Assert.Equal(NaviHelper.CONFIGS.UNDEFINED_START, navi.Config);
+
+            // Enter presses the default bubble: start learning, then show the answer.
+            Assert.True(navi.KeyPressed(Keys.Enter));
+            Assert.Equal(LearnManager.STAGE.NEW_MATERIAL, mgr.stage);
+            Assert.Equal(1, mgr.memoItem.pageNum);
+            Assert.Contains("first", Page);
+            Assert.Equal(NaviHelper.CONFIGS.QUESTION_SHOW_ANSWER, navi.Config);
+            navi.KeyPressed(Keys.Enter);
+            Assert.Equal(NaviHelper.CONFIGS.ANSWER_GRADES_ALL, navi.Config);
+            Assert.Equal(NaviHelper.TYPE.GRADE_GRADE_5, navi.Default);
+
+            // The digit grades; with the graph shown the session pauses on the verbose bubble.
+            navi.KeyPressed(Keys.D5);
+            Assert.Equal(ITEM_STATUS.MEMORIZED, Status(1));
+            Assert.Equal(NaviHelper.CONFIGS.ANSWER_VERBOSE, navi.Config);
+            navi.KeyPressed(Keys.Enter);
+            Assert.Equal(2, mgr.memoItem.pageNum);
+
+            // A failed page goes to the final drill and comes back once the new pages are done.
+            navi.KeyPressed(Keys.Enter);
+            navi.KeyPressed(Keys.D0);
+            Assert.Equal(ITEM_STATUS.FINAL_DRILL, Status(2));
+            navi.KeyPressed(Keys.Enter);
+            Assert.Equal(LearnManager.STAGE.DRILLS, mgr.stage);
+            Assert.Equal(2, mgr.memoItem.pageNum);
+            navi.KeyPressed(Keys.Enter);
+            Assert.Equal(NaviHelper.CONFIGS.ANSWER_GRADES_DRILLS, navi.Config);
+            navi.KeyPressed(Keys.D5);
+
+            // Nothing is left: the start page is drawn again, and Learn asks to learn ahead.
+            Assert.Equal(LearnManager.STAGE.START, mgr.stage);
+            Assert.Contains(name.Substring(0, 20), Page);
+            Assert.DoesNotContain("second", Page);
+            Answering(DialogResult.No, () => navi.KeyPressed(Keys.Enter));
+            Assert.Equal(LearnManager.STAGE.START, mgr.stage);
+        }
+
+        [Fact]
+        public void ADismissedPageLeavesTheQueueAndAForgottenOneComesBack()
+        {
+            Start(null, "<p>first</p>", "<p>second</p>");
+            mgr.startLearn();
+            Answering(DialogResult.OK, mgr.dismissItem);
+            Assert.Equal(ITEM_STATUS.DISMISSED, Status(1));
+            Assert.Equal(2, mgr.memoItem.pageNum);
+        }
+    }
+}
