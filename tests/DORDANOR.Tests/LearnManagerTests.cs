@@ -97,24 +97,30 @@ namespace DORDANOR.Tests
         }
 
         /// <summary>
-        /// Runs the action, answering each message box it opens as soon as it is open.
+        /// Runs the action, answering each dialog of the given kind that it opens as soon as it
+        /// is open.
         /// </summary>
-        internal static void Answering(DialogResult answer, Action action)
+        internal static void Answering(string dialog, Action<Form> answer, Action action)
         {
             using (Timer timer = new Timer() { Interval = 50 })
             {
                 timer.Tick += delegate
                 {
                     foreach (Form open in Application.OpenForms)
-                        if (open.GetType().Name == "MessageBoxForm")
+                        if (open.GetType().Name == dialog && open.Visible)
                         {
-                            open.DialogResult = answer;
+                            answer(open);
                             return;
                         }
                 };
                 timer.Start();
                 action();
             }
+        }
+
+        internal static void Answering(DialogResult result, Action action)
+        {
+            Answering("MessageBoxForm", box => box.DialogResult = result, action);
         }
 
         internal string Page
@@ -184,6 +190,80 @@ namespace DORDANOR.Tests
             Answering(DialogResult.OK, mgr.dismissItem);
             Assert.Equal(ITEM_STATUS.DISMISSED, Status(1));
             Assert.Equal(2, mgr.memoItem.pageNum);
+        }
+    
+        int[] Order()
+        {
+            int[] order = new int[mgr.course.items.Nodes.Count];
+            for (int i = 0; i < order.Length; i++) order[i] = ((ItemNode)mgr.course.items.Nodes[i]).pageNum;
+            return order;
+        }
+
+        // A selected tree page is loaded by the manager's timer, as a click on the tree loads it.
+        void GoTo(int page)
+        {
+            mgr.goTo(page);
+            for (int i = 0; i < 100 && mgr.itemNode.pageNum != page; i++)
+            {
+                System.Threading.Thread.Sleep(10);
+                Application.DoEvents();
+            }
+        }
+
+        [Fact]
+        public void PagesAreAddedClonedMovedRetypedFoundAndDeletedInEditMode()
+        {
+            Start(null, "<p>alpha</p>", "<p>beta</p>", "<p>gamma beta</p>");
+            mgr.startLearn();
+            mgr.startEdit();
+            Assert.Equal(LearnManager.STAGE.EDIT, mgr.stage);
+            Assert.Equal(1, mgr.itemNode.pageNum);
+
+            mgr.editNewAdd();
+            Assert.Equal(new[] { 1, 2, 3, 4 }, Order());
+            GoTo(1);
+            mgr.editClone();
+            Assert.Equal(new[] { 1, 5, 2, 3, 4 }, Order());
+
+            GoTo(3);
+            mgr.editCut();
+            GoTo(1);
+            mgr.editPaste();
+            Assert.Equal(new[] { 3, 1, 5, 2, 4 }, Order());
+            GoTo(2);
+            mgr.editCopy();
+            GoTo(4);
+            mgr.editPaste();
+            Assert.Equal(new[] { 3, 1, 5, 2, 6, 4 }, Order());
+            GoTo(6);
+            Assert.Contains("beta", mgr.itemBody.question);
+
+            mgr.editChangeItemType(ITEM_TYPE.PRESENTATION, false);
+            Assert.Equal(ITEM_TYPE.PRESENTATION, mgr.course.items.FindNode(6).type);
+
+            GoTo(1);
+            Answering("FindItemForm", find =>
+            {
+                find.Controls.Find("tText", true)[0].Text = "beta";
+                ((Button)find.Controls.Find("bOK", true)[0]).PerformClick();
+            }, mgr.Find);
+            mgr.FindNext();
+            GoTo(mgr.TreeCourse.SelectedPageNum);
+            int hit = mgr.itemNode.pageNum;
+            Assert.Contains("beta", mgr.itemBody.question);
+            mgr.FindNext();
+            GoTo(mgr.TreeCourse.SelectedPageNum);
+            Assert.NotEqual(hit, mgr.itemNode.pageNum);
+            Assert.Contains("beta", mgr.itemBody.question);
+
+            GoTo(5);
+            Answering(DialogResult.Yes, mgr.editDelete);
+            Assert.Null(mgr.course.items.FindNode(5));
+
+            // Back to learning, the added pages wait in the new material.
+            mgr.stopEdit();
+            Assert.NotEqual(LearnManager.STAGE.EDIT, mgr.stage);
+            Assert.NotNull(mgr.memoCourse.GetMemoItem(4));
         }
     }
 }
