@@ -52,6 +52,8 @@ namespace DORDANOR.Tests
         {
             if (mgr != null) mgr.Dispose();
             host.Dispose();
+            // The verbose window and the find results stay open, as in the main window.
+            foreach (Form open in new System.Collections.ArrayList(Application.OpenForms)) open.Dispose();
             SQLite.Close();
             File.Delete(db);
             string dir = Path.Combine(Storage.myCoursesPath, name);

@@ -1,0 +1,24 @@
+using DORDANOR.controllers.stemming;
+using DORDANOR.data.files;
+using Xunit;
+
+namespace DORDANOR.Tests
+{
+    public class StemmingTests
+    {
+        // The vocabulary search stems by the course's language: German 2, French 4, Spanish 7,
+        // English for any other; each stemmer reads its own list of irregular forms.
+        [Fact]
+        public void EachLanguageStemsWithItsOwnRulesAndIrregularForms()
+        {
+            using (Storage storage = new Storage())
+            {
+                Assert.Equal("arise", StemmingFactory.create(storage, 0).process("arose")[0]);
+                Assert.Contains("sein", StemmingFactory.create(storage, 2).process("bist"));
+                Assert.Contains("ser", StemmingFactory.create(storage, 7).process("eres"));
+                Assert.Contains("être", StemmingFactory.create(storage, 4).process("suis"));
+                Assert.Equal("jump", StemmingFactory.create(storage, 1).process("jumping")[0]);
+            }
+        }
+    }
+}
