@@ -35,9 +35,11 @@ namespace DORDANOR.Tests
         }
 
         [Fact]
-        public void MainWindowOpensOnTheStartPageAndKeepsItsPlaceWhenClosed()
+        public void MainWindowOpensOnTheStartPageAndKeepsItsPlaceAndBacksUpWhenClosed()
         {
             string title = null;
+            forms.backup.BackupSettingsData backup = new forms.backup.BackupSettingsData(user.dataPath) { EnabledChecked = true, DuringClosingChecked = true };
+            backup.Save();
             using (MainForm mf = new MainForm(user))
             {
                 // Run as Program.Main runs it (the window shows itself while it is built); it is
@@ -47,6 +49,7 @@ namespace DORDANOR.Tests
                 {
                     close.Stop();
                     title = mf.Text;
+                    foreach (string bak in Directory.GetFiles(backup.Path, "*.bak")) File.Delete(bak);
                     mf.Bounds = new System.Drawing.Rectangle(30, 40, 900, 650);
                     mf.Close();
                 };
@@ -59,6 +62,7 @@ namespace DORDANOR.Tests
             UserOptionsFile saved = new UserOptionsFile();
             saved.load(user);
             Assert.Equal(new System.Drawing.Rectangle(30, 40, 900, 650), saved.windowBounds);
+            Assert.Single(Directory.GetFiles(backup.Path, "*.bak"));
         }
     }
 }
