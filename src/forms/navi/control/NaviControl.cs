@@ -281,9 +281,9 @@ namespace DORDANOR.forms.navi.control
                     return;
                 }
                 Graphics gfx = gfxBuf.Graphics;
-                // Black is cleared first; everything outside form1 is cut away by the Region
-                // below.
-                gfx.Clear(Color.Black);
+                // The parent's colour is cleared first; everything outside form1 is cut away by
+                // the Region below, where the window system honours it.
+                gfx.Clear(parent.BackColor);
                 gfx.CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceOver;
                 gfx.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.NearestNeighbor;
                 gfx.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;

@@ -1,0 +1,84 @@
+using System;
+using System.Windows.Forms;
+using DORDANOR.controllers;
+using DORDANOR.data;
+using DORDANOR.data.course;
+using DORDANOR.data.course.items;
+using DORDANOR.data.learn.items;
+using DORDANOR.data.registry;
+using DORDANOR.forms.navi;
+using Xunit;
+
+namespace DORDANOR.Tests
+{
+    /// <summary>
+    /// The navigation panel as the main window embeds it, over the learning manager of
+    /// LearnManagerTests: the buttons that each page gets and the grades that its keys send.
+    /// </summary>
+    public class NaviTests : IDisposable
+    {
+        readonly LearnManagerTests t = new LearnManagerTests();
+
+        public void Dispose()
+        {
+            t.Dispose();
+        }
+
+        [Fact]
+        public void AnExamIsStartedGradedInPercentByTheMiddleBubbleAndConcluded()
+        {
+            // Page 1 is the exam definition (pass at 50 %), pages 2 and 3 its tests of 4 points.
+            t.Start((course, storage) =>
+            {
+                ItemNode def = (ItemNode)course.items.Nodes[0];
+                def.type = ITEM_TYPE.EXAM_DEFINITION;
+                for (int page = 2; page <= 3; page++)
+                {
+                    ItemNode test = (ItemNode)course.items.Nodes[1];
+                    course.items.Nodes.Remove(test);
+                    test.type = ITEM_TYPE.EXAM_TEST;
+                    def.Nodes.Add(test);
+                }
+                using (ItemBody body = new ItemBody(storage))
+                {
+                    body.load(1);
+                    body.examTreshold = 50;
+                    body.save();
+                    for (int page = 2; page <= 3; page++)
+                    {
+                        body.load(page);
+                        body.examPoints = 4;
+                        body.save();
+                    }
+                }
+            }, "<p>exam</p>", "<p>first test</p>", "<p>second test</p>");
+            Reg.personal.keyMiddle = Keys.F2;
+
+            t.navi.KeyPressed(Keys.Enter);
+            Assert.Equal(1, t.mgr.memoItem.pageNum);
+            Assert.Equal(NaviHelper.CONFIGS.QUESTION_EXAM_START, t.navi.Config);
+            t.navi.KeyPressed(Keys.Enter);
+            Assert.Equal(LearnManager.STAGE.EXAM, t.mgr.stage);
+            int first = t.mgr.memoItem.pageNum;
+            Assert.Equal(NaviHelper.CONFIGS.QUESTION_SHOW_ANSWER, t.navi.Config);
+
+            // Each test page: show the answer, then the middle bubble asks for the percent.
+            t.navi.KeyPressed(Keys.Enter);
+            Assert.Equal(NaviHelper.CONFIGS.ANSWER_EXAM_GRADES, t.navi.Config);
+            LearnManagerTests.Answering("RequestGradeForm", grade => ((Button)grade.Controls.Find("b100", true)[0]).PerformClick(),
+                () => t.navi.KeyPressed(Keys.F2));
+            Assert.NotEqual(first, t.mgr.memoItem.pageNum);
+            t.navi.KeyPressed(Keys.Enter);
+            LearnManagerTests.Answering("RequestGradeForm", grade => ((Button)grade.Controls.Find("b25", true)[0]).PerformClick(),
+                () => t.navi.KeyPressed(Keys.F2));
+
+            // 4 of 4 and 1 of 4 points: 62.5 % passes the exam, which leaves the new pages.
+            t.mgr.examConclude();
+            MemoItemExamDefinition exam = (MemoItemExamDefinition)t.mgr.memoCourse.GetMemoItem(1);
+            Assert.Equal(5, exam.scoredPoints);
+            Assert.Equal(8, exam.totalPoints);
+            Assert.Equal(ITEM_STATUS.MEMORIZED, exam.status);
+            Assert.NotEqual(LearnManager.STAGE.EXAM, t.mgr.stage);
+        }
+    }
+}
