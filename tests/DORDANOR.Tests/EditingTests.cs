@@ -1,0 +1,107 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using DORDANOR.controllers;
+using DORDANOR.data.course.items;
+using DORDANOR.forms;
+using Xunit;
+
+namespace DORDANOR.Tests
+{
+    /// <summary>
+    /// The course editing commands of the Item menu that LearnManagerTests leaves out, through
+    /// the learning manager of LearnManagerTests in edit mode.
+    /// </summary>
+    public class EditingTests : IDisposable
+    {
+        readonly LearnManagerTests t = new LearnManagerTests();
+
+        public void Dispose()
+        {
+            t.Dispose();
+        }
+
+        // The course tree as page numbers, a chapter's pages in brackets: "1 2(3)".
+        static string Tree(ItemNode parent)
+        {
+            return string.Join(" ", parent.Nodes.Select(node =>
+                node.pageNum + (node.Nodes.Count > 0 ? "(" + Tree(node) + ")" : "")));
+        }
+
+        void GoTo(int page)
+        {
+            t.mgr.goTo(page);
+            for (int i = 0; i < 100 && t.mgr.itemNode.pageNum != page; i++)
+            {
+                System.Threading.Thread.Sleep(10);
+                Application.DoEvents();
+            }
+        }
+
+        [Fact]
+        public void PagesAreInsertedRenamedMovedByChapterFoundBackwardsAndReachedByNumber()
+        {
+            // Page 2 is a chapter holding page 3.
+            t.Start((course, storage) =>
+            {
+                ItemNode page = (ItemNode)course.items.Nodes[2];
+                course.items.Nodes.Remove(page);
+                ((ItemNode)course.items.Nodes[1]).Nodes.Add(page);
+            }, "<p>alpha</p>", "<p>beta</p>", "<p>gamma beta</p>");
+            t.mgr.startLearn();
+            t.mgr.startEdit();
+            Assert.Equal("1 2(3)", Tree(t.mgr.course.items));
+
+            GoTo(1);
+            t.mgr.editNewInsert();
+            Assert.Equal("4 1 2(3)", Tree(t.mgr.course.items));
+            GoTo(4);
+            LearnManagerTests.Answering("EditLabelForm", label =>
+            {
+                ((EditLabelForm)label).Label.Text = "inserted";
+                label.DialogResult = DialogResult.OK;
+            }, t.mgr.editRename);
+            Assert.Equal("inserted", t.mgr.course.items.FindNode(4).name);
+
+            // A chapter's pages are copied, then cut, and pasted before the current page.
+            GoTo(2);
+            t.mgr.editChapterCopy();
+            GoTo(4);
+            t.mgr.editPaste();
+            Assert.Equal("5 4 1 2(3)", Tree(t.mgr.course.items));
+            GoTo(2);
+            t.mgr.editChapterCut();
+            GoTo(1);
+            t.mgr.editPaste();
+            Assert.Equal("5 4 3 1 2", Tree(t.mgr.course.items));
+
+            // From a page without a hit the walk backwards starts at the last hit; the closed
+            // list comes back.
+            GoTo(1);
+            LearnManagerTests.Answering("FindItemForm", find =>
+            {
+                find.Controls.Find("tText", true)[0].Text = "beta";
+                ((Button)find.Controls.Find("bOK", true)[0]).PerformClick();
+            }, t.mgr.Find);
+            Form list = Application.OpenForms.Cast<Form>().Single(form => form.GetType().Name == "ItemListForm");
+            t.mgr.FindPrev();
+            GoTo(t.mgr.TreeCourse.SelectedPageNum);
+            Assert.Equal(2, t.mgr.itemNode.pageNum);
+            t.mgr.FindPrev();
+            GoTo(t.mgr.TreeCourse.SelectedPageNum);
+            Assert.Equal(3, t.mgr.itemNode.pageNum);
+            list.Hide();
+            t.mgr.FoundList();
+            Assert.True(list.Visible);
+
+            // Go to page, in edit mode and in learning (an untouched page is learnt as new).
+            Assert.True(t.mgr.gotoPage(1));
+            Assert.Contains("alpha", t.mgr.itemBody.question);
+            Assert.False(t.mgr.gotoPage(99));
+            t.mgr.stopEdit();
+            Assert.True(t.mgr.gotoPage(3));
+            Assert.Equal(LearnManager.STAGE.NEW_MATERIAL, t.mgr.stage);
+            Assert.Contains("gamma", t.mgr.itemBody.question);
+        }
+    }
+}
