@@ -3,7 +3,9 @@ using System.Linq;
 using System.Windows.Forms;
 using DORDANOR.controllers;
 using DORDANOR.data.course.items;
+using DORDANOR.data.learn.items;
 using DORDANOR.forms;
+using DORDANOR.forms.note;
 using Xunit;
 
 namespace DORDANOR.Tests
@@ -102,6 +104,47 @@ namespace DORDANOR.Tests
             Assert.True(t.mgr.gotoPage(3));
             Assert.Equal(LearnManager.STAGE.NEW_MATERIAL, t.mgr.stage);
             Assert.Contains("gamma", t.mgr.itemBody.question);
+        }
+
+        [Fact]
+        public void APageNoteIsShownEditedSavedAndReopenedWithItsPage()
+        {
+            t.Start(null, "<p>first</p>", "<p>second</p>");
+            t.mgr.startLearn();
+            MemoItem first = t.mgr.memoItem, second = t.mgr.memoCourse.GetMemoItem(2);
+            using (NoteForm note = new NoteForm((Form)t.vis.host))
+            {
+                TextBox text = (TextBox)note.Controls.Find("tText", true)[0];
+                bool closed = false;
+                note.OnNoteClose += () => closed = true;
+
+                // The Note button shows an empty note; its close button hides and stores it.
+                note.ShowNote(first, true);
+                Assert.True(note.Visible);
+                text.Text = "  remember  ";
+                note.Close();
+                Assert.True(closed);
+                Assert.False(note.Visible);
+                Assert.Equal("remember", NoteManager.Load(first.courseId, first.pageNum).Text);
+
+                // Each page shown gets its own note; a closed note waits for the button, an open
+                // one comes back with its page.
+                note.ShowNote(second, false);
+                Assert.False(note.Visible);
+                Assert.Equal("", text.Text);
+                note.ShowNote(first, false);
+                Assert.False(note.Visible);
+                note.ShowNote(first, true);
+                Assert.Equal("remember", text.Text);
+                note.ShowNote(second, false);
+                note.ShowNote(first, false);
+                Assert.True(note.Visible);
+
+                // A note emptied is deleted.
+                text.Text = " ";
+                note.CloseNote();
+                Assert.True(NoteManager.Load(first.courseId, first.pageNum).IsEmpty());
+            }
         }
     }
 }
