@@ -241,6 +241,9 @@ namespace DORDANOR.forms.navi.control
                 // bubble can fire if more than one returns true.
                 if (btn1.MouseUp(e.Location))
                     bubble1_Click();
+                // Exit closes the main window, which disposes this control and its bubbles.
+                if (IsDisposed)
+                    return;
                 if (btn2.MouseUp(e.Location))
                     bubble2_Click();
                 if (btn3.MouseUp(e.Location))

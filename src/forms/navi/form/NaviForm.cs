@@ -315,6 +315,8 @@ namespace DORDANOR.forms.navi.form
                     mouseDown = false;
                 }
                 if (this.btn1.MouseUp(e.Location)) this.bubble1_Click();
+                // Exit closes the windows, this one too, and disposes its bubbles.
+                if (IsDisposed) return;
                 if (this.btn2.MouseUp(e.Location)) this.bubble2_Click();
                 if (this.btn3.MouseUp(e.Location)) this.bubble3_Click();
             }
