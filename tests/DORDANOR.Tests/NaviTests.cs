@@ -7,6 +7,8 @@ using DORDANOR.data.course.items;
 using DORDANOR.data.learn.items;
 using DORDANOR.data.registry;
 using DORDANOR.forms.navi;
+using DORDANOR.forms.navi.form;
+using DORDANOR.forms.navi.interfaces;
 using Xunit;
 
 namespace DORDANOR.Tests
@@ -79,6 +81,31 @@ namespace DORDANOR.Tests
             Assert.Equal(8, exam.totalPoints);
             Assert.Equal(ITEM_STATUS.MEMORIZED, exam.status);
             Assert.NotEqual(LearnManager.STAGE.EXAM, t.mgr.stage);
+        }
+
+        [Fact]
+        public void TheFloatingPanelTakesThePlaceOfTheEmbeddedOneAndGradesByKeys()
+        {
+            t.Start(null, "<p>first</p>", "<p>second</p>");
+            // As the main window opens it when the transparent panel is chosen.
+            INaviForm floating = NaviFormVista.createInstance((Form)t.vis.host, t.mgr);
+            floating.Config = t.navi.Config;
+            t.navi.Close();
+            t.navi.Dispose();
+            t.mgr.naviForm = floating;
+            floating.Reconfigure();
+            floating.Show();
+
+            Assert.True(floating.KeyPressed(Keys.Enter));
+            Assert.Equal(NaviHelper.CONFIGS.QUESTION_SHOW_ANSWER, floating.Config);
+            floating.KeyPressed(Keys.Enter);
+            Assert.Equal(NaviHelper.CONFIGS.ANSWER_GRADES_ALL, floating.Config);
+            // Grade 4 has no bubble, only its key.
+            Assert.True(floating.KeyPressed(Keys.D4));
+            Assert.Equal(ITEM_STATUS.MEMORIZED, t.mgr.memoCourse.GetMemoItem(1).status);
+            Assert.Equal(NaviHelper.CONFIGS.ANSWER_VERBOSE, floating.Config);
+            floating.Hide();
+            Assert.False(floating.KeyPressed(Keys.Enter));
         }
     }
 }
