@@ -582,13 +582,11 @@ namespace DORDANOR.controllers
                 }
                 //save undo information
                 UndoRedoMgr.SavePagesState(it, UNDOREDO_ACTION_TYPE.PASTE_LOC);
+                afterAddedHook(it);
             }
 
             // The clipboard is not cleared here.
             _course.save(true);
-
-            if (it != null)
-                afterAddedHook(it);
             
             treeCourse.rebuildTree();
             // Selects the first pasted page.

@@ -43,39 +43,43 @@ namespace DORDANOR.Tests
         [Fact]
         public void PagesAreInsertedRenamedMovedByChapterFoundBackwardsAndReachedByNumber()
         {
-            // Page 2 is a chapter holding page 3.
+            // Page 2 is a chapter holding pages 3 and 4.
             t.Start((course, storage) =>
             {
-                ItemNode page = (ItemNode)course.items.Nodes[2];
-                course.items.Nodes.Remove(page);
-                ((ItemNode)course.items.Nodes[1]).Nodes.Add(page);
-            }, "<p>alpha</p>", "<p>beta</p>", "<p>gamma beta</p>");
+                for (int i = 0; i < 2; i++)
+                {
+                    ItemNode page = (ItemNode)course.items.Nodes[2];
+                    course.items.Nodes.Remove(page);
+                    ((ItemNode)course.items.Nodes[1]).Nodes.Add(page);
+                }
+            }, "<p>alpha</p>", "<p>beta</p>", "<p>gamma beta</p>", "<p>delta</p>");
             t.mgr.startLearn();
             t.mgr.startEdit();
-            Assert.Equal("1 2(3)", Tree(t.mgr.course.items));
+            Assert.Equal("1 2(3 4)", Tree(t.mgr.course.items));
 
             GoTo(1);
             t.mgr.editNewInsert();
-            Assert.Equal("4 1 2(3)", Tree(t.mgr.course.items));
-            GoTo(4);
+            Assert.Equal("5 1 2(3 4)", Tree(t.mgr.course.items));
+            GoTo(5);
             LearnManagerTests.Answering("EditLabelForm", label =>
             {
                 ((EditLabelForm)label).Label.Text = "inserted";
                 label.DialogResult = DialogResult.OK;
             }, t.mgr.editRename);
-            Assert.Equal("inserted", t.mgr.course.items.FindNode(4).name);
+            Assert.Equal("inserted", t.mgr.course.items.FindNode(5).name);
 
             // A chapter's pages are copied, then cut, and pasted before the current page.
             GoTo(2);
             t.mgr.editChapterCopy();
-            GoTo(4);
+            GoTo(5);
             t.mgr.editPaste();
-            Assert.Equal("5 4 1 2(3)", Tree(t.mgr.course.items));
+            Assert.Equal("6 7 5 1 2(3 4)", Tree(t.mgr.course.items));
+            Assert.Equal(5, t.mgr.TreeCourse.Nodes.Count);
             GoTo(2);
             t.mgr.editChapterCut();
             GoTo(1);
             t.mgr.editPaste();
-            Assert.Equal("5 4 3 1 2", Tree(t.mgr.course.items));
+            Assert.Equal("6 7 5 3 4 1 2", Tree(t.mgr.course.items));
 
             // From a page without a hit the walk backwards starts at the last hit; the closed
             // list comes back.
