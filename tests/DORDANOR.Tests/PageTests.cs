@@ -39,9 +39,9 @@ namespace DORDANOR.Tests
             if (Directory.Exists(dir)) Directory.Delete(dir, true);
         }
 
-        // A course of one page with the given question, made as CourseTests makes it, opened in a
+        // A course of pages with the given questions, made as CourseTests makes it, opened in a
         // visualizer on its first page.
-        CourseManager open(PageHost host, string question)
+        CourseManager open(PageHost host, params string[] questions)
         {
             using (Storage storage = Storage.create(name, true))
             using (Course course = new Course(null, storage))
@@ -49,10 +49,11 @@ namespace DORDANOR.Tests
                 path = Path.Combine(storage.openedPath, "course.smpak");
                 course.title = name;
                 course.defTemplateId = 1;
+                for (int page = 1; page <= questions.Length; page++)
                 using (ItemBody body = new ItemBody(storage))
                 {
-                    body.init(1, course.defTemplateId);
-                    body.question = question;
+                    body.init(page, course.defTemplateId);
+                    body.question = questions[page - 1];
                     body.save();
                     ItemNode node = new ItemNode();
                     node.Init();
@@ -76,21 +77,36 @@ namespace DORDANOR.Tests
             return ((IHTMLDocument3)vis.doc).getElementById(id);
         }
 
-        // Clicks OK in the next form of the given type that opens, after fill has set its fields.
-        static void acceptForm<T>(Action<T> fill) where T : Form
+        // Acts on the next modal form of the given type that opens; an error box that opens
+        // instead is closed.
+        static void whenOpen<T>(Action<T> act) where T : Form
         {
             Timer timer = new Timer();
             timer.Interval = 50;
             timer.Tick += (sender, e) =>
             {
-                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Modal);
-                if (form == null || !form.Visible) return;
+                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible && (f is T || f.GetType().Name == "MessageBoxForm"));
+                if (form == null) return;
                 timer.Stop();
                 timer.Dispose();
-                if (fill != null) fill(form);
-                ((Button)form.Controls.Find("bOK", true)[0]).PerformClick();
+                if (form is T) act((T)form); else form.Close();
             };
             timer.Start();
+        }
+
+        // Clicks OK in the next form of the given type that opens, after fill has set its fields.
+        static void acceptForm<T>(Action<T> fill) where T : Form
+        {
+            whenOpen<T>(form =>
+            {
+                if (fill != null) fill(form);
+                ((Button)form.Controls.Find("bOK", true)[0]).PerformClick();
+            });
+        }
+
+        static void closeForm<T>(Action<T> read) where T : Form
+        {
+            whenOpen<T>(form => { read(form); form.Close(); });
         }
 
         static T field<T>(Form form, string name) where T : Control
@@ -255,6 +271,54 @@ namespace DORDANOR.Tests
                     Assert.True((question + answer).Contains("library") || (question + answer).Contains("biblioteka"), id + ": " + question + " | " + answer);
                     Assert.NotEqual(question, answer);
                 }
+            }
+        }
+
+        // The first quoted argument after the given pattern in the rendered page's handlers.
+        string clickArg(string call)
+        {
+            return System.Text.RegularExpressions.Regex.Match(element("question").innerHTML, call + "'([^']*)'").Groups[1].Value;
+        }
+
+        [Fact]
+        public void PageLinksPlayTheSoundAndPreviewTheImageAndThePageThroughTheBridge()
+        {
+            using (PageHost host = new PageHost())
+            using (CourseManager mgr = open(host, "<p><gfx file=\"b\" altfile=\"c\" /> <sfx file=\"s\" /> <preview ref=\"2\">next</preview></p>", "<p>second page</p>"))
+            {
+                string file = Path.Combine(Path.GetTempPath(), name);
+                using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(40, 30)) bmp.Save(file + ".png");
+                using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(120, 90)) bmp.Save(file + "c.png");
+                File.WriteAllBytes(file + ".wav", new byte[44]);
+                mgr.storage.copyFile(file + ".png", Media.getMediaNameNoExtension(1, "b") + ".png");
+                mgr.storage.copyFile(file + "c.png", Media.getMediaNameNoExtension(1, "c") + ".png");
+                mgr.storage.copyFile(file + ".wav", Media.getMediaNameNoExtension(1, "s") + ".wav");
+                foreach (string ext in new[] { ".png", "c.png", ".wav" }) File.Delete(file + ext);
+                vis.mode = Visualizer.MODE.QUESTION;
+                vis.render();
+                BrowserBridge page = new BrowserBridge(vis);
+
+                string played = null;
+                forms.player.Player.playStartedDelegate started = f => played = f;
+                forms.player.Player.Init(null, forms.player.Player.MODE.CONTROL);
+                forms.player.Player.OnPlayStarted += started;
+                try
+                {
+                    page.PlaySound(clickArg("sfxClick\\('[^']*', "), false);
+                    Assert.True(File.Exists(played), played);
+                }
+                finally { forms.player.Player.OnPlayStarted -= started; forms.player.Player.Stop(); }
+
+                System.Drawing.Size shown = System.Drawing.Size.Empty;
+                closeForm<forms.PreviewGfxForm>(form => shown = form.ClientSize);
+                page.PreviewImage(clickArg("PreviewImage\\("));
+                Assert.Equal(new System.Drawing.Size(120, 90), shown);
+
+                string other = null;
+                closeForm<forms.PreviewPageForm>(form => other = ((IHTMLDocument3)form.web.Document).getElementById("question").innerText);
+                page.PreviewPage(int.Parse(clickArg("PreviewPage\\(")));
+                Assert.Contains("second page", other);
+                Assert.Equal(1, mgr.itemBody.pageNum);
             }
         }
     }
