@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using DORDANOR.controllers;
 using DORDANOR.data;
@@ -266,6 +267,37 @@ namespace DORDANOR.Tests
             mgr.stopEdit();
             Assert.NotEqual(LearnManager.STAGE.EDIT, mgr.stage);
             Assert.NotNull(mgr.memoCourse.GetMemoItem(4));
+        }
+
+        // An exam page with one test page under it: its introduction, the exam, and the result
+        // drawn on the exam page once concluded (the learning plan's Conclude button).
+        [Fact]
+        public void AnExamShowsItsIntroductionThenItsResultOnceConcluded()
+        {
+            Start((course, storage) =>
+            {
+                ItemNode exam = (ItemNode)course.items.Nodes[0], test = (ItemNode)course.items.Nodes[1];
+                exam.type = ITEM_TYPE.EXAM_DEFINITION;
+                test.type = ITEM_TYPE.EXAM_TEST;
+                course.items.Nodes.Remove(test);
+                exam.Nodes.Add(test);
+                using (ItemBody body = new ItemBody(storage)) { body.load(1); body.examTime = 15; body.examTreshold = 50; body.save(); }
+                using (ItemBody body = new ItemBody(storage)) { body.load(2); body.examPoints = 10; body.save(); }
+            }, "", "<radio><option>a</option><option correct=\"true\">b</option></radio>");
+            mgr.startLearn();
+            Assert.Contains(Txt.get("learn.info.exam-info1"), Page);
+            Assert.Contains(string.Format(Txt.get("learn.info.exam-time-limit"), 15), Page);
+            Assert.Equal(NaviHelper.CONFIGS.QUESTION_EXAM_START, navi.Config);
+
+            navi.KeyPressed(Keys.Enter);
+            Assert.Equal(LearnManager.STAGE.EXAM, mgr.stage);
+            string radio = vis.usedComponents.First(c => c.tag == "radio").elementId;
+            ((mshtml.IHTMLInputElement)((mshtml.IHTMLDocument3)vis.doc).getElementById("rd" + radio.Substring(5))).value = "1";
+            mgr.examConclude();
+            Assert.Contains(Txt.get("learn.title.exam-result"), Page);
+            Assert.Contains("10/10", Page);
+            Assert.Contains(Txt.get("learn.title.exam-passed"), Page);
+            Assert.Equal(ITEM_STATUS.MEMORIZED, Status(1));
         }
     }
 }
