@@ -7,11 +7,18 @@ using System.Reflection;
 using System.Windows.Forms;
 using DORDANOR.controllers;
 using DORDANOR.data;
+using DORDANOR.data.course;
+using DORDANOR.data.course.items;
+using DORDANOR.data.files;
+using DORDANOR.data.learn;
+using DORDANOR.forms.controls;
+using DORDANOR.visualize;
 using DORDANOR.data.database;
 using DORDANOR.data.learn.course;
 using DORDANOR.data.learn.plan.interfaces;
 using DORDANOR.data.registry;
 using DORDANOR.forms.updating;
+using ICSharpCode.SharpZipLib.Zip;
 using Xunit;
 
 namespace DORDANOR.Tests
@@ -117,6 +124,85 @@ namespace DORDANOR.Tests
             server.Stop();
             Assert.Equal(new List<string> { Txt.get("update.info.checking"), Txt.get("update.info.no-connection") }, Check().Item1);
             Assert.Single(shown);
+        }
+
+        // Writes every file of the course (its own and the templates') into one archive, as a
+        // course is published: course.smpak in the given folder (written as course.tmp).
+        static void Publish(Storage from, string folder)
+        {
+            using (Storage to = new Storage())
+            {
+                to.createTempArchive(Path.Combine(folder, "course.smpak"), true);
+                foreach (string name in from.listFiles("", false))
+                    using (Stream src = from.getInputStream(name, true))
+                    using (Stream dest = to.getOutputStream(name))
+                        from.copyStream(src, dest);
+                to.closeArchive();
+            }
+            File.Move(Path.Combine(folder, "course.tmp"), Path.Combine(folder, "course.smpak"));
+        }
+
+        [Fact]
+        public void ACoursePatchIsDownloadedAndInstalledIntoTheSubscribedCourse()
+        {
+            string name = "Update" + Guid.NewGuid().ToString("N"), installed = Path.Combine(dir, "installed"), patch = Path.Combine(dir, "patch");
+            string guid;
+            using (Storage storage = new Storage())
+            {
+                storage.openArchive(CourseTests.Create(name, "<p>first</p>"));
+                using (Course course = new Course(null, storage))
+                {
+                    course.load();
+                    guid = course.guid;
+                    Publish(storage, installed);
+                    // The next version: a second page and a new title, published as a patch.
+                    using (ItemBody body = new ItemBody(storage))
+                    {
+                        body.init(2, course.defTemplateId);
+                        body.question = "<p>second</p>";
+                        body.save();
+                        ItemNode node = new ItemNode();
+                        node.Init();
+                        node.pageNum = 2;
+                        course.items.Nodes.Add(node);
+                    }
+                    course.title = "Animals 2";
+                    course.save(true);
+                    Publish(storage, patch);
+                    using (ZipOutputStream zip = new ZipOutputStream(File.Create(Path.Combine(folder, guid + "_" + course.versionSave + ".zip"))))
+                    {
+                        zip.PutNextEntry(new ZipEntry("course.smdif1"));
+                        byte[] data = File.ReadAllBytes(Path.Combine(patch, "course.smpak"));
+                        zip.Write(data, 0, data.Length);
+                    }
+                }
+            }
+            Directory.Delete(Path.Combine(Storage.myCoursesPath, name), true);
+
+            using (PageHost host = new PageHost(new TreeCourseLearn()))
+            using (LearnManager mgr = new LearnManager(new VisualizerEx(host), new LearningPlan(), new RepsGraph(), null))
+            {
+                host.Show();
+                mgr.naviForm = new forms.navi.control.NaviControl(host, mgr);
+                mgr.prepareLearning(new User() { login = "updater" });
+                mgr.subscribe(Path.Combine(installed, "course.smpak"), name, false);
+                Assert.Equal(1, mgr.getMemoCourseByGuid(guid).newCount);
+                using (UpdateForm form = new UpdateForm(mgr, false))
+                {
+                    form.Show();
+                    ((Button)form.Controls.Find("bCheck", true)[0]).PerformClick();
+                    ((Button)form.Controls.Find("bDownload", true)[0]).PerformClick();
+                    Button close = (Button)form.Controls.Find("bClose", true)[0];
+                    for (DateTime end = DateTime.Now.AddSeconds(30); !close.Enabled && DateTime.Now < end; System.Threading.Thread.Sleep(10))
+                        Application.DoEvents();
+                    List<string> log = ((ListView)form.Controls.Find("Messages", true)[0]).Items.Cast<ListViewItem>().Select(i => i.Text).ToList();
+                    Assert.Contains(Txt.get("update.info.updating-course-finished"), log);
+                }
+                MemoCourse updated = mgr.getMemoCourseByGuid(guid);
+                Assert.Equal("Animals 2", updated.title);
+                Assert.Equal(2, updated.newCount);
+                Assert.True(File.Exists(Path.Combine(installed, "course.smdif1")));
+            }
         }
     }
 }

@@ -1113,11 +1113,12 @@ namespace DORDANOR.forms.updating
                     
                     li.SubItems.Add(updatePatch.version.ToString());
                     li.SubItems.Add(updatePatch.size);
+                    listViewCourseUpdates.Items.Add(li);
+                    // Checked once in the list, so that ItemChecked shows the Download button.
                     if (checkedIds != null && checkedIds.Contains(updatePatch.UniqueId))
                     {
                         li.Checked = true;
                     }
-                    listViewCourseUpdates.Items.Add(li);
                 }
             }
             
