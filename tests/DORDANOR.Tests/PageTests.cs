@@ -162,11 +162,16 @@ namespace DORDANOR.Tests
         // right and a wrong value.
         const string exercises = "<spellpad correct=\"library\" /> <checkbox><option correct=\"true\">a</option><option>b</option><option correct=\"true\">c</option></checkbox>"
             + "<radio><option>a</option><option correct=\"true\">b</option></radio> <droplist><option>a</option><option correct=\"true\">b</option></droplist>"
-            + "<true-false correct=\"false\" /> <ordering-list><option>one</option><option>two</option><option>three</option></ordering-list>";
+            + "<true-false correct=\"false\" /> <ordering-list><option>one</option><option>two</option><option>three</option></ordering-list>"
+            + "<select-phrases><option>a</option><option correct=\"true\">b</option></select-phrases> <drag-drop><drop-text>A [0] and a [1]</drop-text><option>cat</option><option>dog</option></drag-drop>"
+            + "<m-drop><option>cat</option><option>dog</option><option>oak</option><drop-answers><d-answer>0,1</d-answer><d-answer>2</d-answer></drop-answers></m-drop>"
+            + "<crossword width=\"3\" height=\"1\"><cw-phrase x=\"0\" y=\"0\"><cw-value>CAT</cw-value><cw-definition>pet</cw-definition></cw-phrase></crossword>";
         static readonly string[][] inputs = {
             new[] { "spell", "spell{0}", " Library ", "librarian" }, new[] { "chkbox", "cb{0}", "5", "2" },
             new[] { "radio", "rd{0}", "1", "0" }, new[] { "droplist", "dd{0}_res", "1", "0" },
-            new[] { "truefalse", "tf{0}", "0", "1" }, new[] { "ordering", "rl{0}", "0,1,2", "1,0,2" } };
+            new[] { "truefalse", "tf{0}", "0", "1" }, new[] { "ordering", "rl{0}", "0,1,2", "1,0,2" }, new[] { "phrases", "ph{0}", "2", "1" },
+            new[] { "dragdrop", "dp0_0_id", "0_0", "0_1" }, new[] { "dragdrop", "dp0_1_id", "0_1", "0_0" },
+            new[] { "mdrop", "md0_answer", "0,1", "2" }, new[] { "mdrop", "md1_answer", "2", "0,1" } };
 
         void answer(int column)
         {
@@ -174,6 +179,9 @@ namespace DORDANOR.Tests
                 foreach (string[] input in inputs)
                     if (System.Text.RegularExpressions.Regex.IsMatch(comp.elementId, "^" + input[0] + "\\d+$"))
                         ((IHTMLInputElement)element(string.Format(input[1], comp.elementId.Substring(input[0].Length)))).value = input[column];
+            // The crossword's letters are the text of its cells.
+            for (int x = 0; x < 3; x++)
+                element("cwY0X" + x).innerText = (column == 2 ? "CAT" : "CAR").Substring(x, 1);
         }
 
         [Fact]
@@ -184,7 +192,7 @@ namespace DORDANOR.Tests
             {
                 vis.mode = Visualizer.MODE.QUESTION;
                 vis.render();
-                Assert.Equal(6, vis.usedComponents.Count(c => c.isInteractive));
+                Assert.Equal(10, vis.usedComponents.Count(c => c.isInteractive));
 
                 answer(2);
                 Assert.Equal(100, vis.retriveAnswersEx());
@@ -200,6 +208,12 @@ namespace DORDANOR.Tests
                 vis.render();
                 Assert.Equal("librarian", ((IHTMLInputElement)element(spell)).value);
                 Assert.Equal(0, vis.retriveAnswersEx());
+
+                // The answer shows what was given beside what is right.
+                vis.mode = Visualizer.MODE.ANSWER;
+                vis.render();
+                Assert.Contains("librarian | library", element("question").innerText);
+                Assert.Contains("A dog | cat and a cat | dog", element("question").innerText);
             }
         }
 

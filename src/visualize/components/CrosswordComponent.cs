@@ -434,7 +434,7 @@ namespace DORDANOR.visualize.components
 
                             if (ans[i, j] > '\0')
                             {
-                                content = tableChars[i, j].ToString().ToUpper();
+                                content = ans[i, j].ToString().ToUpper();
                             }
                             else if (_legend)
                             {
