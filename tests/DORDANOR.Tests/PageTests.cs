@@ -298,7 +298,7 @@ namespace DORDANOR.Tests
         public void PageLinksPlayTheSoundAndPreviewTheImageAndThePageThroughTheBridge()
         {
             using (PageHost host = new PageHost())
-            using (CourseManager mgr = open(host, "<p><gfx file=\"b\" altfile=\"c\" /> <sfx file=\"s\" /> <preview ref=\"2\">next</preview></p>", "<p>second page</p>"))
+            using (CourseManager mgr = open(host, "<p><gfx file=\"b\" altfile=\"c\" /> <sfx file=\"s\" /> <preview ref=\"2\">next</preview> <video file=\"v\" /></p>", "<p>second page</p>"))
             {
                 string file = Path.Combine(Path.GetTempPath(), name);
                 using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(40, 30)) bmp.Save(file + ".png");
@@ -307,10 +307,12 @@ namespace DORDANOR.Tests
                 mgr.storage.copyFile(file + ".png", Media.getMediaNameNoExtension(1, "b") + ".png");
                 mgr.storage.copyFile(file + "c.png", Media.getMediaNameNoExtension(1, "c") + ".png");
                 mgr.storage.copyFile(file + ".wav", Media.getMediaNameNoExtension(1, "s") + ".wav");
+                mgr.storage.copyFile(file + ".wav", Media.getMediaNameNoExtension(1, "v") + ".flv");
                 foreach (string ext in new[] { ".png", "c.png", ".wav" }) File.Delete(file + ext);
                 vis.mode = Visualizer.MODE.QUESTION;
                 vis.render();
                 BrowserBridge page = new BrowserBridge(vis);
+                Assert.NotNull(element(vis.usedComponents.First(c => c.tag == "video").elementId));
 
                 string played = null;
                 forms.player.Player.playStartedDelegate started = f => played = f;
