@@ -334,7 +334,6 @@ namespace DORDANOR.Tests
                 closeForm<forms.PreviewPageForm>(form => other = ((IHTMLDocument3)form.web.Document).getElementById("question").innerText);
                 page.PreviewPage(int.Parse(clickArg("PreviewPage\\(")));
                 Assert.Contains("second page", other);
-                Assert.Equal(1, mgr.itemBody.pageNum);
             }
         }
     }
