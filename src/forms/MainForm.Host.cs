@@ -361,6 +361,13 @@ namespace DORDANOR.forms
 
         private void repsGraph_OnGraphModeChanged(controls.RepsGraph.MODE graphMode)
         {
+            // Without the reps panel its place is the player's line: the faces or the graph that
+            // the learning asks for after a page or a grade leave it to the player.
+            if (player.Player.Mode == player.Player.MODE.CONTROL && graphMode != controls.RepsGraph.MODE.PLAYER_LINE_TOC)
+            {
+                repsGraph.GraphMode = controls.RepsGraph.MODE.PLAYER_LINE_TOC;
+                return;
+            }
             repsGraphName.Text = graphMode.ToString();
         }
 
@@ -750,9 +757,12 @@ namespace DORDANOR.forms
 
         void speech.ISpeechHost.AnalyseSpeech(string file)
         {
-            speech.AnalyseSpeech f = new speech.AnalyseSpeech();
-            f.init(file, mgr.storage);
-            f.Show(this);
+            // Its Close button closes it by DialogResult, so it is shown as a dialog.
+            using (speech.AnalyseSpeech f = new speech.AnalyseSpeech())
+            {
+                f.init(file, mgr.storage);
+                f.ShowDialog(this);
+            }
         }
 
         public backup.BackupManager BackupMgr

@@ -2,14 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using DORDANOR.controllers;
 using DORDANOR.data;
 using DORDANOR.data.course;
 using DORDANOR.data.course.items;
+using DORDANOR.data.database;
 using DORDANOR.data.files;
+using DORDANOR.data.learn;
+using DORDANOR.data.learn.plan.interfaces;
 using DORDANOR.data.registry;
+using DORDANOR.forms;
 using DORDANOR.forms.player;
 using DORDANOR.forms.speech;
 using DORDANOR.visualize;
@@ -105,38 +110,46 @@ namespace DORDANOR.Tests
             }
         }
 
-        // A page whose question has its sound (the Item menu's question media): the question shown
-        // plays the course's file; the page being edited plays nothing.
+        // A course whose pages have their question sound (the Item menu's question media).
+        string SoundCourse(string name, int pages)
+        {
+            using (Storage storage = Storage.create(name, true))
+            using (Course course = new Course(null, storage))
+            {
+                course.title = name;
+                course.defTemplateId = 1;
+                for (int page = 1; page <= pages; page++)
+                {
+                    using (ItemBody body = new ItemBody(storage))
+                    {
+                        body.init(page, 1);
+                        body.question = "<p>Say it</p>";
+                        body.questionAudio = true;
+                        body.save();
+                    }
+                    storage.copyFile(mp3, Media.getMediaNameNoExtension(page, "q") + ".mp3");
+                    ItemNode node = new ItemNode();
+                    node.Init();
+                    node.pageNum = page;
+                    course.items.Nodes.Add(node);
+                }
+                course.save();
+                storage.closeArchive();
+                return Path.Combine(storage.openedPath, "course.smpak");
+            }
+        }
+
+        // A page whose question has its sound: the question shown plays the course's file; the
+        // page being edited plays nothing.
         [Fact]
         public void TheQuestionSoundOfAPageStartsThePlayerWithItsFile()
         {
             Txt.init(Language.English);
             if (Reg.options == null) Reg.options = GlobalOptionsFactory.GetGlobalOptions();
-            string name = "Player" + Guid.NewGuid().ToString("N"), path;
+            string name = "Player" + Guid.NewGuid().ToString("N");
             try
             {
-                using (Storage storage = Storage.create(name, true))
-                using (Course course = new Course(null, storage))
-                {
-                    path = Path.Combine(storage.openedPath, "course.smpak");
-                    course.title = name;
-                    course.defTemplateId = 1;
-                    using (ItemBody body = new ItemBody(storage))
-                    {
-                        body.init(1, 1);
-                        body.question = "<p>Say it</p>";
-                        body.questionAudio = true;
-                        body.save();
-                    }
-                    storage.copyFile(mp3, Media.getMediaNameNoExtension(1, "q") + ".mp3");
-                    ItemNode node = new ItemNode();
-                    node.Init();
-                    node.pageNum = 1;
-                    course.items.Nodes.Add(node);
-                    course.save();
-                    storage.closeArchive();
-                }
-
+                string path = SoundCourse(name, 1);
                 Player.Init(host, Player.MODE.CONTROL);
                 using (PageHost page = new PageHost())
                 {
@@ -162,6 +175,80 @@ namespace DORDANOR.Tests
             {
                 string dir = Path.Combine(Storage.myCoursesPath, name);
                 if (Directory.Exists(dir)) Directory.Delete(dir, true);
+            }
+        }
+
+        // From the main window: the question sound of a page being learnt goes to the player on
+        // the reps panel's Player page; without the reps panel (View menu) the player is made anew
+        // on its line under the contents, where the sound of the next page shows it again; its
+        // microphone button opens the pronunciation dialog, which its Close button closes.
+        [Fact]
+        public void TheMainWindowPlaysPageSoundsInTheRepsPanelOrOnThePlayerLine()
+        {
+            Txt.init(Language.English);
+            Reg.options = GlobalOptionsFactory.GetGlobalOptions();
+            User user = new User() { login = "player" + Guid.NewGuid().ToString("N") };
+            string name = "Player" + Guid.NewGuid().ToString("N");
+            Reg.personal.load(user);
+            SQLite.Close();
+            SQLite.Path = Path.Combine(user.dataPath, "Repetitions.dat");
+            DbSchema.checkAndUpdateTables(true);
+            try
+            {
+                using (MainForm main = new MainForm(user))
+                using (System.Windows.Forms.Timer close = new System.Windows.Forms.Timer() { Interval = 100 })
+                {
+                    main.Show();
+                    Func<string, object> field = f => typeof(MainForm).GetField(f, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
+                    LearnManager mgr = (LearnManager)field("mgr");
+                    mgr.subscribe(SoundCourse(name, 2), name, false);
+                    mgr.startLearn();
+                    Pump(100);
+                    Control reps = main.Controls.Find("repsGraph", true)[0];
+                    PlayerCtrl panel = Assert.IsAssignableFrom<PlayerCtrl>(Player.GetCurrentPlayerInstance);
+                    Assert.Same(reps, panel.Parent);
+                    Assert.Equal(File.ReadAllBytes(mp3), File.ReadAllBytes(started[0]));
+                    Assert.Equal(started[0], ((IPlayer)panel).CurrentFileName);
+                    int played = started.Count, height = reps.Height;
+                    Find(main, "bRepsPlayer").PerformClick();
+                    Assert.True(panel.Visible && panel.Enabled);
+
+                    ((ToolStripItem)field("mViewRepsPanel")).PerformClick();
+                    Assert.Equal(Player.MODE.CONTROL, Player.Mode);
+                    Assert.True(panel.IsDisposed);
+                    PlayerCtrl line = (PlayerCtrl)Player.GetCurrentPlayerInstance;
+                    Assert.Same(reps, line.Parent);
+                    ((INavigation)mgr).showAnswer();
+                    ((INavigation)mgr).assessItem(5);
+                    Pump(200);
+                    Assert.True(started.Count > played);
+                    Assert.True(line.Visible && line.Enabled);
+                    Assert.True(reps.Visible && reps.Height < height);
+
+                    bool drawn = false;
+                    int ticks = 0;
+                    close.Tick += delegate
+                    {
+                        foreach (Form open in Application.OpenForms)
+                            if (open is AnalyseSpeech && (drawn = ((PictureBox)open.Controls.Find("ModelGraph", true)[0]).Image != null) | ++ticks > 100)
+                            {
+                                close.Stop();
+                                Find(open, "bClose").PerformClick();
+                                return;
+                            }
+                    };
+                    close.Start();
+                    Find(line, "bSpeech").PerformClick();
+                    Assert.True(drawn);
+                    main.Close();
+                    Pump(100);
+                }
+            }
+            finally
+            {
+                SQLite.Close();
+                Directory.Delete(user.dataPath, true);
+                Directory.Delete(Path.Combine(Storage.myCoursesPath, name), true);
             }
         }
 

@@ -167,8 +167,9 @@ namespace DORDANOR.forms.controls {
         }
       }
       else if (playerCtrl != null) {
-        // The player is shown only in PLAYER mode and enabled only when it has a file loaded.
-        playerCtrl.Visible = graphMode == MODE.PLAYER;
+        // The player is shown in PLAYER mode and on its line under the contents, and enabled only
+        // when it has a file loaded.
+        playerCtrl.Visible = graphMode == MODE.PLAYER || graphMode == MODE.PLAYER_LINE_TOC;
         playerCtrl.Enabled = !String.IsNullOrEmpty(((IPlayer)playerCtrl).CurrentFileName);
       }
     }

@@ -24,14 +24,15 @@ namespace DORDANOR.forms.player
 
         /// <summary>
         /// Makes the player of the type chosen in the user's options, as a floating form or as a
-        /// control of the host's OwnerCtrl.
+        /// control of the host's OwnerCtrl (the reps panel, where PLAYER_AND_TOC shows it beside the
+        /// contents as the panel's player page).
         /// </summary>
         public static void Init(ISpeechHost speechHost, MODE playerMode)
         {
             Release();
             host = speechHost;
             mode = playerMode;
-            player = PlayerFactory.create(mode, Reg.personal.mediaPlayer, host);
+            player = PlayerFactory.create(mode == MODE.PLAYER_AND_TOC ? MODE.CONTROL : mode, Reg.personal.mediaPlayer, host);
         }
 
         public static bool IsInitialized
