@@ -88,8 +88,8 @@ function spMouseMove(event) { tipMove(event); }
 function trMouseOver(text, n, event) { tipShow(text, event); }
 function trMouseMove(event) { tipMove(event); }
 function trMouseOut() { tipHide(); }
-// sound: the program plays the file
-function sfxClick(id, file, offset, event) { window.external.PlaySound(file, false); return false; }
+// sound: a click plays the sound in the player; with Ctrl held it goes the hidden way, which hands a short sound to the pronunciation analysis
+function sfxClick(id, file, offset, event) { window.external.PlaySound(file, event != null && event.ctrlKey); return false; }
 function sfxMouseDown1(id, w) { }
 function sfxMouseDown2(id, w, offset, event) { }
 function sfxMouseOver(id, w) { }
