@@ -256,6 +256,32 @@ namespace DORDANOR.Tests
                 Assert.Equal(1, mgr.itemBody.pageNum);
             }
         }
+        // A page's click on an image opens the preview through the page's window.external: the
+        // window fits the image, and one larger than the screen is shown at a whole fraction.
+        [Fact]
+        public void ImagePreviewFitsTheImageAndShrinksOneLargerThanTheScreen()
+        {
+            string archive = newCourse();
+            System.Drawing.Rectangle screen = Screen.PrimaryScreen.Bounds;
+            using (PageHost host = new PageHost())
+            using (CourseManager mgr = open(host, archive))
+            {
+                System.Drawing.Size[] shown = new System.Drawing.Size[2];
+                int[] widths = { 120, 2 * screen.Width - 20 };
+                for (int i = 0; i < 2; i++)
+                {
+                    using (System.Drawing.Bitmap image = new System.Drawing.Bitmap(widths[i], 80))
+                    using (Stream os = mgr.storage.getOutputStream("media/image" + i + ".png"))
+                        image.Save(os, System.Drawing.Imaging.ImageFormat.Png);
+                    int n = i;
+                    LearnManagerTests.Answering("PreviewGfxForm", form => { shown[n] = form.ClientSize; form.Close(); },
+                        () => new BrowserBridge(vis).PreviewImage("image" + i + ".png"));
+                }
+                Assert.Equal(new System.Drawing.Size(120, 80), shown[0]);
+                Assert.Equal(new System.Drawing.Size(screen.Width - 10, 40), shown[1]);
+            }
+        }
+
         [Fact]
         public void GlossaryFindsATypedPhraseAndShowsItsTranslation()
         {
