@@ -106,11 +106,48 @@ namespace DORDANOR.Tests
                 CheckedListBox courses = Find<CheckedListBox>(form, "courses");
                 Assert.Equal(2, courses.Items.Count);
                 courses.SetItemChecked(courses.Items.IndexOf(installed[0]), true);
+                // The one elsewhere asks for its disk until the user gives up.
+                courses.SetItemChecked(courses.Items.IndexOf(installed[2]), true);
                 Find<Button>(form, "bOK").PerformClick();
                 Assert.Equal(DialogResult.OK, form.DialogResult);
-                form.ProcessResult();
+                LearnManagerTests.Answering(DialogResult.Cancel, form.ProcessResult);
             }
             Assert.Equal(new[] { archive }, subscribed);
+        }
+
+        // The Open button of the installed-courses dialog hands the chosen file to the learning
+        // manager with no name: a course archive from any folder is subscribed under its own
+        // title, and only once.
+        [Fact]
+        public void ACourseFileOpenedFromAnotherFolderIsSubscribedOnceUnderItsTitle()
+        {
+            string folder = Path.Combine(Path.GetDirectoryName(Storage.myCoursesPath), name);
+            string file = Path.Combine(folder, "course.smpak");
+            Directory.Move(Path.GetDirectoryName(newCourse()), folder);
+            try
+            {
+                using (LearnManagerTests learn = new LearnManagerTests())
+                {
+                    learn.Start(null);
+                    ICourseList list = learn.mgr;
+                    list.subscribe(file, null);
+                    LearnManager.CoursePath added = Array.Find(list.getSubscribedCourses(), c => c.path == file);
+                    Assert.Equal(name, added.name);
+
+                    string shown = null;
+                    LearnManagerTests.Answering("MessageBoxForm", box =>
+                    {
+                        shown = (string)box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(box);
+                        box.Close();
+                    }, () => list.subscribe(file, null));
+                    Assert.Equal(Txt.get("learn.error.already-subscribed"), shown);
+                    Assert.Equal(2, list.getSubscribedCourses().Length);
+                }
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
         }
 
         // The courses the installed-courses dialog lists: the new one, another without a folder
@@ -206,6 +243,26 @@ namespace DORDANOR.Tests
             Assert.Equal(12.5f, mc.requestedFI);
             data.database.SQLite.Close();
             File.Delete(db);
+        }
+
+        // The settings' buttons close the dialog for the learning manager to act: Unsubscribe
+        // asks first, then drops the course.
+        [Fact]
+        public void SettingsUnsubscribeButtonDropsTheCourseOnceConfirmed()
+        {
+            using (LearnManagerTests learn = new LearnManagerTests())
+            {
+                learn.Start(null, "<p>question</p>");
+                ICourseList list = learn.mgr;
+                LearnManagerTests.Answering("SettingsForm", form =>
+                {
+                    Find<Button>(form, "bUnsubscribe").PerformClick();
+                    if (form.DialogResult == DialogResult.None) form.Close();
+                },
+                    () => LearnManagerTests.Answering("RequestDelayedForm", request => request.DialogResult = DialogResult.Yes,
+                        () => learn.mgr.showSettings(list.getSubscribedCourses()[0].guid)));
+                Assert.Empty(list.getSubscribedCourses());
+            }
         }
 
         [Fact]
