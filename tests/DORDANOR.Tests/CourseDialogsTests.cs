@@ -105,6 +105,7 @@ namespace DORDANOR.Tests
                 form.Show();
                 CheckedListBox courses = Find<CheckedListBox>(form, "courses");
                 Assert.Equal(2, courses.Items.Count);
+                Assert.False(Find<Button>(form, "bOK").Enabled);
                 courses.SetItemChecked(courses.Items.IndexOf(installed[0]), true);
                 // The one elsewhere asks for its disk until the user gives up.
                 courses.SetItemChecked(courses.Items.IndexOf(installed[2]), true);
