@@ -246,8 +246,8 @@ namespace DORDANOR.Tests
             File.Delete(db);
         }
 
-        // The settings' buttons close the dialog for the learning manager to act: Unsubscribe
-        // asks first, then drops the course.
+        // The start page's Change link opens a course's settings; their buttons close the dialog
+        // for the learning manager to act: Unsubscribe asks first, then drops the course.
         [Fact]
         public void SettingsUnsubscribeButtonDropsTheCourseOnceConfirmed()
         {
@@ -261,7 +261,7 @@ namespace DORDANOR.Tests
                     if (form.DialogResult == DialogResult.None) form.Close();
                 },
                     () => LearnManagerTests.Answering("RequestDelayedForm", request => request.DialogResult = DialogResult.Yes,
-                        () => learn.mgr.showSettings(list.getSubscribedCourses()[0].guid)));
+                        () => new BrowserBridge(learn.vis, learn.mgr).ShowSettings(list.getSubscribedCourses()[0].guid)));
                 Assert.Empty(list.getSubscribedCourses());
             }
         }
