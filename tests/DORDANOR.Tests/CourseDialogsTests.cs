@@ -105,12 +105,50 @@ namespace DORDANOR.Tests
                 form.Show();
                 CheckedListBox courses = Find<CheckedListBox>(form, "courses");
                 Assert.Equal(2, courses.Items.Count);
+                Assert.False(Find<Button>(form, "bOK").Enabled);
                 courses.SetItemChecked(courses.Items.IndexOf(installed[0]), true);
+                // The one elsewhere asks for its disk until the user gives up.
+                courses.SetItemChecked(courses.Items.IndexOf(installed[2]), true);
                 Find<Button>(form, "bOK").PerformClick();
                 Assert.Equal(DialogResult.OK, form.DialogResult);
-                form.ProcessResult();
+                LearnManagerTests.Answering(DialogResult.Cancel, form.ProcessResult);
             }
             Assert.Equal(new[] { archive }, subscribed);
+        }
+
+        // The Open button of the installed-courses dialog hands the chosen file to the learning
+        // manager with no name: a course archive from any folder is subscribed under its own
+        // title, and only once.
+        [Fact]
+        public void ACourseFileOpenedFromAnotherFolderIsSubscribedOnceUnderItsTitle()
+        {
+            string folder = Path.Combine(Path.GetDirectoryName(Storage.myCoursesPath), name);
+            string file = Path.Combine(folder, "course.smpak");
+            Directory.Move(Path.GetDirectoryName(newCourse()), folder);
+            try
+            {
+                using (LearnManagerTests learn = new LearnManagerTests())
+                {
+                    learn.Start(null);
+                    ICourseList list = learn.mgr;
+                    list.subscribe(file, null);
+                    LearnManager.CoursePath added = Array.Find(list.getSubscribedCourses(), c => c.path == file);
+                    Assert.Equal(name, added.name);
+
+                    string shown = null;
+                    LearnManagerTests.Answering("MessageBoxForm", box =>
+                    {
+                        shown = (string)box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(box);
+                        box.Close();
+                    }, () => list.subscribe(file, null));
+                    Assert.Equal(Txt.get("learn.error.already-subscribed"), shown);
+                    Assert.Equal(2, list.getSubscribedCourses().Length);
+                }
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
         }
 
         // The courses the installed-courses dialog lists: the new one, another without a folder
@@ -208,6 +246,26 @@ namespace DORDANOR.Tests
             File.Delete(db);
         }
 
+        // The start page's Change link opens a course's settings; their buttons close the dialog
+        // for the learning manager to act: Unsubscribe asks first, then drops the course.
+        [Fact]
+        public void SettingsUnsubscribeButtonDropsTheCourseOnceConfirmed()
+        {
+            using (LearnManagerTests learn = new LearnManagerTests())
+            {
+                learn.Start(null, "<p>question</p>");
+                ICourseList list = learn.mgr;
+                LearnManagerTests.Answering("SettingsForm", form =>
+                {
+                    Find<Button>(form, "bUnsubscribe").PerformClick();
+                    if (form.DialogResult == DialogResult.None) form.Close();
+                },
+                    () => LearnManagerTests.Answering("RequestDelayedForm", request => request.DialogResult = DialogResult.Yes,
+                        () => new BrowserBridge(learn.vis, learn.mgr).ShowSettings(list.getSubscribedCourses()[0].guid)));
+                Assert.Empty(list.getSubscribedCourses());
+            }
+        }
+
         [Fact]
         public void TemplateDialogShowsTheRenderedTemplateAndChangesThePageType()
         {
@@ -256,6 +314,32 @@ namespace DORDANOR.Tests
                 Assert.Equal(1, mgr.itemBody.pageNum);
             }
         }
+        // A page's click on an image opens the preview through the page's window.external: the
+        // window fits the image, and one larger than the screen is shown at a whole fraction.
+        [Fact]
+        public void ImagePreviewFitsTheImageAndShrinksOneLargerThanTheScreen()
+        {
+            string archive = newCourse();
+            System.Drawing.Rectangle screen = Screen.PrimaryScreen.Bounds;
+            using (PageHost host = new PageHost())
+            using (CourseManager mgr = open(host, archive))
+            {
+                System.Drawing.Size[] shown = new System.Drawing.Size[2];
+                int[] widths = { 120, 2 * screen.Width - 20 };
+                for (int i = 0; i < 2; i++)
+                {
+                    using (System.Drawing.Bitmap image = new System.Drawing.Bitmap(widths[i], 80))
+                    using (Stream os = mgr.storage.getOutputStream("media/image" + i + ".png"))
+                        image.Save(os, System.Drawing.Imaging.ImageFormat.Png);
+                    int n = i;
+                    LearnManagerTests.Answering("PreviewGfxForm", form => { shown[n] = form.ClientSize; form.Close(); },
+                        () => new BrowserBridge(vis).PreviewImage("image" + i + ".png"));
+                }
+                Assert.Equal(new System.Drawing.Size(120, 80), shown[0]);
+                Assert.Equal(new System.Drawing.Size(screen.Width - 10, 40), shown[1]);
+            }
+        }
+
         [Fact]
         public void GlossaryFindsATypedPhraseAndShowsItsTranslation()
         {
