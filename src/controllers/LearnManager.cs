@@ -1286,6 +1286,8 @@ namespace DORDANOR.controllers
 		public void resumeLearnFromPhrases()
 		{
 			vis.clear();
+			// The resumed page is drawn here unless an outer caller holds rendering suspended.
+			bool outermost = !vis.suspendedRender;
 			vis.suspendRender();
 
 			// If the phrases view switched courses, the snapshot course is reopened by id. An id
@@ -1304,7 +1306,7 @@ namespace DORDANOR.controllers
 				gotoPage(snapshotPageNum);
 			}
 
-			vis.resumeRender(false);
+			vis.resumeRender(outermost);
 
 			if (_stage != LearnManager.STAGE.START)
 			{

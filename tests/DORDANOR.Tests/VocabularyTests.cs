@@ -1,0 +1,158 @@
+using System;
+using System.Windows.Forms;
+using DORDANOR.controllers;
+using DORDANOR.controllers.views;
+using DORDANOR.data;
+using DORDANOR.data.course;
+using DORDANOR.data.course.items;
+using DORDANOR.data.database;
+using DORDANOR.data.files;
+using DORDANOR.data.learn.course.filters;
+using DORDANOR.data.learn.plan;
+using DORDANOR.forms.navi;
+using DORDANOR.forms.sins;
+using DORDANOR.visualize;
+using Xunit;
+
+namespace DORDANOR.Tests
+{
+    /// <summary>
+    /// A vocabulary course (a category of two phrases, each with two exercise types, the cat in an
+    /// exam list) learnt with the phrases manager joined to the page bridge as the main window
+    /// joins them.
+    /// </summary>
+    public class VocabularyTests : IDisposable
+    {
+        readonly LearnManagerTests learn = new LearnManagerTests();
+        PhrasesManager phrases;
+        BrowserBridge bridge;
+        int pages, cid;
+
+        public void Dispose()
+        {
+            if (phrases != null) phrases.Dispose();
+            learn.Dispose();
+        }
+
+        ItemNode Add(Course course, Storage storage, ItemNode parent, ITEM_TYPE type, int subtype, string name, string question, string answer)
+        {
+            using (ItemBody body = new ItemBody(storage))
+            {
+                body.init(++pages, course.defTemplateId);
+                body.question = question;
+                body.answer = answer;
+                body.save();
+            }
+            ItemNode node = new ItemNode();
+            node.Init();
+            node.pageNum = pages;
+            node.name = node.keywords = name;
+            node.type = type;
+            node.subtypeId = subtype;
+            parent.Nodes.Add(node);
+            return node;
+        }
+
+        void Build(Course course, Storage storage)
+        {
+            course.type = COURSE_TYPE.VOCABULARY;
+            course.languageTaught = Language.English;
+            course.items.AddSubset(1, "Exam A");
+            course.items.subtypes.Add(new Subtype(1, "Definition", true, null, null, null, null));
+            course.items.subtypes.Add(new Subtype(2, "Spelling", true, null, null, null, null));
+            ItemNode category = Add(course, storage, course.items, ITEM_TYPE.PRESENTATION, 0, "Animals", "", "");
+            category.disabled = true;
+            foreach (string[] word in new[] { new[] { "cat", "a small pet" }, new[] { "dog", "a pet that barks" } })
+            {
+                ItemNode phrase = Add(course, storage, category, ITEM_TYPE.PRESENTATION, 1000, word[0], "", "");
+                phrase.partOfSpeech = "noun";
+                phrase.frequency = pages;
+                for (int subtype = 1; subtype <= 2; subtype++)
+                    Add(course, storage, phrase, ITEM_TYPE.EXERCISE_REPEATIBLE, subtype, word[0] + subtype,
+                        "<strong>" + word[1] + "</strong><small>An example.</small>", word[0] + " <em>(noun)</em>")
+                        .Subsets = word[0] == "cat" ? new[] { 1 } : new int[0];
+                if (word[0] == "cat") phrase.Subsets = new[] { 1 };
+            }
+        }
+
+        // Pages: 1 Animals, 2 cat (3, 4 its exercises), 5 dog (6, 7).
+        void Open()
+        {
+            learn.Start(Build);
+            bridge = new BrowserBridge(learn.vis, learn.mgr);
+            phrases = new PhrasesManager(learn.mgr, learn.vis);
+            phrases.register(bridge);
+            // The main window draws the page made while rendering was suspended when the contents
+            // are hidden.
+            learn.mgr.UpdateInterface += (sender, e) =>
+            {
+                if (e.Mode != UpdateUIEventArgs.MODE.HIDE_TOC || learn.vis.suspendedRender) return;
+                learn.vis.suspendRender();
+                learn.vis.resumeRender(true);
+            };
+            learn.mgr.startLearn();
+            cid = learn.mgr.memoCourse.id;
+        }
+
+        // A page link, as the page's script passes it on.
+        string Click(COMMAND cmd, int arg1 = 0, int arg2 = 0, string phrase = "")
+        {
+            bridge.SinsClick((int)cmd, arg1, arg2, phrase);
+            return Text;
+        }
+
+        string Text
+        {
+            get { return ((mshtml.IHTMLDocument3)learn.vis.doc).getElementById("template").innerText; }
+        }
+
+        [Fact]
+        public void PhrasesAreListedQueuedShownFoundAndWalkedBackAndForth()
+        {
+            Open();
+            Assert.Equal(2, learn.mgr.memoItem.pageNum);
+
+            // Tools > Glossary opens the levels: the phrases of the course.
+            phrases.show(PhrasesManager.TAB.LEVELS);
+            Assert.Contains("cat (noun)", Text);
+            Assert.Contains("dog (noun)", Text);
+            Assert.Equal(NaviHelper.CONFIGS.VOCABULARY_RESUME_LEARN, learn.navi.Config);
+
+            Assert.Contains("Animals 2", Click(COMMAND.CATEGORY_SHOW));
+            Assert.Contains("dog (noun)", Click(COMMAND.CATEGORY_CHANGE, 1, -1));
+
+            // The checked phrases join the list to learn, and one checked leaves it again.
+            string text = Click(COMMAND.PENDING_ADD, 0, 0, cid + "_2," + cid + "_5");
+            Assert.Contains("cat (noun)", text);
+            Assert.Contains("To learn (2)", text);
+            text = Click(COMMAND.PENDING_REMOVE, 0, 0, cid + "_2");
+            Assert.DoesNotContain("cat (noun)", text);
+            Assert.Contains("dog (noun)", text);
+
+            // A phrase's page adds it to the list, or takes it off.
+            text = Click(COMMAND.PHRASE_SHOW, 2, cid);
+            Assert.Contains("a small pet", text);
+            Assert.Contains("Add to", text);
+            text = Click(COMMAND.ADD_PENDING, 2, cid);
+            Assert.Contains("Remove from", text);
+            Assert.Contains("To learn (2)", text);
+            Assert.Contains("To learn (1)", Click(COMMAND.REMOVE_PENDING, 5, cid));
+
+            text = Click(COMMAND.EXAM_SHOW);
+            Assert.Contains("Exam A", text);
+            Assert.DoesNotContain("dog (noun)", text);
+
+            // A search finds the phrase by its stem.
+            phrases.show("cats");
+            Assert.Contains("a small pet", Text);
+            Assert.Contains("Exam A", Click(COMMAND.BACK));
+            Assert.Contains("a small pet", Click(COMMAND.FORWARD));
+
+            // Back to learning where it was left.
+            Click(COMMAND.EXIT);
+            Assert.Equal(2, learn.mgr.memoItem.pageNum);
+            Assert.Equal(NaviHelper.CONFIGS.QUESTION_NEXT, learn.navi.Config);
+            Assert.DoesNotContain("To learn", Text);
+        }
+    }
+}
