@@ -154,5 +154,66 @@ namespace DORDANOR.Tests
             Assert.Equal(NaviHelper.CONFIGS.QUESTION_NEXT, learn.navi.Config);
             Assert.DoesNotContain("To learn", Text);
         }
+
+        static T Find<T>(Form form, string name) where T : Control
+        {
+            return (T)form.Controls.Find(name, true)[0];
+        }
+
+        int QueueOrder(int page)
+        {
+            return SQLite.getInstance().executeInt("SELECT QueueOrder FROM Items WHERE PageNum = " + page);
+        }
+
+        // The settings' order, exam list and exercise types as the dialog shows them.
+        string Settings(Action<Form> change)
+        {
+            string shown = null;
+            using (VocabularySettingsForm form = new VocabularySettingsForm(learn.mgr.memoCourse))
+                LearnManagerTests.Answering("VocabularySettingsForm", f =>
+                {
+                    if (shown != null) return;
+                    CheckedListBox types = Find<CheckedListBox>(f, "ExerciseTypes");
+                    shown = Find<RadioButton>(f, "rbCategory").Checked + " " + Find<RadioButton>(f, "rbExam").Checked
+                        + " " + Find<ComboBox>(f, "cbExam").Text + " " + types.GetItemChecked(0) + " " + types.GetItemChecked(1);
+                    change(f);
+                }, () => form.ShowDialog());
+            return shown;
+        }
+
+        [Fact]
+        public void VocabularySettingsAndAPhrasesExerciseTypesOpenWithTheirValuesAndAreSaved()
+        {
+            Open();
+            Assert.Equal(4, QueueOrder(4));
+            Assert.Equal("True False  True True", Settings(f =>
+            {
+                Find<RadioButton>(f, "rbMostFreqFirst").Checked = true;
+                Find<RadioButton>(f, "rbExam").Checked = true;
+                Find<CheckedListBox>(f, "ExerciseTypes").SetItemChecked(1, false);
+                Find<Button>(f, "bOK").PerformClick();
+            }));
+            // The main window saves the course and puts its queue in the new order.
+            learn.mgr.memoCourse.save();
+            learn.mgr.memoCourse.update(learn.mgr.course);
+            Assert.Equal(0, QueueOrder(4));
+            Assert.Equal(0, QueueOrder(6));
+            Assert.Equal(COURSE_SORTING.FREQUENCY, learn.mgr.memoCourse.Filter.sorting);
+            Assert.Equal("False True Exam A True False", Settings(f => Find<Button>(f, "bCancel").PerformClick()));
+
+            // Item > Exercise types on the cat: the type left out of the queue is put back.
+            bool answered = false;
+            using (ExerciseTypesForm form = new ExerciseTypesForm(learn.mgr.memoCourse, 2))
+                LearnManagerTests.Answering("ExerciseTypesForm", f =>
+                {
+                    if (answered) return;
+                    answered = true;
+                    CheckedListBox types = Find<CheckedListBox>(f, "ExerciseTypes");
+                    if (!types.GetItemChecked(0) || types.GetItemChecked(1)) f.Close();
+                    types.SetItemChecked(1, true);
+                    Find<Button>(f, "bOK").PerformClick();
+                }, () => Assert.Equal(DialogResult.OK, form.ShowDialog()));
+            Assert.NotEqual(0, QueueOrder(4));
+        }
     }
 }
