@@ -1298,8 +1298,9 @@ namespace DORDANOR.controllers
 				openCourse(memoCourse);
 			}
 
-			memoCourse.prepareLearning(_today, false);
-			setStage(memoCourse.guid, _stage);
+			// Phrases opened from the start page leave no course: the start page comes back.
+			if (memoCourse != null) memoCourse.prepareLearning(_today, false);
+			setStage(memoCourse != null ? memoCourse.guid : null, _stage);
 
 			if (snapshotPageNum > 0)
 			{

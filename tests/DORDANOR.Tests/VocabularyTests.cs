@@ -76,7 +76,7 @@ namespace DORDANOR.Tests
         }
 
         // Pages: 1 Animals, 2 cat (3, 4 its exercises), 5 dog (6, 7).
-        void Open()
+        void Open(bool learning = true)
         {
             learn.Start(Build);
             bridge = new BrowserBridge(learn.vis, learn.mgr);
@@ -90,6 +90,7 @@ namespace DORDANOR.Tests
                 learn.vis.suspendRender();
                 learn.vis.resumeRender(true);
             };
+            if (!learning) return;
             learn.mgr.startLearn();
             cid = learn.mgr.memoCourse.id;
         }
@@ -153,6 +154,17 @@ namespace DORDANOR.Tests
             Assert.Equal(2, learn.mgr.memoItem.pageNum);
             Assert.Equal(NaviHelper.CONFIGS.QUESTION_NEXT, learn.navi.Config);
             Assert.DoesNotContain("To learn", Text);
+        }
+
+        [Fact]
+        public void PhrasesOpenedOnTheStartPageCloseBackToIt()
+        {
+            Open(false);
+            phrases.show();
+            Assert.Contains("To learn (0)", Text);
+            Click(COMMAND.EXIT);
+            Assert.Equal(LearnManager.STAGE.START, learn.mgr.stage);
+            Assert.Contains("Planned for today", Text);
         }
 
         static T Find<T>(Form form, string name) where T : Control
