@@ -938,6 +938,7 @@ namespace DORDANOR.controllers
 			// directory.
 			if (storage.opened && storage.openedPath == Path.GetDirectoryName(mc.path))
 			{
+				_memoCourse = mc;
 				return true;
 			}
 

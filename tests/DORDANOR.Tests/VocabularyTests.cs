@@ -76,7 +76,7 @@ namespace DORDANOR.Tests
         }
 
         // Pages: 1 Animals, 2 cat (3, 4 its exercises), 5 dog (6, 7).
-        void Open(bool learning = true)
+        void Open()
         {
             learn.Start(Build);
             bridge = new BrowserBridge(learn.vis, learn.mgr);
@@ -90,7 +90,6 @@ namespace DORDANOR.Tests
                 learn.vis.suspendRender();
                 learn.vis.resumeRender(true);
             };
-            if (!learning) return;
             learn.mgr.startLearn();
             cid = learn.mgr.memoCourse.id;
         }
@@ -159,9 +158,11 @@ namespace DORDANOR.Tests
         [Fact]
         public void PhrasesOpenedOnTheStartPageCloseBackToIt()
         {
-            Open(false);
+            Open();
+            learn.mgr.stopLearn();
             phrases.show();
             Assert.Contains("To learn (0)", Text);
+            Assert.Contains("a small pet", Click(COMMAND.PHRASE_SHOW, 2, cid));
             Click(COMMAND.EXIT);
             Assert.Equal(LearnManager.STAGE.START, learn.mgr.stage);
             Assert.Contains("Planned for today", Text);

@@ -56,7 +56,7 @@ namespace DORDANOR.controllers.views
 			switch(cmd)
 			{
 				case COMMAND.PHRASE_SHOW:
-					if(mgr.memoCourse.id != arg2)
+					if(mgr.memoCourse == null || mgr.memoCourse.id != arg2)
 					{
 						MemoCourse mc = mgr.getMemoCourseById(arg2);
 						if(mc == null)
