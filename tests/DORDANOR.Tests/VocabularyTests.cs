@@ -7,7 +7,6 @@ using DORDANOR.data.course;
 using DORDANOR.data.course.items;
 using DORDANOR.data.database;
 using DORDANOR.data.files;
-using DORDANOR.data.learn.course.filters;
 using DORDANOR.data.learn.plan;
 using DORDANOR.forms.navi;
 using DORDANOR.forms.sins;
@@ -156,7 +155,7 @@ namespace DORDANOR.Tests
         }
 
         [Fact]
-        public void PhrasesOpenedOnTheStartPageCloseBackToIt()
+        public void PhrasesOpenedOnTheStartPageShowAPhraseOfTheLastCourseAndCloseBackToIt()
         {
             Open();
             learn.mgr.stopLearn();
