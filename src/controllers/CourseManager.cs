@@ -220,14 +220,16 @@ namespace DORDANOR.controllers
 
             vis.init();
 
+            // The tree is cleared while its course is loaded: under Mono, collapsing a branch can
+            // expand it again, which reads the course's pages.
+            treeCourse.Clear();
+
             if (course != null)
                 course.Dispose();
 
             // An empty Course replaces the disposed one, so course stays non-null after closing.
             course = new Course(vis.host, storage);
             itemNode = null;
-
-            treeCourse.Clear();            
         }
 
         public void InitUndoRedoManager()

@@ -155,6 +155,40 @@ namespace DORDANOR.Tests
         }
 
         [Fact]
+        public void APhraseOfAnotherCourseOpensItAndLearningGoesBackToTheFirst()
+        {
+            Open();
+            string name = "Vocabulary" + Guid.NewGuid().ToString("N"), path;
+            pages = 0;
+            using (Storage storage = Storage.create(name, true))
+            using (Course course = new Course(null, storage))
+            {
+                path = System.IO.Path.Combine(storage.openedPath, "course.smpak");
+                course.title = name;
+                course.defTemplateId = 1;
+                Build(course, storage);
+                course.save();
+                storage.closeArchive();
+            }
+            try
+            {
+                learn.mgr.subscribe(path, name, false);
+                learn.mgr.startLearn();
+                phrases.show();
+                int other = cid + 1;
+                Assert.Contains("a pet that barks", Click(COMMAND.PHRASE_SHOW, 5, other));
+                Assert.Equal(other, learn.mgr.memoCourse.id);
+                Click(COMMAND.EXIT);
+                Assert.Equal(cid, learn.mgr.memoCourse.id);
+                Assert.Equal(2, learn.mgr.memoItem.pageNum);
+            }
+            finally
+            {
+                System.IO.Directory.Delete(System.IO.Path.GetDirectoryName(path), true);
+            }
+        }
+
+        [Fact]
         public void PhrasesOpenedOnTheStartPageShowAPhraseOfTheLastCourseAndCloseBackToIt()
         {
             Open();
