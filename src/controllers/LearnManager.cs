@@ -938,6 +938,7 @@ namespace DORDANOR.controllers
 			// directory.
 			if (storage.opened && storage.openedPath == Path.GetDirectoryName(mc.path))
 			{
+				_memoCourse = mc;
 				return true;
 			}
 
@@ -1286,6 +1287,8 @@ namespace DORDANOR.controllers
 		public void resumeLearnFromPhrases()
 		{
 			vis.clear();
+			// The resumed page is drawn here unless an outer caller holds rendering suspended.
+			bool outermost = !vis.suspendedRender;
 			vis.suspendRender();
 
 			// If the phrases view switched courses, the snapshot course is reopened by id. An id
@@ -1296,15 +1299,16 @@ namespace DORDANOR.controllers
 				openCourse(memoCourse);
 			}
 
-			memoCourse.prepareLearning(_today, false);
-			setStage(memoCourse.guid, _stage);
+			// Phrases opened from the start page leave no course: the start page comes back.
+			if (memoCourse != null) memoCourse.prepareLearning(_today, false);
+			setStage(memoCourse != null ? memoCourse.guid : null, _stage);
 
 			if (snapshotPageNum > 0)
 			{
 				gotoPage(snapshotPageNum);
 			}
 
-			vis.resumeRender(false);
+			vis.resumeRender(outermost);
 
 			if (_stage != LearnManager.STAGE.START)
 			{
