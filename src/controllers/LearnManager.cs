@@ -1116,11 +1116,13 @@ namespace DORDANOR.controllers
 
 		public void startLearn(string guid)
 		{
+			// The course's page is drawn here unless an outer caller holds rendering suspended.
+			bool outermost = !vis.suspendedRender;
 			vis.suspendRender();
 			memoCourse = getMemoCourseByGuid(guid);
 			setStage(guid, LearnManager.STAGE.UNDEFINED);
 			checkAndRepairCourseVersion();
-			vis.resumeRender(false);
+			vis.resumeRender(outermost);
 
 			if (_stage != LearnManager.STAGE.START)
 			{

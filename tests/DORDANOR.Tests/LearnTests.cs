@@ -299,6 +299,7 @@ namespace DORDANOR.Tests
             BrowserBridge page = new BrowserBridge(vis, mgr);
             page.StartLearn(mc.guid);
             Assert.Equal(LearnManager.STAGE.NEW_MATERIAL, mgr.stage);
+            Assert.Contains("Where is the library?", ((mshtml.IHTMLDocument3)vis.doc).getElementById("question").innerText);
             ((INavigation)mgr).showAnswer();
             page.AssessItem(5);
             DateTime end = DateTime.Now.AddSeconds(10);
