@@ -72,7 +72,17 @@ namespace DORDANOR.data
         public static void RestartApplication(string args)
         {
             Process.Start(Application.ExecutablePath, CmdArguments.RESTART + " " + args);
-            Application.Exit();
+            // Under Mono an exit from inside a dialog leaves the loops of the dialogs below it
+            // waiting for good: the dialogs are closed first, the innermost first, and the exit
+            // runs in the main loop.
+            Timer timer = new Timer() { Interval = 100, Enabled = true };
+            timer.Tick += delegate
+            {
+                for (int i = Application.OpenForms.Count - 1; i >= 0; i--)
+                    if (Application.OpenForms[i].Modal) { Application.OpenForms[i].Close(); return; }
+                timer.Dispose();
+                Application.Exit();
+            };
         }
     }
 }

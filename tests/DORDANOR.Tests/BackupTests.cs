@@ -244,14 +244,24 @@ namespace DORDANOR.Tests
             Assert.Equal(2, new BackupManager(null, dir).getUsedBakFileNames().Count);
         }
 
+        /// <summary>
+        /// The Backup window opened over the main window as Tools > Backup opens it: the restart
+        /// that ends the restore ends the main loop too (a loop left waiting fails at the watchdog).
+        /// </summary>
         static void RestoreFromTheBackupWindow()
         {
             BackupManager mgr = DomainManager();
-            List<string> shown;
+            List<string> shown = null;
+            using (Form main = new Form())
             using (BackupForm form = new BackupForm(mgr))
+            using (System.Windows.Forms.Timer open = new System.Windows.Forms.Timer() { Interval = 50, Enabled = true })
+            using (System.Windows.Forms.Timer watchdog = new System.Windows.Forms.Timer() { Interval = 30000, Enabled = true })
             {
-                form.Show();
-                shown = Answering(Find<Button>(form, "bRestore").PerformClick);
+                // (A timer's exception leaves the loops; one in a BeginInvoke call would be kept.)
+                watchdog.Tick += delegate { throw new TimeoutException("the program did not end after the restore"); };
+                open.Tick += delegate { open.Stop(); shown = Answering(() => form.ShowDialog(main)); };
+                form.Shown += delegate { form.BeginInvoke((Action)Find<Button>(form, "bRestore").PerformClick); };
+                Application.Run(main);
             }
             if (shown.Count > 0) AppDomain.CurrentDomain.SetData("failed", string.Join("\n", shown));
         }
