@@ -8,10 +8,16 @@ using DORDANOR.data;
 using DORDANOR.data.course;
 using DORDANOR.data.course.items;
 using DORDANOR.data.files;
+using DORDANOR.data.database;
+using DORDANOR.data.learn;
 using DORDANOR.data.learn.course;
-using DORDANOR.data.learn.plan.interfaces;
+using DORDANOR.data.learn.items;
+using DORDANOR.data.learn.plan;
 using DORDANOR.data.registry;
 using DORDANOR.forms;
+using DORDANOR.forms.controls;
+using DORDANOR.forms.navi.control;
+using DORDANOR.forms.sql;
 using DORDANOR.forms.import;
 using DORDANOR.visualize;
 using Xunit;
@@ -175,19 +181,6 @@ namespace DORDANOR.Tests
             }
         }
 
-        /// <summary>The user's course list: it records what the import subscribes.</summary>
-        class Courses : ICourseList
-        {
-            public readonly List<string> subscribed = new List<string>();
-            public LearnManager.CoursePath[] getInstalledCourses(bool subscribed) { return null; }
-            public LearnManager.CoursePath[] getSubscribedCourses() { return null; }
-            public void subscribe(string fullPath, string courseName) { subscribed.Add(fullPath); }
-            public void subscribe(string fullPath, string courseName, bool checkForUpdate) { subscribed.Add(fullPath); }
-            public MemoCourse getMemoCourseByGuid(string guid) { return null; }
-            public string selectCourseFromList() { return null; }
-            public void closeCourse() { }
-        }
-
         [Fact]
         public void TheOlderXmlFormatMakesANewCourseWithItsTree()
         {
@@ -210,11 +203,28 @@ namespace DORDANOR.Tests
     <ID>4</ID><Type>Item</Type><Question>bird</Question><Answer>ptak</Answer>
   </SyroTroElement>
 </SuperMemoCollection>");
-            Courses host = new Courses();
-            NewCourse(new NewCourseForm(host), "rbImportSm2006");
+            // The user's learning manager, as the main window hands it to the new-course dialog.
+            User user = new User() { login = "importer" + Guid.NewGuid().ToString("N") };
+            SQLite.Close();
+            SQLite.Path = Path.Combine(user.dataPath, "Repetitions.dat");
+            Assert.Equal(DialogResult.OK, CourseConverter.convertAllCourses(user));
+            using (PageHost page = new PageHost(new TreeCourseLearn()))
+            using (LearnManager mgr = new LearnManager(new VisualizerEx(page), new LearningPlan(), new RepsGraph(), null))
+            {
+                mgr.naviForm = new NaviControl(page, mgr);
+                mgr.prepareLearning(user);
+                NewCourse(new NewCourseForm(mgr), "rbImportSm2006");
 
-            Assert.Equal(new[] { CoursePath }, host.subscribed);
-            Assert.Equal(new[] { Txt.get("import.status.imported-qa").Replace("{0}", "0") }, shown);
+                MemoCourse subscribed = Assert.Single(mgr);
+                Assert.Equal(CoursePath, subscribed.path);
+                // The repetition history comes with the pages.
+                MemoItemExerRepeatible cat = (MemoItemExerRepeatible)subscribed.GetMemoItem(2);
+                Assert.Equal(new object[] { 12, (byte)3, (byte)1, 2.5f, 1.8f, DateInDays.toDays(new DateTime(2026, 3, 5)) },
+                    new object[] { cat.newInterval, cat.repetitions, cat.lapses, cat.aFactor, cat.uFactor, cat.lastRepetition });
+            }
+            SQLite.Close();
+            Directory.Delete(user.dataPath, true);
+            Assert.Equal(new[] { Txt.get("import.status.imported-qa").Replace("{0}", "4") }, shown);
             using (Storage storage = new Storage())
             {
                 storage.openArchive(CoursePath);
