@@ -72,8 +72,9 @@ namespace DORDANOR.forms.components.labels
             // Load HTML
             loadHtml();
 
-            // Assign click event to webpage for label control stuff
-            webBrowser.Document.Click += new HtmlElementEventHandler(webBrowser_DocumentClick);
+            // Assign click event to webpage for label control stuff (Mono's browser has no document)
+            if (webBrowser.Document != null)
+                webBrowser.Document.Click += new HtmlElementEventHandler(webBrowser_DocumentClick);
 
             // Re-enable control updates
             stopRefresh = false;

@@ -57,14 +57,23 @@ namespace DORDANOR.forms.components.media
             using (OpenFileDialog dlg = new OpenFileDialog())
             {
                 if (dlg.ShowDialog(this) != DialogResult.OK) return false;
-                string old = Media.seekForMedia(host.data.storage, pageNum, id);
-                if (old != null) host.data.storage.delete(old);
-                string name = Media.getMediaNameNoExtension(pageNum, id) + Path.GetExtension(dlg.FileName).ToLower();
-                host.data.storage.copyFile(dlg.FileName, name);
-                selectedFile = Path.GetFileName(name);
+                addFile(id, dlg.FileName);
             }
-            buildList();
             return true;
+        }
+
+        /// <summary>
+        /// Copies the chosen file into the page under the media id, in place of the file stored
+        /// under it.
+        /// </summary>
+        internal void addFile(string id, string fileName)
+        {
+            string old = Media.seekForMedia(host.data.storage, pageNum, id);
+            if (old != null) host.data.storage.delete(old);
+            string name = Media.getMediaNameNoExtension(pageNum, id) + Path.GetExtension(fileName).ToLower();
+            host.data.storage.copyFile(fileName, name);
+            selectedFile = Path.GetFileName(name);
+            buildList();
         }
 
         private int pageNum { get { return host.data.itemBody.pageNum; } }

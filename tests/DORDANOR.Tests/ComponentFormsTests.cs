@@ -1,0 +1,230 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using DORDANOR.controllers;
+using DORDANOR.data;
+using DORDANOR.data.course;
+using DORDANOR.data.files;
+using DORDANOR.data.registry;
+using DORDANOR.data.template.areas;
+using DORDANOR.forms.components.labels;
+using DORDANOR.forms.components.media;
+using DORDANOR.forms.components.table;
+using DORDANOR.visualize;
+using Xunit;
+
+namespace DORDANOR.Tests
+{
+    /// <summary>
+    /// The editors that a page component's form opens in turn (image labels, table columns,
+    /// rows, cells and CSV import), the page's media and its attachments.
+    /// </summary>
+    public class ComponentFormsTests : IDisposable
+    {
+        readonly string name = "Forms" + Guid.NewGuid().ToString("N");
+        Visualizer vis;
+        BrowserBridge page;
+
+        public ComponentFormsTests()
+        {
+            Txt.init(Language.English);
+            if (Reg.options == null) Reg.options = GlobalOptionsFactory.GetGlobalOptions();
+            if (Reg.personal == null) Reg.personal = new UserOptionsFile();
+        }
+
+        public void Dispose()
+        {
+            string dir = Path.Combine(Storage.myCoursesPath, name);
+            if (Directory.Exists(dir)) Directory.Delete(dir, true);
+        }
+
+        // A course of one page with the given question, opened in a visualizer on that page.
+        CourseManager open(PageHost host, string question)
+        {
+            string path = CourseTests.Create(name, question);
+            host.Show();
+            vis = new Visualizer(host);
+            page = new BrowserBridge(vis);
+            CourseManager mgr = new CourseManager(vis);
+            mgr.openCourse(path, null, null, COURSE_SORTING.CATEGORY);
+            vis.context = Visualizer.CONTEXT.ITEM;
+            mgr.goTo(1);
+            return mgr;
+        }
+
+        // The page's question area edited and the component of the tag double-clicked in it.
+        void edit(string tag)
+        {
+            vis.mode = Visualizer.MODE.SELECT;
+            page.AreaEdit("question");
+            page.ComponentEdit(vis.usedComponents.First(c => c.tag == tag).elementId);
+        }
+
+        // Runs act on the next modal form of the given type once it shows.
+        static void onForm<T>(Action<T> act) where T : Form
+        {
+            Timer timer = new Timer();
+            timer.Interval = 50;
+            timer.Tick += (sender, e) =>
+            {
+                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Modal && f.Visible);
+                if (form == null) return;
+                timer.Stop();
+                timer.Dispose();
+                act(form);
+            };
+            timer.Start();
+        }
+
+        static T field<T>(Form form, string name) where T : Control
+        {
+            return (T)form.Controls.Find(name, true)[0];
+        }
+
+        // Clicks the button as the user does; the table's grid buttons answer the mouse click.
+        static void click(Form form, string button)
+        {
+            Button b = field<Button>(form, button);
+            for (Control c = b; c != null; c = c.Parent)
+                if (c is TabPage) ((TabControl)c.Parent).SelectedTab = (TabPage)c;
+            if (b.Parent.Name != "tableDesign") b.PerformClick();
+            else typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(b, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
+        }
+
+        string tempFile(string file, string text)
+        {
+            string path = Path.Combine(Path.GetTempPath(), name + file);
+            File.WriteAllText(path, text);
+            return path;
+        }
+
+        [Fact]
+        public void LabelsAddedAndEditedOnAnImageAreSavedIntoThePage()
+        {
+            using (PageHost host = new PageHost())
+            using (CourseManager mgr = open(host, "<gfx file=\"b\"><label x=\"10\" y=\"20\">old</label></gfx>"))
+            {
+                string png = Path.Combine(Path.GetTempPath(), name + ".png");
+                using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(40, 30)) bmp.Save(png);
+                mgr.storage.copyFile(png, Media.getMediaNameNoExtension(1, "b") + ".png");
+                File.Delete(png);
+                onForm<forms.components.GfxForm>(gfx =>
+                {
+                    onForm<LabelsForm>(labels =>
+                    {
+                        click(labels, "bAddNew");
+                        labels.LabelClick(10, 20);   // the label's page script
+                        field<TextBox>(labels, "tbLabelText").Text = "new";
+                        click(labels, "bOK");
+                    });
+                    click(gfx, "bLabels");
+                    click(gfx, "bOK");
+                });
+                edit("gfx");
+                Assert.Contains("<label x=\"10\" y=\"20\">new</label>", mgr.itemBody.question);
+                Assert.Contains(">abc...</label>", mgr.itemBody.question);
+            }
+        }
+
+        [Fact]
+        public void TableImportedFromCsvTakesItsColumnRowAndCellSettingsIntoThePage()
+        {
+            using (PageHost host = new PageHost())
+            using (CourseManager mgr = open(host, "<table><tr><td>a</td></tr></table>"))
+            {
+                string csv = tempFile(".csv", "one,two\nthree,four,five\n");
+                onForm<TableForm>(table =>
+                {
+                    onForm<TableImportCSVForm>(import =>
+                    {
+                        field<TextBox>(import, "chosenFile").Text = csv;   // as the Browse button's dialog
+                        field<ComboBox>(import, "separator").SelectedIndex = 1;
+                        click(import, "bOK");
+                    });
+                    click(table, "bImportCSV");
+                    onForm<TableColumnForm>(column =>
+                    {
+                        field<CheckBox>(column, "cbWidth").Checked = true;
+                        field<NumericUpDown>(column, "numWidth").Value = 40;
+                        click(column, "bOK");
+                    });
+                    click(table, "col1");
+                    onForm<TableRowForm>(row =>
+                    {
+                        field<ComboBox>(row, "hAlign").SelectedIndex = 3;
+                        click(row, "bOK");
+                    });
+                    click(table, "row1");
+                    onForm<TableCellForm>(cell =>
+                    {
+                        field<TextBox>(cell, "tbStyle").Text = "color: red";
+                        click(cell, "bOK");
+                    });
+                    click(table, "5");
+                    click(table, "bOK");
+                });
+                edit("table");
+                File.Delete(csv);
+                Assert.Contains("<colgroup /><colgroup width=\"40%\" /><tr><td>one</td><td>two</td><td></td></tr>"
+                    + "<tr align=\"right\"><td>three</td><td>four</td><td style=\"color: red\">five</td></tr>", mgr.itemBody.question);
+            }
+        }
+
+        [Fact]
+        public void PageMediaSetTheQuestionAndAnswerSoundsAndTheFilesOfThePage()
+        {
+            using (PageHost host = new PageHost())
+            using (CourseManager mgr = open(host, "<p>x</p>"))
+            {
+                string q = tempFile("q.MP3", "q"), a = tempFile("a.mp3", "a"), b = tempFile("b.txt", "b");
+                string[] files = null;
+                string selected = null;
+                onForm<MediaForm>(media =>
+                {
+                    media.addFile("q", q);   // the sound buttons with the file chosen
+                    media.addFile("a", a);
+                    media.addFile("b", b);
+                    files = field<ListBox>(media, "lbFiles").Items.Cast<object>().Select(o => o.ToString()).ToArray();
+                    selected = media.SelectedFileName;
+                    ((Button)media.AcceptButton).PerformClick();
+                });
+                vis.mode = Visualizer.MODE.SELECT;
+                page.AreaEdit(AreaType.getAreaIdFromType(AREATYPE.MEDIA_Q));   // the page's sound area clicked
+                foreach (string f in new[] { q, a, b }) File.Delete(f);
+                Assert.Equal(new[] { "00001a.mp3", "00001b.txt", "00001q.mp3" }, files.OrderBy(f => f));
+                Assert.Equal("00001b.txt", selected);
+                mgr.itemBody.questionAudio = true;
+                vis.mode = Visualizer.MODE.QUESTION;
+                vis.render();
+                string player = ((mshtml.IHTMLDocument3)vis.doc).getElementById(AreaType.getAreaIdFromType(AREATYPE.MEDIA_Q)).innerHTML;
+                string played = Regex.Match(player, "sfxClick\\('\\w+', '([^']+)'").Groups[1].Value;
+                Assert.Equal("q", File.ReadAllText(Path.Combine(mgr.storage.tempPath, played)));
+            }
+        }
+
+        [Fact]
+        public void AttachmentOpenedFromThePageIsWrittenOutUnderItsOwnName()
+        {
+            using (PageHost host = new PageHost())
+            using (CourseManager mgr = open(host, "<attachment file=\"notes.txt\" fileid=\"b\"/>"))
+            {
+                string src = tempFile(".txt", "attached text");
+                Assert.Equal("00001b.txt", forms.components.attachments.Attachment.AttachFile(mgr.storage, src, 1));
+                File.Delete(src);
+                vis.mode = Visualizer.MODE.QUESTION;
+                vis.render();
+                string link = ((mshtml.IHTMLDocument3)vis.doc).getElementById("question").innerHTML;
+                var call = Regex.Match(link, "OpenSaveFile\\('([^']+)', '([^']+)', true, false\\)");
+                Assert.True(call.Success, link);
+                // the link's click as its page script passes it on; no program here opens a file
+                Exception opened = Record.Exception(() => page.OpenSaveFile(call.Groups[1].Value, call.Groups[2].Value, true, false));
+                Assert.True(opened == null || opened is System.ComponentModel.Win32Exception, "" + opened);
+                Assert.Equal("attached text", File.ReadAllText(Path.Combine(mgr.storage.tempPath, "notes.txt")));
+            }
+        }
+    }
+}
