@@ -60,7 +60,9 @@ namespace DORDANOR.Tests
         {
             vis.mode = Visualizer.MODE.SELECT;
             page.AreaEdit("question");
-            page.ComponentEdit(vis.usedComponents.First(c => c.tag == tag).elementId);
+            string id = vis.usedComponents.First(c => c.tag == tag).elementId;
+            // an error shown by the page's call is closed, so the test fails rather than waits
+            LearnManagerTests.Answering(DialogResult.OK, () => page.ComponentEdit(id));
         }
 
         // Runs act on the next modal form of the given type once it shows.
@@ -118,14 +120,14 @@ namespace DORDANOR.Tests
                     {
                         click(labels, "bAddNew");
                         labels.LabelClick(10, 20);   // the label's page script
-                        field<TextBox>(labels, "tbLabelText").Text = "new";
+                        field<TextBox>(labels, "tbLabelText").Text = "new & <old>";
                         click(labels, "bOK");
                     });
                     click(gfx, "bLabels");
                     click(gfx, "bOK");
                 });
                 edit("gfx");
-                Assert.Contains("<label x=\"10\" y=\"20\">new</label>", mgr.itemBody.question);
+                Assert.Contains("<label x=\"10\" y=\"20\">new &amp; &lt;old&gt;</label>", mgr.itemBody.question);
                 Assert.Contains(">abc...</label>", mgr.itemBody.question);
             }
         }
@@ -193,7 +195,8 @@ namespace DORDANOR.Tests
                     ((Button)media.AcceptButton).PerformClick();
                 });
                 vis.mode = Visualizer.MODE.SELECT;
-                page.AreaEdit(AreaType.getAreaIdFromType(AREATYPE.MEDIA_Q));   // the page's sound area clicked
+                // the page's sound area clicked
+                LearnManagerTests.Answering(DialogResult.OK, () => page.AreaEdit(AreaType.getAreaIdFromType(AREATYPE.MEDIA_Q)));
                 foreach (string f in new[] { q, a, b }) File.Delete(f);
                 Assert.Equal(new[] { "00001a.mp3", "00001b.txt", "00001q.mp3" }, files.OrderBy(f => f));
                 Assert.Equal("00001b.txt", selected);

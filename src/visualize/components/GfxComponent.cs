@@ -218,7 +218,7 @@ namespace DORDANOR.visualize.components
                     if (label.BgTransparent == true) result.Append(" bg-transparent=`true`");
                     if (label.ArrowType != LabelArrow.TYPE.NONE) result.AppendFormat(" arrow=`{0}`"      , LabelArrow.TypeToString(label.ArrowType));
 
-                    result.AppendFormat(">{0}</{1}>", label.Text, "label");
+                    result.AppendFormat(">{0}</{1}>", DORDANOR.data.files.helpers.XmlHelper.escapeEntities(label.Text), "label");
                 }
 
                 result.AppendFormat("</{0}>", tag);
