@@ -244,6 +244,8 @@ namespace DORDANOR.forms
             mItemTemplate.Enabled = mItemMedia.Enabled = mItemChapterMenu.Enabled = edit;
             mItemAreaPrev.Enabled = mItemAreaNext.Enabled = edit;
             mViewEditMode.Checked = edit;
+            // Editing needs a course; the start page before any course has none.
+            mViewEditMode.Enabled = roundEdit.Enabled = mgr.memoCourse != null;
             roundEdit.Checked = edit;
             ToolboxPanel.Visible = edit;
             mCourseSettings.Enabled = mCourseInformation.Enabled = course;

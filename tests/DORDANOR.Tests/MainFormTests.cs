@@ -38,6 +38,7 @@ namespace DORDANOR.Tests
         public void MainWindowOpensOnTheStartPageAndKeepsItsPlaceAndBacksUpWhenClosed()
         {
             string title = null;
+            bool editable = true;
             forms.backup.BackupSettingsData backup = new forms.backup.BackupSettingsData(user.dataPath) { EnabledChecked = true, DuringClosingChecked = true };
             backup.Save();
             using (MainForm mf = new MainForm(user))
@@ -49,6 +50,7 @@ namespace DORDANOR.Tests
                 {
                     close.Stop();
                     title = mf.Text;
+                    editable = ((ToolStripMenuItem)mf.MainMenuStrip.Items["mView"]).DropDownItems["mViewEditMode"].Enabled;
                     foreach (string bak in Directory.GetFiles(backup.Path, "*.bak")) File.Delete(bak);
                     mf.Bounds = new System.Drawing.Rectangle(30, 40, 900, 650);
                     mf.Close();
@@ -58,6 +60,8 @@ namespace DORDANOR.Tests
                 Assert.Null(mf.switchUser);
             }
             Assert.Contains(user.login, title);
+            // No course is open yet: there is nothing to edit.
+            Assert.False(editable);
 
             UserOptionsFile saved = new UserOptionsFile();
             saved.load(user);
