@@ -1929,11 +1929,13 @@ namespace DORDANOR.controllers
 
 					if (mc != null)
 					{
+						// The task's page is drawn here unless an outer caller holds rendering suspended.
+						bool outermost = !vis.suspendedRender;
 						vis.suspendRender();
 						memoCourse = mc;
 						setStage(frm.task.courseGuid, LearnManager.STAGE.NEW_MATERIAL);
 						gotoPage(frm.task.coursePage);
-						vis.resumeRender(false);
+						vis.resumeRender(outermost);
 
 						updateUI(UpdateUIEventArgs.MODE.SHOW_TOC);
 					}

@@ -297,6 +297,12 @@ namespace DORDANOR.Tests
             mgr.subscribe(CourseTests.Create(name, "<p>Where is the library?</p>"), name, false);
             MemoCourse mc = Assert.Single(mgr);
             BrowserBridge page = new BrowserBridge(vis, mgr);
+            // A task of the course, learnt from the start page, opens the task's page.
+            DORDANOR.data.task.Task task = new DORDANOR.data.task.Task() { title = "Library", courseGuid = mc.guid, coursePage = 1 };
+            mgr.tasks.addOrUpdate(task);
+            LearnManagerTests.Answering("TaskDetailsForm", form => form.DialogResult = DialogResult.Yes, () => page.ShowTaskDetails(task.guid));
+            Assert.Contains("Where is the library?", ((mshtml.IHTMLDocument3)vis.doc).getElementById("question").innerText);
+            mgr.stopLearn();
             page.StartLearn(mc.guid);
             Assert.Equal(LearnManager.STAGE.NEW_MATERIAL, mgr.stage);
             Assert.Contains("Where is the library?", ((mshtml.IHTMLDocument3)vis.doc).getElementById("question").innerText);
