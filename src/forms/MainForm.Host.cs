@@ -606,6 +606,13 @@ namespace DORDANOR.forms
             mViewEditMode.Checked = edit;
             toolStripInsert.Enabled = mode == Visualizer.MODE.EDIT;
             searchPanel.Visible = Reg.personal.showFullScreen && ctx != Visualizer.CONTEXT.HTML_INJECTED;
+            // A course page brings the contents back, also for a stage picked in the learning plan,
+            // which sends no SHOW_TOC.
+            if (ctx == Visualizer.CONTEXT.ITEM && hideLeftPanel)
+            {
+                hideLeftPanel = false;
+                OnResize(EventArgs.Empty);
+            }
             updateMenus();
         }
 

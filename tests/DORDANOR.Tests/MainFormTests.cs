@@ -68,5 +68,26 @@ namespace DORDANOR.Tests
             Assert.Equal(new System.Drawing.Rectangle(30, 40, 900, 650), saved.windowBounds);
             Assert.Single(Directory.GetFiles(backup.Path, "*.bak"));
         }
+
+        [Fact]
+        public void AStagePickedInTheLearningPlanShowsTheCourseContents()
+        {
+            string name = "Main" + Guid.NewGuid().ToString("N");
+            using (MainForm mf = new MainForm(user))
+            {
+                mf.Show();
+                controllers.LearnManager mgr = (controllers.LearnManager)typeof(MainForm).GetField("mgr", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(mf);
+                mgr.subscribe(CourseTests.Create(name, "<p>Where is the station?</p>"), name, false);
+                Control contents = mf.Controls.Find("treeCourse", true)[0];
+                Assert.False(contents.Visible);
+                // The plan's tree sets the stage of the node clicked.
+                mgr.setStage(System.Linq.Enumerable.Single(mgr).guid, controllers.LearnManager.STAGE.NEW_MATERIAL);
+                Assert.True(contents.Visible);
+                mgr.setStage(null, controllers.LearnManager.STAGE.START);
+                Assert.False(contents.Visible);
+                mf.Close();
+            }
+            Directory.Delete(Path.Combine(DORDANOR.data.files.Storage.myCoursesPath, name), true);
+        }
     }
 }
