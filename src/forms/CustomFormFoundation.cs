@@ -26,14 +26,11 @@ namespace DORDANOR.forms {
       #region Move form to VisibleChanged
       protected override void OnVisibleChanged(EventArgs e) {
          base.OnVisibleChanged(e);
-         // Reactivation runs through Invoke because the dialog may run on a different thread from
-         // the owner. Invoke blocks until it finishes and throws if the owner's handle no longer
-         // exists.
+         // Reactivation runs on the owner's thread, and throws if the owner's handle no longer
+         // exists. A dialog on another thread (a backup's progress on a worker) only posts it:
+         // waiting for the owner's thread there deadlocks under Mono.
          if (!Visible && _owner != null) {
-            _owner.Invoke(new MethodInvoker(delegate() {
-               _owner.BringToFront();
-               _owner.Activate();
-            }));
+            activateOwner();
          }
       }
       #endregion
@@ -46,11 +43,19 @@ namespace DORDANOR.forms {
       protected override void OnClosed(EventArgs e) {
          base.OnClosed(e);
          if (_owner != null) {
-            _owner.Invoke(new MethodInvoker(delegate() {
-               _owner.BringToFront();
-               _owner.Activate();
-            }));
+            activateOwner();
          }
+      }
+
+      private void activateOwner() {
+         MethodInvoker activate = delegate() {
+            _owner.BringToFront();
+            _owner.Activate();
+         };
+         if (_owner.InvokeRequired)
+            _owner.BeginInvoke(activate);
+         else
+            _owner.Invoke(activate);
       }
       #endregion
 

@@ -89,5 +89,47 @@ namespace DORDANOR.Tests
             }
             Directory.Delete(Path.Combine(DORDANOR.data.files.Storage.myCoursesPath, name), true);
         }
+
+        [Fact]
+        public void CheckAndRepairOfACourseBacksUpFirstAndReportsTheCourseChecked()
+        {
+            string name = "Main" + Guid.NewGuid().ToString("N");
+            bool reported = false;
+            using (MainForm mf = new MainForm(user))
+            using (Timer answer = new Timer() { Interval = 50 })
+            {
+                mf.Show();
+                controllers.LearnManager mgr = (controllers.LearnManager)typeof(MainForm).GetField("mgr", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(mf);
+                mgr.subscribe(CourseTests.Create(name, "<p>Where is the station?</p>"), name, false);
+                string backups = Path.Combine(user.dataPath, "Backup");
+                foreach (string bak in Directory.GetFiles(backups, "*.bak")) File.Delete(bak);
+                answer.Tick += delegate
+                {
+                    foreach (Form open in Application.OpenForms)
+                        if (open.GetType().Name == "SelectCourseForm" && open.Visible)
+                        {
+                            ((ListBox)open.Controls.Find("courses", true)[0]).SelectedIndex = 0;
+                            ((Button)open.Controls.Find("bOK", true)[0]).PerformClick();
+                            return;
+                        }
+                        else if (open.GetType().Name == "MessageBoxForm" && open.Visible)
+                        {
+                            reported = true;
+                            open.DialogResult = DialogResult.OK;
+                            return;
+                        }
+                };
+                answer.Start();
+                ToolStripMenuItem repair = (ToolStripMenuItem)((ToolStripMenuItem)mf.MainMenuStrip.Items["mCourse"]).DropDownItems["mCourseRepair"];
+                // The backup's dialog runs on the repair's worker thread; a deadlock with its owner
+                // stops this thread's timers too, so the test host ends instead of hanging.
+                using (new System.Threading.Timer(_ => { Console.Error.WriteLine("check and repair hung"); Environment.Exit(1); }, null, 60000, System.Threading.Timeout.Infinite))
+                    repair.DropDownItems["mCourseCheckAndRepair"].PerformClick();
+                Assert.True(reported);
+                Assert.Single(Directory.GetFiles(backups, "*.bak"));
+                mf.Close();
+            }
+            Directory.Delete(Path.Combine(DORDANOR.data.files.Storage.myCoursesPath, name), true);
+        }
     }
 }
