@@ -229,5 +229,44 @@ namespace DORDANOR.Tests
                 Assert.Equal("attached text", File.ReadAllText(Path.Combine(mgr.storage.tempPath, "notes.txt")));
             }
         }
+
+        [Fact]
+        public void AttachmentSavedFromThePageIsWrittenWhereTheSaveDialogSays()
+        {
+            using (PageHost host = new PageHost())
+            using (CourseManager mgr = open(host, "<attachment file=\"notes.txt\" fileid=\"b\"/>"))
+            using (Timer watchdog = new Timer() { Interval = 20000 })
+            {
+                string src = tempFile(".txt", "attached text"), target = tempFile("saved.txt", "");
+                forms.components.attachments.Attachment.AttachFile(mgr.storage, src, 1);
+                File.Delete(src);
+                File.Delete(target);
+                vis.mode = Visualizer.MODE.QUESTION;
+                vis.render();
+                string link = ((mshtml.IHTMLDocument3)vis.doc).getElementById("question").innerHTML;
+                var call = Regex.Match(link, "OpenSaveFile\\('([^']+)', '([^']+)', false, true\\)");
+                Assert.True(call.Success, link);
+                // Mono's SaveFileDialog is a form of its own: the name typed into its file box and
+                // Save pressed; should it stay open, every form is closed after 20 s.
+                bool hung = false;
+                watchdog.Tick += delegate
+                {
+                    watchdog.Stop();
+                    hung = true;
+                    foreach (Form f in Application.OpenForms.Cast<Form>().Reverse().ToArray()) f.Close();
+                };
+                watchdog.Start();
+                Func<object, string, object> field = (dialog, n) => typeof(FileDialog).GetField(n, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+                LearnManagerTests.Answering("DialogForm", form =>
+                {
+                    object dialog = form.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+                    ((ComboBox)field(dialog, "fileNameComboBox")).Text = target;
+                    ((Button)field(dialog, "openSaveButton")).PerformClick();
+                }, () => page.OpenSaveFile(call.Groups[1].Value, call.Groups[2].Value, false, true));
+                Assert.False(hung, "the save dialog was still open after 20 s");
+                Assert.Equal("attached text", File.ReadAllText(target));
+                File.Delete(target);
+            }
+        }
     }
 }
