@@ -178,12 +178,9 @@ namespace DORDANOR.Tests
             }
         }
 
-        // From the main window: the question sound of a page being learnt goes to the player on
-        // the reps panel's Player page; without the reps panel (View menu) the player is made anew
-        // on its line under the contents, where the sound of the next page shows it again; its
-        // microphone button opens the pronunciation dialog, which its Close button closes.
-        [Fact]
-        public void TheMainWindowPlaysPageSoundsInTheRepsPanelOrOnThePlayerLine()
+        // A new user learns a sound course of the given pages in the main window; run gets the
+        // window, its fields and a Timer for closing dialogs.
+        void InMainWindow(int pages, Action<MainForm, Func<string, object>, System.Windows.Forms.Timer> run)
         {
             Txt.init(Language.English);
             Reg.options = GlobalOptionsFactory.GetGlobalOptions();
@@ -201,9 +198,32 @@ namespace DORDANOR.Tests
                     main.Show();
                     Func<string, object> field = f => typeof(MainForm).GetField(f, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
                     LearnManager mgr = (LearnManager)field("mgr");
-                    mgr.subscribe(SoundCourse(name, 2), name, false);
+                    mgr.subscribe(SoundCourse(name, pages), name, false);
                     mgr.startLearn();
                     Pump(100);
+                    run(main, field, close);
+                    main.Close();
+                    Pump(100);
+                }
+            }
+            finally
+            {
+                SQLite.Close();
+                Directory.Delete(user.dataPath, true);
+                Directory.Delete(Path.Combine(Storage.myCoursesPath, name), true);
+            }
+        }
+
+        // From the main window: the question sound of a page being learnt goes to the player on
+        // the reps panel's Player page; without the reps panel (View menu) the player is made anew
+        // on its line under the contents, where the sound of the next page shows it again; its
+        // microphone button opens the pronunciation dialog, which its Close button closes.
+        [Fact]
+        public void TheMainWindowPlaysPageSoundsInTheRepsPanelOrOnThePlayerLine()
+        {
+            InMainWindow(2, (main, field, close) =>
+                {
+                    LearnManager mgr = (LearnManager)field("mgr");
                     Control reps = main.Controls.Find("repsGraph", true)[0];
                     PlayerCtrl panel = Assert.IsAssignableFrom<PlayerCtrl>(Player.GetCurrentPlayerInstance);
                     Assert.Same(reps, panel.Parent);
@@ -240,16 +260,69 @@ namespace DORDANOR.Tests
                     close.Start();
                     Find(line, "bSpeech").PerformClick();
                     Assert.True(drawn);
-                    main.Close();
-                    Pump(100);
-                }
-            }
-            finally
-            {
-                SQLite.Close();
-                Directory.Delete(user.dataPath, true);
-                Directory.Delete(Path.Combine(Storage.myCoursesPath, name), true);
-            }
+                });
+        }
+
+        static void Xdotool(string args)
+        {
+            using (Process p = Process.Start(new ProcessStartInfo("xdotool", args) { UseShellExecute = false }))
+                p.WaitForExit(5000);
+        }
+
+        // Pumps until Mono's keyboard state shows the given modifiers; false after 5 s.
+        static bool WaitModifiers(Keys keys)
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (Control.ModifierKeys != keys && sw.ElapsedMilliseconds < 5000) { Application.DoEvents(); Thread.Sleep(10); }
+            return Control.ModifierKeys == keys;
+        }
+
+        // A page's sound button (the script's sfxClick) hands the file to the pronunciation dialog
+        // while Ctrl is held (a real key press through the X server), and plays it without Ctrl.
+        [Fact]
+        public void CtrlWithTheSoundButtonOfAPageOpensThePronunciationAnalysisWithItsFile()
+        {
+            InMainWindow(1, (main, field, close) =>
+                {
+                    string file = started[0];
+                    BrowserBridge page = (BrowserBridge)field("browser");
+                    List<string> analysed = new List<string>();
+                    int ticks = 0;
+                    close.Tick += delegate
+                    {
+                        foreach (Form open in Application.OpenForms)
+                            if (open is AnalyseSpeech)
+                            {
+                                analysed.Add((string)typeof(AnalyseSpeech).GetField("path", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(open));
+                                if (++ticks > 20) open.DialogResult = DialogResult.Cancel; // watchdog: its Close button failed
+                                else Find(open, "bClose").PerformClick();
+                                return;
+                            }
+                    };
+                    close.Start();
+                    IPlayer player = Player.GetCurrentPlayerInstance;
+                    Xdotool("windowfocus " + main.Handle);
+                    Xdotool("keydown Control_L");
+                    try
+                    {
+                        Assert.True(WaitModifiers(Keys.Control));
+                        page.PlaySound(Path.GetFileName(file), true);
+                    }
+                    finally
+                    {
+                        Xdotool("keyup Control_L");
+                    }
+                    Pump(300);
+                    Assert.Equal(new[] { file }, analysed);
+                    Assert.Equal(0, player.CurrentPosition); // stopped, not played
+
+                    Assert.True(WaitModifiers(Keys.None));
+                    page.PlaySound(Path.GetFileName(file), true);
+                    Pump(300);
+                    Assert.True(player.CurrentPosition > 0);
+                    Assert.Equal(file, player.CurrentFileName);
+                    Assert.Single(analysed);
+                });
         }
 
         [Fact]
