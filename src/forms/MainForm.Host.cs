@@ -604,6 +604,12 @@ namespace DORDANOR.forms
         {
             bool edit = mode == Visualizer.MODE.EDIT || mode == Visualizer.MODE.SELECT;
             mViewEditMode.Checked = edit;
+            // The navigation panel is hidden while a course is edited (MainForm_Activated keeps it
+            // so) and comes back after it.
+            if (mgr != null && mgr.naviForm != null && WindowState != FormWindowState.Minimized)
+            {
+                if (edit && mgr.isInEditMode) mgr.naviForm.Hide(); else if (Visible) mgr.naviForm.Show();
+            }
             toolStripInsert.Enabled = mode == Visualizer.MODE.EDIT;
             searchPanel.Visible = Reg.personal.showFullScreen && ctx != Visualizer.CONTEXT.HTML_INJECTED;
             // A course page brings the contents back, also for a stage picked in the learning plan,

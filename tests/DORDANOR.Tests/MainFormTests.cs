@@ -70,7 +70,7 @@ namespace DORDANOR.Tests
         }
 
         [Fact]
-        public void AStagePickedInTheLearningPlanShowsTheCourseContents()
+        public void AStagePickedInTheLearningPlanShowsTheCourseContentsAndEditingHidesTheNavigation()
         {
             string name = "Main" + Guid.NewGuid().ToString("N");
             using (MainForm mf = new MainForm(user))
@@ -83,6 +83,12 @@ namespace DORDANOR.Tests
                 // The plan's tree sets the stage of the node clicked.
                 mgr.setStage(System.Linq.Enumerable.Single(mgr).guid, controllers.LearnManager.STAGE.NEW_MATERIAL);
                 Assert.True(contents.Visible);
+                // The navigation panel keeps out of the way while the course is edited.
+                Control navi = (Control)mgr.naviForm;
+                mgr.startEdit();
+                Assert.False(navi.Visible);
+                mgr.stopEdit();
+                Assert.True(navi.Visible);
                 mgr.setStage(null, controllers.LearnManager.STAGE.START);
                 Assert.False(contents.Visible);
                 mf.Close();
