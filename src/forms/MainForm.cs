@@ -832,7 +832,10 @@ namespace DORDANOR.forms
                     mgr.stopEdit();
                     break;
             }
-            vis.rerender();
+            // Editing that ends with nothing to learn has drawn the start page, with the course
+            // closed: there is no course page to draw again.
+            if (mgr.stage != controllers.LearnManager.STAGE.START)
+                vis.rerender();
         }
 
         private void mUserSwitch_Click(object sender, EventArgs e)

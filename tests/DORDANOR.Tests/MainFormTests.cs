@@ -83,12 +83,19 @@ namespace DORDANOR.Tests
                 // The plan's tree sets the stage of the node clicked.
                 mgr.setStage(System.Linq.Enumerable.Single(mgr).guid, controllers.LearnManager.STAGE.NEW_MATERIAL);
                 Assert.True(contents.Visible);
+                // The page is learnt; the course is then reviewed and edited.
+                ((data.learn.plan.interfaces.INavigation)mgr).showAnswer();
+                ((data.learn.plan.interfaces.INavigation)mgr).assessItem(5);
+                mgr.setStage(System.Linq.Enumerable.Single(mgr).guid, controllers.LearnManager.STAGE.REVIEW);
                 // The navigation panel keeps out of the way while the course is edited.
                 Control navi = (Control)mgr.naviForm;
-                mgr.startEdit();
+                ToolStripItem editMode = ((ToolStripMenuItem)mf.MainMenuStrip.Items["mView"]).DropDownItems["mViewEditMode"];
+                editMode.PerformClick();
                 Assert.False(navi.Visible);
-                mgr.stopEdit();
+                editMode.PerformClick();
                 Assert.True(navi.Visible);
+                // Nothing is left to learn after editing: the start page stays drawn.
+                Assert.Contains("Planned for today", ((mshtml.IHTMLDocument3)((visualize.interfaces.IVisualizerHost)mf).WebBrowser.Document).getElementById("question").innerText);
                 mgr.setStage(null, controllers.LearnManager.STAGE.START);
                 Assert.False(contents.Visible);
                 mf.Close();
