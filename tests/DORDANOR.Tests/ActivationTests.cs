@@ -58,8 +58,7 @@ namespace DORDANOR.Tests
                         answered.Add(open);
                         if (open.GetType().Name == "MessageBoxForm")
                         {
-                            // Mono's message box draws its text, held in this field.
-                            shown.Add((string)open.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(open));
+                            shown.Add(LearnManagerTests.MessageText(open));
                             open.DialogResult = DialogResult.Yes;
                         }
                         else

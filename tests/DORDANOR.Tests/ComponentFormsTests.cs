@@ -30,28 +30,19 @@ namespace DORDANOR.Tests
 
         public ComponentFormsTests()
         {
-            Txt.init(Language.English);
-            if (Reg.options == null) Reg.options = GlobalOptionsFactory.GetGlobalOptions();
-            if (Reg.personal == null) Reg.personal = new UserOptionsFile();
+            CourseTests.Init();
         }
 
         public void Dispose()
         {
-            string dir = Path.Combine(Storage.myCoursesPath, name);
-            if (Directory.Exists(dir)) Directory.Delete(dir, true);
+            CourseTests.Remove(name);
         }
 
         // A course of one page with the given question, opened in a visualizer on that page.
         CourseManager open(PageHost host, string question)
         {
-            string path = CourseTests.Create(name, question);
-            host.Show();
-            vis = new Visualizer(host);
+            CourseManager mgr = host.Open(CourseTests.Create(name, question), out vis);
             page = new BrowserBridge(vis);
-            CourseManager mgr = new CourseManager(vis);
-            mgr.openCourse(path, null, null, COURSE_SORTING.CATEGORY);
-            vis.context = Visualizer.CONTEXT.ITEM;
-            mgr.goTo(1);
             return mgr;
         }
 

@@ -27,15 +27,12 @@ namespace DORDANOR.Tests
 
         public CourseDialogsTests()
         {
-            Txt.init(Language.English);
-            if (Reg.options == null) Reg.options = GlobalOptionsFactory.GetGlobalOptions();
-            if (Reg.personal == null) Reg.personal = new UserOptionsFile();
+            CourseTests.Init();
         }
 
         public void Dispose()
         {
-            string dir = Path.Combine(Storage.myCoursesPath, name);
-            if (Directory.Exists(dir)) Directory.Delete(dir, true);
+            CourseTests.Remove(name);
         }
 
         static T Find<T>(Form form, string control) where T : Control
@@ -138,7 +135,7 @@ namespace DORDANOR.Tests
                     string shown = null;
                     LearnManagerTests.Answering("MessageBoxForm", box =>
                     {
-                        shown = (string)box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(box);
+                        shown = LearnManagerTests.MessageText(box);
                         box.Close();
                     }, () => list.subscribe(file, null));
                     Assert.Equal(Txt.get("learn.error.already-subscribed"), shown);
@@ -173,13 +170,7 @@ namespace DORDANOR.Tests
 
         CourseManager open(PageHost host, string archive)
         {
-            host.Show();
-            vis = new Visualizer(host);
-            CourseManager mgr = new CourseManager(vis);
-            mgr.openCourse(archive, null, null, COURSE_SORTING.CATEGORY);
-            vis.context = Visualizer.CONTEXT.ITEM;
-            mgr.goTo(1);
-            return mgr;
+            return host.Open(archive, out vis);
         }
 
         [Fact]

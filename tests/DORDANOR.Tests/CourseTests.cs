@@ -20,12 +20,24 @@ namespace DORDANOR.Tests
 
         public CourseTests()
         {
+            Init();
+        }
+
+        public void Dispose()
+        {
+            Remove(name);
+        }
+
+        // The texts and options that the program loads before a course is opened.
+        internal static void Init()
+        {
             Txt.init(Language.English);
             if (Reg.options == null) Reg.options = GlobalOptionsFactory.GetGlobalOptions();
             if (Reg.personal == null) Reg.personal = new UserOptionsFile();
         }
 
-        public void Dispose()
+        // The course made under the given name is deleted with its folder.
+        internal static void Remove(string name)
         {
             string dir = Path.Combine(Storage.myCoursesPath, name);
             if (Directory.Exists(dir)) Directory.Delete(dir, true);
@@ -41,6 +53,13 @@ namespace DORDANOR.Tests
         // The archive path of the course made under the given name.
         internal static string Create(string name, string question)
         {
+            return Create(name, null, question);
+        }
+
+        // A course of a page for each question; build, when given, changes the course before it
+        // is saved.
+        internal static string Create(string name, Action<Course, Storage> build, params string[] questions)
+        {
             string path;
             using (Storage storage = Storage.create(name, true))
             using (Course course = new Course(null, storage))
@@ -48,16 +67,18 @@ namespace DORDANOR.Tests
                 path = Path.Combine(storage.openedPath, "course.smpak");
                 course.title = name;
                 course.defTemplateId = 1;
-                using (ItemBody body = new ItemBody(storage))
-                {
-                    body.init(1, course.defTemplateId);
-                    body.question = question;
-                    body.save();
-                    ItemNode node = new ItemNode();
-                    node.Init();
-                    node.pageNum = body.pageNum;
-                    course.items.Nodes.Add(node);
-                }
+                foreach (string question in questions)
+                    using (ItemBody body = new ItemBody(storage))
+                    {
+                        body.init(course.items.countPages + 1, course.defTemplateId);
+                        body.question = question;
+                        body.save();
+                        ItemNode node = new ItemNode();
+                        node.Init();
+                        node.pageNum = body.pageNum;
+                        course.items.Nodes.Add(node);
+                    }
+                if (build != null) build(course, storage);
                 course.save();
                 storage.closeArchive();
             }
@@ -126,13 +147,7 @@ namespace DORDANOR.Tests
 
         CourseManager open(PageHost host)
         {
-            host.Show();
-            vis = new Visualizer(host);
-            CourseManager mgr = new CourseManager(vis);
-            mgr.openCourse(path, null, null, COURSE_SORTING.CATEGORY);
-            vis.context = Visualizer.CONTEXT.ITEM;
-            mgr.goTo(1);
-            return mgr;
+            return host.Open(path, out vis);
         }
 
         [Fact]

@@ -68,8 +68,7 @@ namespace DORDANOR.Tests
                     {
                         if (open.GetType().Name == "MessageBoxForm")
                         {
-                            // Mono's message box draws its text, held in this field.
-                            shown.Add((string)open.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(open));
+                            shown.Add(LearnManagerTests.MessageText(open));
                             open.Close();
                             return;
                         }
@@ -140,13 +139,9 @@ namespace DORDANOR.Tests
 
             using (PageHost host = new PageHost())
             {
-                host.Show();
-                Visualizer vis = new Visualizer(host);
-                using (CourseManager mgr = new CourseManager(vis))
+                Visualizer vis;
+                using (CourseManager mgr = host.Open(CoursePath, out vis))
                 {
-                    mgr.openCourse(CoursePath, null, null, COURSE_SORTING.CATEGORY);
-                    vis.context = Visualizer.CONTEXT.ITEM;
-                    mgr.goTo(1);
                     Importing(mgr.editChapterImportQA);
 
                     Assert.Equal(new[] { "3 pages have been imported." }, shown);

@@ -67,28 +67,13 @@ namespace DORDANOR.Tests
         /// </summary>
         internal void Start(Action<Course, Storage> build, params string[] questions)
         {
-            using (Storage storage = Storage.create(name, true))
-            using (Course course = new Course(null, storage))
+            path = CourseTests.Create(name, (course, storage) =>
             {
-                path = Path.Combine(storage.openedPath, "course.smpak");
-                course.title = name;
-                course.defTemplateId = 1;
-                foreach (string question in questions)
-                    using (ItemBody body = new ItemBody(storage))
-                    {
-                        body.init(course.items.countPages + 1, course.defTemplateId);
-                        body.question = question;
-                        body.save();
-                        ItemNode node = new ItemNode();
-                        node.Init();
-                        node.pageNum = body.pageNum;
-                        node.name = question;
-                        course.items.Nodes.Add(node);
-                    }
+                // Each page is named by its question.
+                int page = 0;
+                foreach (ItemNode node in course.items) node.name = questions[page++];
                 if (build != null) build(course, storage);
-                course.save();
-                storage.closeArchive();
-            }
+            }, questions);
             host.Show();
             vis = new VisualizerEx(host);
             mgr = new LearnManager(vis, new LearningPlan(), new RepsGraph(), this);
@@ -119,6 +104,12 @@ namespace DORDANOR.Tests
                 timer.Start();
                 action();
             }
+        }
+
+        /// <summary>The text of one of Mono's message boxes, which it draws from this field.</summary>
+        internal static string MessageText(Form box)
+        {
+            return (string)box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(box);
         }
 
         internal static void Answering(DialogResult result, Action action)

@@ -50,5 +50,20 @@ namespace DORDANOR.Tests
         public ContextMenuStrip CtxMenuTreeCourse { get { return null; } }
         public ContextMenuStrip CtxMenuTreeTemplate { get { return null; } }
         public string MarkFoundPhrases(string text) { return text; }
+
+        /// <summary>
+        /// Shows the course's first page in a new visualizer on this window, as the main window
+        /// opens a course for editing.
+        /// </summary>
+        public controllers.CourseManager Open(string path, out Visualizer vis)
+        {
+            Show();
+            vis = new Visualizer(this);
+            controllers.CourseManager mgr = new controllers.CourseManager(vis);
+            mgr.openCourse(path, null, null, COURSE_SORTING.CATEGORY);
+            vis.context = Visualizer.CONTEXT.ITEM;
+            mgr.goTo(1);
+            return mgr;
+        }
     }
 }

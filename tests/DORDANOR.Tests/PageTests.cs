@@ -28,48 +28,20 @@ namespace DORDANOR.Tests
 
         public PageTests()
         {
-            Txt.init(Language.English);
-            if (Reg.options == null) Reg.options = GlobalOptionsFactory.GetGlobalOptions();
-            if (Reg.personal == null) Reg.personal = new UserOptionsFile();
+            CourseTests.Init();
         }
 
         public void Dispose()
         {
-            string dir = Path.Combine(Storage.myCoursesPath, name);
-            if (Directory.Exists(dir)) Directory.Delete(dir, true);
+            CourseTests.Remove(name);
         }
 
         // A course of pages with the given questions, made as CourseTests makes it, opened in a
         // visualizer on its first page.
         CourseManager open(PageHost host, params string[] questions)
         {
-            using (Storage storage = Storage.create(name, true))
-            using (Course course = new Course(null, storage))
-            {
-                path = Path.Combine(storage.openedPath, "course.smpak");
-                course.title = name;
-                course.defTemplateId = 1;
-                for (int page = 1; page <= questions.Length; page++)
-                using (ItemBody body = new ItemBody(storage))
-                {
-                    body.init(page, course.defTemplateId);
-                    body.question = questions[page - 1];
-                    body.save();
-                    ItemNode node = new ItemNode();
-                    node.Init();
-                    node.pageNum = body.pageNum;
-                    course.items.Nodes.Add(node);
-                }
-                course.save();
-                storage.closeArchive();
-            }
-            host.Show();
-            vis = new Visualizer(host);
-            CourseManager mgr = new CourseManager(vis);
-            mgr.openCourse(path, null, null, COURSE_SORTING.CATEGORY);
-            vis.context = Visualizer.CONTEXT.ITEM;
-            mgr.goTo(1);
-            return mgr;
+            path = CourseTests.Create(name, null, questions);
+            return host.Open(path, out vis);
         }
 
         IHTMLElement element(string id)

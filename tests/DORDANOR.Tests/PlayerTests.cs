@@ -153,13 +153,9 @@ namespace DORDANOR.Tests
                 Player.Init(host, Player.MODE.CONTROL);
                 using (PageHost page = new PageHost())
                 {
-                    page.Show();
-                    Visualizer vis = new Visualizer(page);
-                    using (CourseManager mgr = new CourseManager(vis))
+                    Visualizer vis;
+                    using (CourseManager mgr = page.Open(path, out vis))
                     {
-                        mgr.openCourse(path, null, null, COURSE_SORTING.CATEGORY);
-                        vis.context = Visualizer.CONTEXT.ITEM;
-                        mgr.goTo(1);
                         string played = Assert.Single(started);
                         Assert.Equal(File.ReadAllBytes(mp3), File.ReadAllBytes(played));
                         Assert.Equal(played, Player.GetCurrentPlayerInstance.CurrentFileName);

@@ -204,27 +204,7 @@ namespace DORDANOR.Tests
             using (MainForm main = Login("first"))
             {
                 // A course of two pages, the first showing a picture of the course's media.
-                string path;
-                using (Storage storage = Storage.create(title, true))
-                using (DORDANOR.data.course.Course course = new DORDANOR.data.course.Course(null, storage))
-                {
-                    path = Path.Combine(storage.openedPath, "course.smpak");
-                    course.title = title;
-                    course.defTemplateId = 1;
-                    foreach (string question in new string[] { "<p>Cat <img src=\"media/cat.png\"/></p>", "<p>Dog</p>" })
-                        using (ItemBody body = new ItemBody(storage))
-                        {
-                            body.init(course.items.countPages + 1, course.defTemplateId);
-                            body.question = question;
-                            body.save();
-                            ItemNode node = new ItemNode();
-                            node.Init();
-                            node.pageNum = body.pageNum;
-                            course.items.Nodes.Add(node);
-                        }
-                    course.save();
-                    storage.closeArchive();
-                }
+                string path = CourseTests.Create(title, null, "<p>Cat <img src=\"media/cat.png\"/></p>", "<p>Dog</p>");
                 Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(path), "override/media"));
                 File.WriteAllBytes(Path.Combine(Path.GetDirectoryName(path), "override/media/cat.png"), picture);
                 LearnManager mgr = Field<LearnManager>(main, "mgr");

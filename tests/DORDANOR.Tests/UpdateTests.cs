@@ -91,7 +91,7 @@ namespace DORDANOR.Tests
                         if (open.GetType().Name == "MessageBoxForm" && !answered.Contains(open))
                         {
                             answered.Add(open);
-                            shown.Add((string)open.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(open));
+                            shown.Add(LearnManagerTests.MessageText(open));
                             open.DialogResult = DialogResult.No;
                             return;
                         }
