@@ -159,16 +159,18 @@ namespace DORDANOR.controllers {
 
 
         /// <summary>
-        /// Rendering stays suspended while the views run, so the page is drawn once after dispatch.
+        /// Rendering stays suspended while the views run, so the page is drawn once after dispatch,
+        /// unless an outer caller holds rendering suspended.
         /// </summary>
         void show(SinsCommand sc) {
             Txt.Busy(true);
 
             vis.clear();
             AbstractView.clearStatics();
+            bool outermost = !vis.suspendedRender;
             vis.suspendRender();
             dispatch(this, sc);
-            vis.resumeRender(false);
+            vis.resumeRender(outermost);
             mgr.updateUI(UpdateUIEventArgs.MODE.HIDE_TOC );
 
             mgr.naviForm.Config = NaviHelper.CONFIGS.VOCABULARY_RESUME_LEARN;

@@ -206,13 +206,6 @@ namespace DORDANOR.forms
                 case UpdateUIEventArgs.MODE.HIDE_TOC:
                     hideLeftPanel = true;
                     hideNoteForm();
-                    // The page made while rendering was suspended (the start page, the phrases)
-                    // is drawn now, unless an outer caller still holds rendering.
-                    if (!vis.suspendedRender)
-                    {
-                        vis.suspendRender();
-                        vis.resumeRender(true);
-                    }
                     break;
                 case UpdateUIEventArgs.MODE.EXIT_PHRASES:
                     roundPhrases.Checked = false;

@@ -81,14 +81,6 @@ namespace DORDANOR.Tests
             bridge = new BrowserBridge(learn.vis, learn.mgr);
             phrases = new PhrasesManager(learn.mgr, learn.vis);
             phrases.register(bridge);
-            // The main window draws the page made while rendering was suspended when the contents
-            // are hidden.
-            learn.mgr.UpdateInterface += (sender, e) =>
-            {
-                if (e.Mode != UpdateUIEventArgs.MODE.HIDE_TOC || learn.vis.suspendedRender) return;
-                learn.vis.suspendRender();
-                learn.vis.resumeRender(true);
-            };
             learn.mgr.startLearn();
             cid = learn.mgr.memoCourse.id;
         }
