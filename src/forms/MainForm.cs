@@ -982,10 +982,11 @@ namespace DORDANOR.forms
             using (forms.user.UserLoginForm ulf = new forms.user.UserLoginForm(false))
             {
                 string login = this.user.login;
+                data.learn.User current = this.user;
                 // user is cleared before removal, so the later FormClosing skips saving the window
-                // position and the closing backup for the removed account.
+                // position and the closing backup for the removed account; answered No, it stays.
                 this.user = null;
-                ulf.RemoveUser(login);
+                if (!ulf.RemoveUser(login)) this.user = current;
             }
         }
 

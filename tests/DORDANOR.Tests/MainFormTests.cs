@@ -70,6 +70,18 @@ namespace DORDANOR.Tests
         }
 
         [Fact]
+        public void RemovingTheUserAnsweredNoKeepsTheUserLoggedIn()
+        {
+            using (MainForm mf = new MainForm(user))
+            {
+                mf.Show();
+                ToolStripItem remove = ((ToolStripMenuItem)mf.MainMenuStrip.Items["mUser"]).DropDownItems["mUserRemove"];
+                LearnManagerTests.Answering("RequestDelayedForm", request => request.DialogResult = DialogResult.No, remove.PerformClick);
+                Assert.Same(user, typeof(MainForm).GetField("user", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(mf));
+            }
+        }
+
+        [Fact]
         public void AStagePickedInTheLearningPlanShowsTheCourseContentsAndEditingHidesTheNavigation()
         {
             string name = "Main" + Guid.NewGuid().ToString("N");

@@ -437,8 +437,8 @@ namespace DORDANOR.forms.user
             }
         }
 
-        /** Remove user and its data, exit application. */
-        public void RemoveUser(String login)
+        /** Remove user and its data, exit application; false when the user answers No. */
+        public bool RemoveUser(String login)
         {
             if (Txt.MessageRequestImportant_No(Txt.get("user.request.remove"))
                 == DialogResult.Yes)
@@ -457,7 +457,9 @@ namespace DORDANOR.forms.user
                 SQLite.Close();
                 Directory.Delete(u.dataPath, true);
                 VistaSecurity.RestartApplication(null);
+                return true;
             }
+            return false;
         }
 
         /** Return user with specific login or null. */
