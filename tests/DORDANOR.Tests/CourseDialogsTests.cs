@@ -341,6 +341,8 @@ namespace DORDANOR.Tests
                 Glossary glossary = new Glossary(storage, Language.English, Language.Polish);
                 glossary.Add(new Phrase { id = 1, key = "apple", value = "jablko" });
                 glossary.Add(new Phrase { id = 2, key = "pear", value = "gruszka" });
+                glossary.Direction = Glossary.DIRECTION.LANG2_LANG1;
+                glossary.Add(new Phrase { id = 3, key = "jablko", value = "apple" });
                 glossary.save();
                 storage.closeArchive();
             }
@@ -353,6 +355,11 @@ namespace DORDANOR.Tests
                 ListView list = Find<ListView>(form, "listView");
                 Assert.Equal(1, list.SelectedIndices[0]);
                 Assert.Equal("pear", list.Items[1].Text);
+                // The second direction lists its own entries.
+                Find<RadioButton>(form, "lang2").Checked = true;
+                Type(form, "phrase", "ja");
+                Assert.Equal(1, list.VirtualListSize);
+                Assert.Equal("jablko", list.Items[list.SelectedIndices[0]].Text);
             }
         }
     }

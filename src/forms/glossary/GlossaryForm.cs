@@ -61,8 +61,8 @@ namespace DORDANOR.forms.glossary
 				listView.EnsureVisible(0);
 			}
             // ListView refuses to enter virtual mode while it still holds items, so they are
-            // cleared first.
-            listView.Items.Clear();
+            // cleared first; once virtual, it holds none and refuses the clearing.
+            if (!listView.VirtualMode) listView.Items.Clear();
             listView.VirtualListSize = glossary.Count;
             listView.VirtualMode = true;
             listView.ResumeLayout(true);
