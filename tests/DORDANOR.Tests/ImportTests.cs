@@ -15,6 +15,7 @@ using DORDANOR.data.learn.items;
 using DORDANOR.data.learn.plan;
 using DORDANOR.data.registry;
 using DORDANOR.forms;
+using DORDANOR.forms.calendar;
 using DORDANOR.forms.controls;
 using DORDANOR.forms.navi.control;
 using DORDANOR.forms.sql;
@@ -104,6 +105,28 @@ namespace DORDANOR.Tests
                 Find<RadioButton>(form, import).Checked = true;
                 Importing(Find<Button>(form, "bCreate").PerformClick);
             }
+        }
+
+        /// <summary>
+        /// Imports the file in the older XML format into a new course through the user's learning
+        /// manager, as the main window hands it to the new-course dialog, and checks the course.
+        /// </summary>
+        void ImportSm2006(Action<MemoCourse> check)
+        {
+            User user = new User() { login = "importer" + Guid.NewGuid().ToString("N") };
+            SQLite.Close();
+            SQLite.Path = Path.Combine(user.dataPath, "Repetitions.dat");
+            Assert.Equal(DialogResult.OK, CourseConverter.convertAllCourses(user));
+            using (PageHost page = new PageHost(new TreeCourseLearn()))
+            using (LearnManager mgr = new LearnManager(new VisualizerEx(page), new LearningPlan(), new RepsGraph(), null))
+            {
+                mgr.naviForm = new NaviControl(page, mgr);
+                mgr.prepareLearning(user);
+                NewCourse(new NewCourseForm(mgr), "rbImportSm2006");
+                check(Assert.Single(mgr));
+            }
+            SQLite.Close();
+            Directory.Delete(user.dataPath, true);
         }
 
         static string Question(Storage storage, int page)
@@ -198,27 +221,14 @@ namespace DORDANOR.Tests
     <ID>4</ID><Type>Item</Type><Question>bird</Question><Answer>ptak</Answer>
   </SyroTroElement>
 </SuperMemoCollection>");
-            // The user's learning manager, as the main window hands it to the new-course dialog.
-            User user = new User() { login = "importer" + Guid.NewGuid().ToString("N") };
-            SQLite.Close();
-            SQLite.Path = Path.Combine(user.dataPath, "Repetitions.dat");
-            Assert.Equal(DialogResult.OK, CourseConverter.convertAllCourses(user));
-            using (PageHost page = new PageHost(new TreeCourseLearn()))
-            using (LearnManager mgr = new LearnManager(new VisualizerEx(page), new LearningPlan(), new RepsGraph(), null))
+            ImportSm2006(subscribed =>
             {
-                mgr.naviForm = new NaviControl(page, mgr);
-                mgr.prepareLearning(user);
-                NewCourse(new NewCourseForm(mgr), "rbImportSm2006");
-
-                MemoCourse subscribed = Assert.Single(mgr);
                 Assert.Equal(CoursePath, subscribed.path);
                 // The repetition history comes with the pages.
                 MemoItemExerRepeatible cat = (MemoItemExerRepeatible)subscribed.GetMemoItem(2);
                 Assert.Equal(new object[] { 12, (byte)3, (byte)1, 2.5f, 1.8f, DateInDays.toDays(new DateTime(2026, 3, 5)) },
                     new object[] { cat.newInterval, cat.repetitions, cat.lapses, cat.aFactor, cat.uFactor, cat.lastRepetition });
-            }
-            SQLite.Close();
-            Directory.Delete(user.dataPath, true);
+            });
             Assert.Equal(new[] { Txt.get("import.status.imported-qa").Replace("{0}", "4") }, shown);
             using (Storage storage = new Storage())
             {
@@ -239,6 +249,28 @@ namespace DORDANOR.Tests
                 }
                 storage.closeArchive();
             }
+        }
+
+        [Fact]
+        public void TheOlderXmlFormatsLearntItemsArePlannedOnTheirNextDatesAndTheOthersStayNew()
+        {
+            DateTime today = DateInDays.todayDate, next = today.AddDays(8);
+            string item = "<SyroTroElement><Type>Item</Type><Question>{0}</Question><Answer>a</Answer>{1}</SyroTroElement>";
+            string learnt = "<Interval>{0}</Interval><Repetitions>2</Repetitions><LastRepetition>{1:dd.MM.yyyy}</LastRepetition>";
+            File.WriteAllText(file, "<SuperMemoCollection>"
+                + string.Format(item, "overdue", string.Format(learnt, 5, today.AddDays(-10)))
+                + string.Format(item, "due today", string.Format(learnt, 3, today.AddDays(-3)))
+                + string.Format(item, "later", string.Format(learnt, 10, next.AddDays(-10)))
+                + string.Format(item, "new", "") + "</SuperMemoCollection>");
+            ImportSm2006(course =>
+            {
+                // today's repetitions, the latest due first; the page without repetitions is new
+                Assert.Equal(new[] { 2, 1 }, course.repsGet());
+                Assert.Equal(new[] { 4 }, course.newGet());
+                RepsTable reps = new RepsTable(next.Year, next.Month);
+                course.QueryRepetitions(reps);
+                Assert.Equal(1, reps.days[next.Day - 1]);
+            });
         }
     }
 }

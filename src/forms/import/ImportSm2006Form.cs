@@ -20,6 +20,7 @@ using DORDANOR.data.learn.items;
 using DORDANOR.forms.import.helpers;
 using DORDANOR.data.files;
 using DORDANOR.data.files.helpers;
+using DORDANOR.controllers;
 using DORDANOR.controllers.interfaces;
 using DORDANOR.data.learn.plan.interfaces;
 
@@ -287,6 +288,11 @@ namespace DORDANOR.forms.import
 
                         // items should be registered now
                         saveLearningData();
+
+                        // The learning plan and the start page were drawn by subscribe, before the
+                        // history was saved; they are prepared again from it.
+                        LearnManager mgr = host as LearnManager;
+                        if (mgr != null) mgr.prepareLearning(mgr.user);
                     };
             }
             // The worker thread blocks here until subscribing and saving the learning data finish
@@ -555,6 +561,9 @@ namespace DORDANOR.forms.import
                   repetible.aFactor = (float)elem.AFactor;
                   repetible.uFactor = (float)elem.UFactor;
                   repetible.repetitions = (byte)elem.Repetitions;
+                  // An item with repetitions is learnt, so the course plans it on its next date
+                  // (last repetition plus interval, as save stores it); one without stays new.
+                  if (elem.Repetitions > 0) repetible.status = ITEM_STATUS.MEMORIZED;
                }
                
                // save
