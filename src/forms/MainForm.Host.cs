@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
@@ -729,7 +730,37 @@ namespace DORDANOR.forms
         {
             Point p = web.PointToClient(new Point(x, y));
             if (vis.isModeEdit)
+            {
+                // Over a component, walked up from the element under the point as QuitEditing walks
+                // up to an area, the component's menu opens for it.
+                for (mshtml.IHTMLElement el = vis.doc.elementFromPoint(p.X, p.Y); el != null; el = el.parentElement)
+                    if (vis.usedComponents.find(el.id) != null)
+                    {
+                        ctxComponent.Tag = el.id;
+                        ctxComponent.Show(web, p);
+                        return;
+                    }
                 ctxItemEdit.Show(web, p);
+                return;
+            }
+            // The text selected in the page is looked up in the glossary and the phrases; the
+            // entries of an earlier search are dropped first.
+            string txt = ((mshtml.IHTMLTxtRange)vis.doc.selection.createRange()).text;
+            if (!string.IsNullOrEmpty(txt) && mgr.course != null)
+            {
+                while (ctxSinsSearch.Items.Count > 1)
+                    ctxSinsSearch.Items.RemoveAt(1);
+                ctxFoundSins = null;
+                List<int> found = new List<int>();
+                txt = txt.Trim();
+                if (searchInGlossary(txt, found) | searchInSins(txt, txt, found))
+                {
+                    ctxSinsSearch.Show(web, p);
+                    return;
+                }
+            }
+            if (exerciseConfigurationAvailable())
+                ctxExerciseConfiguration.Show(web, p);
             else
                 ctxCourse.Show(web, p);
         }

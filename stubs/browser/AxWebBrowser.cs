@@ -1,6 +1,6 @@
 // Stand-in for the Internet Explorer control (AxSHDocVw.AxWebBrowser over SHDocVw): a plain
-// control that holds the page as an mshtml.HTMLDocumentClass and paints its text. It renders no
-// layout, images or styles and runs no scripts.
+// control that holds the page as an mshtml.HTMLDocumentClass and paints its text; a right-click goes
+// to the page's UI handler. It renders no layout, images or styles and runs no scripts.
 using System;
 using System.ComponentModel;
 using System.Drawing;
@@ -58,6 +58,21 @@ namespace AxSHDocVw
             document = new HTMLDocumentClass();
             document.Changed += (sender, e) => Invalidate();
             document.load(html);
+        }
+
+        /// <summary>
+        /// A right-click is handed to the document's UI handler at the pointer's screen position, as
+        /// IE does in place of its own menu (CONTEXT_MENU_DEFAULT: there is no selection or control).
+        /// </summary>
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            base.OnMouseUp(e);
+            if (e.Button == MouseButtons.Right && document != null && document.uiHandler != null)
+            {
+                Point screen = PointToScreen(e.Location);
+                MsHtmHstInterop.tagPOINT pt = new MsHtmHstInterop.tagPOINT() { x = screen.X, y = screen.Y };
+                document.uiHandler.ShowContextMenu(0, ref pt, null, null);
+            }
         }
 
         protected override void OnPaint(PaintEventArgs e)

@@ -134,9 +134,13 @@ namespace mshtml
             return null;
         }
 
-        /// <summary>The stand-in has no menus, keys or drops that it would hand to the handler.</summary>
+        /// <summary>The host's handler, to which the control hands a right-click (ShowContextMenu).</summary>
+        internal IDocHostUIHandler uiHandler;
+
+        /// <summary>The stand-in has no keys or drops that it would hand to the handler.</summary>
         public void SetUIHandler(IDocHostUIHandler pUIHandler)
         {
+            uiHandler = pUIHandler;
         }
     }
 

@@ -104,6 +104,35 @@ namespace DORDANOR.Tests
         }
 
         [Fact]
+        public void ARightClickInThePageOpensTheCourseMenuWhileLearningAndTheEditingMenuInEditMode()
+        {
+            string name = "Main" + Guid.NewGuid().ToString("N");
+            using (MainForm mf = new MainForm(user))
+            {
+                mf.Show();
+                System.Reflection.BindingFlags own = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+                controllers.LearnManager mgr = (controllers.LearnManager)typeof(MainForm).GetField("mgr", own).GetValue(mf);
+                mgr.subscribe(CourseTests.Create(name, "<p>Where is the station?</p>"), name, false);
+                mgr.setStage(System.Linq.Enumerable.Single(mgr).guid, controllers.LearnManager.STAGE.NEW_MATERIAL);
+                Control web = ((visualize.interfaces.IVisualizerHost)mf).WebBrowser;
+                // The page control hands the click to the page's handler, which opens the host's menu.
+                Func<string, bool> rightClick = menu =>
+                {
+                    typeof(Control).GetMethod("OnMouseUp", own).Invoke(web, new object[] { new MouseEventArgs(MouseButtons.Right, 1, 50, 40, 0) });
+                    ContextMenuStrip strip = (ContextMenuStrip)typeof(MainForm).GetField(menu, own).GetValue(mf);
+                    bool shown = strip.Visible;
+                    strip.Close();
+                    return shown;
+                };
+                Assert.True(rightClick("ctxCourse"));
+                ((ToolStripMenuItem)mf.MainMenuStrip.Items["mView"]).DropDownItems["mViewEditMode"].PerformClick();
+                Assert.True(rightClick("ctxItemEdit"));
+                mf.Close();
+            }
+            Directory.Delete(Path.Combine(DORDANOR.data.files.Storage.myCoursesPath, name), true);
+        }
+
+        [Fact]
         public void CheckAndRepairOfACourseBacksUpFirstAndReportsTheCourseChecked()
         {
             string name = "Main" + Guid.NewGuid().ToString("N");
