@@ -130,8 +130,10 @@ namespace DORDANOR.Tests
             using (CourseManager mgr = open(host, "<table><tr><td>a</td></tr></table>"))
             {
                 string csv = tempFile(".csv", "one,two\nthree,four,five\n");
+                int cellHeight = 0;
                 onForm<TableForm>(table =>
                 {
+                    cellHeight = field<Button>(table, "0").Height;   // as the form opens, the one row fills the Design grid
                     onForm<TableImportCSVForm>(import =>
                     {
                         field<TextBox>(import, "chosenFile").Text = csv;   // as the Browse button's dialog
@@ -162,6 +164,7 @@ namespace DORDANOR.Tests
                 });
                 edit("table");
                 File.Delete(csv);
+                Assert.True(cellHeight > 100);
                 Assert.Contains("<colgroup /><colgroup width=\"40%\" /><tr><td>one</td><td>two</td><td></td></tr>"
                     + "<tr align=\"right\"><td>three</td><td>four</td><td style=\"color: red\">five</td></tr>", mgr.itemBody.question);
             }
