@@ -72,6 +72,19 @@ namespace DORDANOR.Tests
             timer.Start();
         }
 
+        // Every named control lies whole inside its parent, and a window fits a 1280x1024 screen.
+        internal static void Whole(Control control)
+        {
+            Assert.False(control is Form && (control.Width > 1280 || control.Height > 1024), control.Name + " " + control.Size);
+            foreach (Control c in control.Controls)
+                if (c.Name != "")
+                {
+                    Assert.True(c.Left >= 0 && c.Top >= 0 && c.Right <= control.ClientSize.Width && c.Bottom <= control.ClientSize.Height,
+                        c.Name + " " + c.Bounds + " in " + control.Name + " " + control.ClientSize);
+                    Whole(c);
+                }
+        }
+
         static T field<T>(Form form, string name) where T : Control
         {
             return (T)form.Controls.Find(name, true)[0];
@@ -107,6 +120,7 @@ namespace DORDANOR.Tests
                 File.Delete(png);
                 onForm<forms.components.GfxForm>(gfx =>
                 {
+                    Whole(gfx);
                     onForm<LabelsForm>(labels =>
                     {
                         click(labels, "bAddNew");
