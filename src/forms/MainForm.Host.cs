@@ -43,7 +43,6 @@ namespace DORDANOR.forms
         private const int LEFT_PANEL_WIDTH = 240;
         private const int PLAN_HEIGHT = 160;
         private const int GRAPH_HEIGHT = 130;
-        private const int PLAYER_LINE_HEIGHT = 40;
 
         [DllImport("kernel32.dll")]
         private static extern int SetErrorMode(int mode);
@@ -156,7 +155,7 @@ namespace DORDANOR.forms
             panelRepsButtons.Visible = graph;
             if (toc)
             {
-                int height = graph ? GRAPH_HEIGHT : PLAYER_LINE_HEIGHT;
+                int height = graph ? GRAPH_HEIGHT : playerLine ? repsGraph.Player.Height : 0;
                 int bottom = area.Bottom - 4 - (graph ? GRAPH_HEIGHT + panelRepsButtons.Height : playerLine ? height : 0);
                 treeCourse.SetBounds(area.Left + 4, treePlan.Bottom + 4, LEFT_PANEL_WIDTH - 8, Math.Max(bottom - treePlan.Bottom - 4, 20));
                 if (graph)

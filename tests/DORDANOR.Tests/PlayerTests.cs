@@ -240,6 +240,7 @@ namespace DORDANOR.Tests
                     Assert.True(started.Count > played);
                     Assert.True(line.Visible && line.Enabled);
                     Assert.True(reps.Visible && reps.Height < height);
+                    ComponentFormsTests.Whole(reps);
 
                     bool drawn = false;
                     int ticks = 0;
