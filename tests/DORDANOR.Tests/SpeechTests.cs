@@ -172,12 +172,17 @@ namespace DORDANOR.Tests
             using (AnalyseSpeech form = Open(model))
             {
                 Func<string, int> grade = name => int.Parse(Find<Label>(form, name).Text.TrimEnd('%'));
+                string[] grades = { "TotalGrade", "IntonationGrade", "AccentGrade", "PaceGrade", "CorrectnessGrade" };
                 Assert.Equal("The recording is good.", Say(form, Decode(Data("good_morning_learner.mp3"))));
-                int same = grade("TotalGrade"), sameCorrectness = grade("CorrectnessGrade"), sameAccent = grade("AccentGrade");
+                int[] first = Array.ConvertAll(grades, new Converter<string, int>(grade));
+                int same = first[0], sameAccent = first[2], sameCorrectness = first[4];
                 Assert.Equal("The recording is good.", Say(form, Decode(Data("see_you_later_learner.mp3"))));
                 Assert.InRange(same, grade("TotalGrade") + 40, 100);
                 Assert.InRange(sameCorrectness, grade("CorrectnessGrade") + 40, 100);
                 Assert.InRange(sameAccent, grade("AccentGrade") + 40, 100);
+                // The same recording said again is graded as the first time.
+                Say(form, Decode(Data("good_morning_learner.mp3")));
+                Assert.Equal(first, Array.ConvertAll(grades, new Converter<string, int>(grade)));
             }
         }
 
