@@ -8,7 +8,8 @@
 // the request and answers with what the folder holds:
 //   tutor_<version>.<ext>                       the program; the newest one is offered
 //   updater_<version>.exe                       the updater; the newest one is offered
-//   <course guid>_<version>[_<required>].zip   a patch of a course that the request names
+//   <course guid>_<version>[_<required>].zip   a patch of a course that the request names; <patch>.xml
+//                                               beside it, if any, gives its sale details (see Update)
 // Any other request downloads the folder's file of that name (with Range for resumed downloads).
 using System;
 using System.Collections.Generic;
@@ -178,8 +179,20 @@ public class UpdateServer
                 using (MD5 md5 = MD5.Create())
                 using (FileStream s = File.OpenRead(file))
                     checksum = BitConverter.ToString(md5.ComputeHash(s)).Replace("-", "").ToLowerInvariant();
-                xml.AppendFormat("<smdif version=\"{0}\" requiredVersion=\"{1}\" path=\"{2}\" size=\"{3}\" checksum=\"{4}\"/>",
-                    m.Groups[2].Value, m.Groups[3].Success ? m.Groups[3].Value : "0", System.Security.SecurityElement.Escape(patch), new FileInfo(file).Length, checksum);
+                // The patch's sale details, where <patch>.xml beside it holds them: an <smdif> element
+                // whose attributes (pay, productId) and <info> blocks the answer takes over.
+                string attributes = "", details = "";
+                if (File.Exists(file + ".xml"))
+                {
+                    XmlDocument sale = new XmlDocument();
+                    sale.Load(file + ".xml");
+                    foreach (XmlAttribute attribute in sale.DocumentElement.Attributes)
+                        attributes += " " + attribute.OuterXml;
+                    details = sale.DocumentElement.InnerXml;
+                }
+                xml.AppendFormat("<smdif version=\"{0}\" requiredVersion=\"{1}\" path=\"{2}\" size=\"{3}\" checksum=\"{4}\"{5}>{6}</smdif>",
+                    m.Groups[2].Value, m.Groups[3].Success ? m.Groups[3].Value : "0", System.Security.SecurityElement.Escape(patch), new FileInfo(file).Length, checksum,
+                    attributes, details);
             }
             xml.Append("</course>");
         }

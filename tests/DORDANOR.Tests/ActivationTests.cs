@@ -64,7 +64,7 @@ namespace DORDANOR.Tests
                         else
                         {
                             shown.Add(open.GetType().Name);
-                            if (open is ActivateCourseForm) ComponentFormsTests.Whole(open);
+                            if (open is ActivateCourseForm || open is DeactivateCourseForm) ComponentFormsTests.Whole(open);
                             foreach (Control serial in open.Controls.Find("SerialBox", true)) serial.Text = "1234-5678";
                             // Clicked once the tick is over: the click opens message boxes of its own.
                             Button ok = (Button)open.Controls.Find("bOk", true)[0];

@@ -77,10 +77,11 @@ namespace DORDANOR.Tests
         }
 
         /// <summary>
-        /// Opens the update window, clicks Check while a timer records and declines each message
-        /// box, and returns the window's log and its list of course patches.
+        /// Opens the update window, clicks Check (and ticks the first patch) while a timer records and
+        /// declines each message box and patch details window, and returns the window's log and its
+        /// list of course patches.
         /// </summary>
-        Tuple<List<string>, ListView> Check()
+        Tuple<List<string>, ListView> Check(bool tickPatch = false)
         {
             using (UpdateForm form = new UpdateForm(courses, false))
             using (Timer timer = new Timer() { Interval = 50 })
@@ -88,9 +89,16 @@ namespace DORDANOR.Tests
                 timer.Tick += delegate
                 {
                     foreach (Form open in Application.OpenForms)
-                        if (open.GetType().Name == "MessageBoxForm" && !answered.Contains(open))
+                        if ((open.GetType().Name == "MessageBoxForm" || open is UpdateDetailsForm) && !answered.Contains(open))
                         {
                             answered.Add(open);
+                            if (open is UpdateDetailsForm)
+                            {
+                                ComponentFormsTests.Whole(open);
+                                shown.Add(open.Controls.Find("NameLabel", true)[0].Text);
+                                ((Button)open.Controls.Find("bCancel", true)[0]).PerformClick();
+                                return;
+                            }
                             shown.Add(LearnManagerTests.MessageText(open));
                             open.DialogResult = DialogResult.No;
                             return;
@@ -99,10 +107,18 @@ namespace DORDANOR.Tests
                 timer.Start();
                 form.Show();
                 ((Button)form.Controls.Find("bCheck", true)[0]).PerformClick();
+                ListView patches = (ListView)form.Controls.Find("listViewCourseUpdates", true)[0];
+                if (tickPatch)
+                {
+                    // As the user ticks it: the item has the focus, then its box is checked.
+                    patches.FocusedItem = patches.Items[0];
+                    patches.Items[0].Checked = true;
+                    Application.DoEvents();
+                }
                 List<string> log = new List<string>();
                 foreach (ListViewItem item in ((ListView)form.Controls.Find("Messages", true)[0]).Items)
                     log.Add(item.Text);
-                return Tuple.Create(log, (ListView)form.Controls.Find("listViewCourseUpdates", true)[0]);
+                return Tuple.Create(log, patches);
             }
         }
 
@@ -114,16 +130,21 @@ namespace DORDANOR.Tests
             Assert.Contains(Txt.get("update.info.aborted"), Check().Item1);
             Assert.Equal(new List<string> { Txt.get("update.info.new-available") }, shown);
 
+            // A paid patch: ticking it shows its details, and their Cancel leaves it unticked.
             File.Delete(Path.Combine(folder, "tutor_999.0.exe"));
-            ListView patches = Check().Item2;
-            Assert.Equal("Animals", Assert.Single(patches.Items.Cast<ListViewItem>()).Text);
+            File.WriteAllText(Path.Combine(folder, courses.course.guid + "_2.zip.xml"), "<smdif pay=\"true\" productId=\"7\"><info lang=\""
+                + System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName + "\"><name>Animals 2</name><price>10 EUR</price><description>More animals</description></info></smdif>");
+            ListViewItem patch = Assert.Single(Check(true).Item2.Items.Cast<ListViewItem>());
+            Assert.Equal("Animals", patch.Text);
+            Assert.False(patch.Checked);
+            Assert.Equal("Animals 2 (2, " + Txt.formatFileSize(5) + ")", shown[1]);
 
             File.Delete(Path.Combine(folder, courses.course.guid + "_2.zip"));
             Assert.Contains(Txt.get("update.info.no-patches"), Check().Item1);
 
             server.Stop();
             Assert.Equal(new List<string> { Txt.get("update.info.checking"), Txt.get("update.info.no-connection") }, Check().Item1);
-            Assert.Single(shown);
+            Assert.Equal(2, shown.Count);
         }
 
         // Writes every file of the course (its own and the templates') into one archive, as a

@@ -296,6 +296,8 @@ namespace DORDANOR.forms.updating
                         if (form.ShowDialog(this) != System.Windows.Forms.DialogResult.OK)
                         {
                             e.NewValue = CheckState.Unchecked;
+                            // Mono's ListViewItem ticks the item whatever NewValue says: untick it after.
+                            BeginInvoke((MethodInvoker)delegate { li.Checked = false; });
                         }
                     }
                 }
