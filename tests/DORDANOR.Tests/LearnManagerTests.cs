@@ -35,6 +35,7 @@ namespace DORDANOR.Tests
         internal LearnManager mgr;
         internal VisualizerEx vis;
         internal INaviForm navi;
+        internal LearningPlan plan;
         internal string path;
 
         public LearnManagerTests()
@@ -76,7 +77,7 @@ namespace DORDANOR.Tests
             }, questions);
             host.Show();
             vis = new VisualizerEx(host);
-            mgr = new LearnManager(vis, new LearningPlan(), new RepsGraph(), this);
+            mgr = new LearnManager(vis, plan = new LearningPlan(), new RepsGraph(), this);
             NaviControl panel = new NaviControl(host, mgr);
             host.Controls.Add(panel);
             mgr.naviForm = navi = panel;

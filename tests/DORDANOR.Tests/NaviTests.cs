@@ -29,7 +29,8 @@ namespace DORDANOR.Tests
         [Fact]
         public void AnExamIsStartedGradedInPercentByTheMiddleBubbleAndConcluded()
         {
-            // Page 1 is the exam definition (pass at 50 %), pages 2 and 3 its tests of 4 points.
+            // Page 1 is the exam definition (pass at 50 %), pages 2 and 3 its tests of 4 points, page 4
+            // a page after it.
             t.Start((course, storage) =>
             {
                 ItemNode def = (ItemNode)course.items.Nodes[0];
@@ -53,7 +54,7 @@ namespace DORDANOR.Tests
                         body.save();
                     }
                 }
-            }, "<p>exam</p>", "<p>first test</p>", "<p>second test</p>");
+            }, "<p>exam</p>", "<p>first test</p>", "<p>second test</p>", "<p>after</p>");
             Reg.personal.keyMiddle = Keys.F2;
 
             t.navi.KeyPressed(Keys.Enter);
@@ -62,6 +63,16 @@ namespace DORDANOR.Tests
             t.navi.KeyPressed(Keys.Enter);
             Assert.Equal(LearnManager.STAGE.EXAM, t.mgr.stage);
             int first = t.mgr.memoItem.pageNum;
+            // The exam's tree replaces the course's, whose selected page was the exam: no other page
+            // is chosen by that.
+            for (int i = 0; i < 10; i++)
+            {
+                System.Threading.Thread.Sleep(10);
+                Application.DoEvents();
+            }
+            Assert.Equal(first, t.mgr.memoItem.pageNum);
+            // The learning plan's Conclude button has white text on its red image from the start.
+            Assert.NotNull(((Button)t.plan.Controls.Find("bConclude", true)[0]).BackgroundImage);
             Assert.Equal(NaviHelper.CONFIGS.QUESTION_SHOW_ANSWER, t.navi.Config);
 
             // Each test page: show the answer, then the middle bubble asks for the percent.

@@ -205,7 +205,9 @@ namespace DORDANOR.data.course
 		/// </summary>
 		protected void buildBranch(ItemNode ti, TreeNodeCollection tc)
 		{
-			// Replaces all existing children, including a collapse placeholder.
+			// Replaces all existing children, including a collapse placeholder. A whole tree is left
+			// with no selection first, so that clearing it selects and announces no other page.
+			if (tc == Nodes) SelectedNode = null;
 			tc.Clear();
 			tc.AddRange(createNodes(ti));
 		}
