@@ -67,7 +67,7 @@ namespace DORDANOR
                     Version v = new Version(value);
                     _versionMinor = v.Minor;
                     _versionMajor = v.Major;
-                    _versionSave = v.Build;
+                    _versionSave = Math.Max(0, v.Build);
                 }
             }
 
@@ -377,7 +377,7 @@ namespace DORDANOR
                                 case "version":
                                     // Goes through the version setter, which takes major, minor
                                     // and build; "2.3.5" gives 2, 3 and 5. A string with only two
-                                    // parts leaves Build at -1.
+                                    // parts gives a build of 0.
                                     version = reader.Value;
                                     break;
                             }
