@@ -214,9 +214,12 @@ namespace DORDANOR
 
                 XmlElement action = xmlDoc["action"];
 
-                // A missing "action" root or "name" child raises NullReferenceException, which is
-                // not caught here; an unknown name is turned into an XmlException so it gets the
-                // same XML_ERR reply as malformed input.
+                // A missing "action" root or "name" child, or an unknown name, is turned into an
+                // XmlException so it gets the same XML_ERR reply as malformed input.
+                if (action == null || action["name"] == null)
+                {
+                    throw new XmlException("Missing action");
+                }
                 switch (action["name"].InnerText)
                 {
                     case PING:
