@@ -10,7 +10,7 @@ namespace DORDANOR
         [DllImport("Kernel32.dll")]
         private static extern int GetLastError();
 
-        [DllImport("Kernel32.dll", EntryPoint = "CreateMutexW", CharSet = CharSet.Unicode)]
+        [DllImport("Kernel32.dll", EntryPoint = "CreateMutexW", CharSet = CharSet.Unicode, SetLastError = true)]
         private static extern int CreateMutex(IntPtr lpMutexAttributes, bool InitialOwner, string MutexName);
         
         public static bool IsInstanceRunning(string name)
@@ -20,7 +20,7 @@ namespace DORDANOR
             // The handle is never closed, so the named mutex lives as long as this process and
             // marks it running.
             CreateMutex(IntPtr.Zero, true, name);
-            ret = GetLastError();
+            ret = Marshal.GetLastWin32Error();
             return ret == ERROR_ALREADY_EXISTS;
         }
     }

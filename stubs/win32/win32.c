@@ -7,6 +7,7 @@
  */
 #define _GNU_SOURCE
 #include <dlfcn.h>
+#include <errno.h>
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -46,11 +47,12 @@ intptr_t CreateMutexW(void *attributes, int32_t initialOwner, const uint16_t *na
         n += snprintf(path + n, sizeof path - n, (*name < 128 && *name != '/' && *name != '\\') ? "%c" : "_%04x",
                       *name);
     int fd = open(path, O_RDWR | O_CREAT, 0666);
+    /* errno too: Mono hands errno to Marshal.GetLastWin32Error for a SetLastError import. */
     if (fd < 0) {
-        last_error = 5; /* ERROR_ACCESS_DENIED */
+        errno = last_error = 5; /* ERROR_ACCESS_DENIED */
         return 0;
     }
-    last_error = flock(fd, LOCK_EX | LOCK_NB) == 0 ? ERROR_SUCCESS : ERROR_ALREADY_EXISTS;
+    errno = last_error = flock(fd, LOCK_EX | LOCK_NB) == 0 ? ERROR_SUCCESS : ERROR_ALREADY_EXISTS;
     return fd + 1;
 }
 
