@@ -20,5 +20,13 @@ namespace DORDANOR.Tests
                 Assert.Equal("jump", StemmingFactory.create(storage, 1).process("jumping")[0]);
             }
         }
+
+        // Only a real "n't" is cut from a word with an apostrophe; a possessive keeps its word.
+        [Fact]
+        public void APossessiveKeepsItsWord()
+        {
+            using (Storage storage = new Storage())
+                Assert.Equal("dog", StemmingFactory.create(storage, 1).process("dog's")[0]);
+        }
     }
 }

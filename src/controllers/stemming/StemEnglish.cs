@@ -73,9 +73,11 @@ namespace DORDANOR.controllers.stemming
 						result = remove(word, "'");
 					}
 					// remove only shortens by the suffix length and does not check what it
-					// removes, so this always drops three characters from any apostrophe word that
-					// reaches it.
-					result = remove(result,"n't");
+					// removes, so it is applied only when the word ends in "n't".
+					if (result.EndsWith("n't"))
+					{
+						result = remove(result,"n't");
+					}
 					result = result.Replace("'ve", " have");
 					result = result.Replace("'re", " are");
 					result = result.Replace("'m", " am");
@@ -736,9 +738,10 @@ namespace DORDANOR.controllers.stemming
 				{
 					result = replaceFirst(word, "ies", "y");
 				}
-				else if (word.EndsWith("ves"))
+				else if (word.EndsWith("knives") || word.EndsWith("wives"))
 				{
-					// Every "-ves" word is matched here, so "knives" becomes "knife".
+					// Only "-knives" and "-wives" words are matched here, so "penknives" becomes
+					// "penknife".
 					result = replaceFirst(word, "ves", "fe");
 				}
 				else if (word.EndsWith("ves"))
