@@ -145,11 +145,17 @@ namespace DORDANOR.controllers.views
             if (!first)
                 res.AppendLine("</ol>");
 
-            // count1 is the total over the whole subtree of the current category and is what the
+            // count1 is the number of phrases directly in the current category and is what the
             // paging navigation uses.
             count1 = 0;
             count2 = 0;
-            countPhrases(categId, ref count1);
+            db.setCommand(this.cmdCount1);
+            db.addParam("ctype", COURSE_TYPE.VOCABULARY);
+            db.addParam("lang", mgr.course.languageTaught);
+            db.addParam("parent", categId);
+            db.addParam("itype", items.ITEM_TYPE.PRESENTATION);
+            db.addParam("subtype", 1000);
+            count1 = db.executeInt();
 
             // Joining I2 on the parent page number within the same course gives each phrase the
             // name of its category.
