@@ -57,7 +57,7 @@ namespace DORDANOR.data {
 
 							fileContents += "." + key;
 							if(textReader.IsEmptyElement) {
-								fileContents = fileContents.Substring(0, fileContents.LastIndexOf("/" + textReader.Name));
+								fileContents = fileContents.Substring(0, fileContents.LastIndexOf("." + textReader.Name));
 
 							}
 							break;
