@@ -184,8 +184,8 @@ namespace DORDANOR.data.course
 
         ~Course()
         {
-            // Reaching the finalizer means Dispose was skipped; pending changes are still saved
-            // below.
+            // Reaching the finalizer means Dispose was skipped; pending changes are not saved
+            // from here.
             Txt.log("Course.Destructor", "Object not disposed!!!");
             Dispose(false);
         }
@@ -398,9 +398,9 @@ namespace DORDANOR.data.course
         // other objects. Only unmanaged resources can be disposed.
         virtual protected void Dispose(bool disposing) {
             // save changes
-            if (prop.changed) {
-                // This runs on both paths, including from the finalizer, so unsaved changes are
-                // still written if Dispose was never called.
+            if (disposing && prop.changed) {
+                // This runs only on an explicit Dispose, since the finalizer must not touch
+                // storage or stream objects.
                 save();
             }
 
