@@ -111,9 +111,8 @@ namespace DORDANOR.data.course
                         File.Move(file, newfile);
                 }
 
-                // The old folder is removed only when emptied; subfolders are not checked and
-                // would make Delete throw.
-                if (Directory.GetFiles(courseFolder).Length == 0)
+                // The old folder is removed only when it holds no files and no subfolders.
+                if (Directory.GetFileSystemEntries(courseFolder).Length == 0)
                     Directory.Delete(courseFolder);
 
                 // The registry is updated only once the package file is at the new place;
