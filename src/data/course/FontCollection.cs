@@ -100,18 +100,37 @@ namespace DORDANOR.data.course
             }
             if (pfc != null)
             {
-                FontFamily[] families = pfc.Families;
-                for (int i = 0; i < families.Length; ++i)
+                string match = null;
+                foreach (string file in _list)
                 {
-                    if (families[i].Name == fontName)
+                    try
                     {
-                        // Assumes family i came from file i; a file that failed to load or held
-                        // several families breaks this pairing.
-                        fontName = _list[i];
-                        this.storage.delete(fontName);
-                        this.Reload();
-                        return true;
+                        string pth = storage.getTempFileAbsolute(file, false);
+                        if (pth == null)
+                            continue;
+                        // Each file is checked on its own so the family is matched to its file.
+                        using (PrivateFontCollection single = new PrivateFontCollection())
+                        {
+                            single.AddFontFile(pth);
+                            foreach (FontFamily family in single.Families)
+                            {
+                                if (family.Name == fontName)
+                                    match = file;
+                            }
+                        }
                     }
+                    catch (Exception e)
+                    {
+                        Txt.logException(e);
+                    }
+                    if (match != null)
+                        break;
+                }
+                if (match != null)
+                {
+                    this.storage.delete(match);
+                    this.Reload();
+                    return true;
                 }
             }
             return false;
