@@ -116,8 +116,11 @@ namespace DORDANOR.data.course.glossary
 			string currentNode = "";
 
 			XmlNodeReader xml = null;
-			// Only the current direction's top-level list is cleared, but both sections are read.
-			this.list.Clear();
+			// Every list is cleared, since both sections are read.
+			this.list12.Clear();
+			this.list21.Clear();
+			this.child12.Clear();
+			this.child21.Clear();
 			this.courses.Clear();
 			Phrase ph = null; // processing phrase
 			GlossaryCourse gc = null;
