@@ -127,6 +127,10 @@ int32_t DwmExtendFrameIntoClientArea(intptr_t hwnd, void *margins) { return DWM_
 /* shell32: Linux files carry no Windows icon resources, so none is extracted. */
 int32_t ExtractIconEx(const char *file, int32_t index, intptr_t *large, intptr_t *small, int32_t count) { return 0; }
 
+/* user32: an icon handle made by Mono is not a Win32 icon; it is left as it is and success is
+   reported, as Windows reports for a valid handle. */
+int32_t DestroyIcon(intptr_t icon) { return 1; }
+
 /* httpapi: Linux has no HTTP namespaces to reserve; any process may listen on a free port, so a
    URL reservation is granted as soon as it is well formed. */
 #define ERROR_INVALID_PARAMETER 87

@@ -14,6 +14,9 @@ namespace DORDANOR.data.course.images {
         [DllImport("Shell32", EntryPoint = "ExtractIconEx", CharSet = CharSet.Auto)]
         extern static int ExtractIconEx([MarshalAs(UnmanagedType.LPTStr)]string lpszFile, int nIconIndex, IntPtr[] phIconLarge, IntPtr[] phIconSmall, int nIcons);
 
+        [DllImport("user32.dll")]
+        extern static bool DestroyIcon(IntPtr hIcon);
+
         /// <summary>
         /// ext must not be null, since it is read before the try; "txt" and ".txt" both look up the
         /// ".txt" key.
@@ -77,7 +80,13 @@ namespace DORDANOR.data.course.images {
 
                 // Any missing key along the chain throws and lands in the catch, so callers get
                 // null rather than an exception.
-                return (size == SIZE.LARGE) ? Icon.FromHandle(Large[0]) : Icon.FromHandle(Small[0]);
+                try {
+                    return (size == SIZE.LARGE) ? (Icon)Icon.FromHandle(Large[0]).Clone() : (Icon)Icon.FromHandle(Small[0]).Clone();
+                }
+                finally {
+                    if (Large[0] != IntPtr.Zero) DestroyIcon(Large[0]);
+                    if (Small[0] != IntPtr.Zero) DestroyIcon(Small[0]);
+                }
             }
             catch {
                 return null;
@@ -123,8 +132,13 @@ namespace DORDANOR.data.course.images {
             _graph.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
             _graph.DrawImage(img, x, y, w, h);
             _graph.Flush();
+            _graph.Dispose();
             
-            return Icon.FromHandle(_bmp.GetHicon());
+            IntPtr hIcon = _bmp.GetHicon();
+            Icon icon = (Icon)Icon.FromHandle(hIcon).Clone();
+            DestroyIcon(hIcon);
+            _bmp.Dispose();
+            return icon;
         }
     }
 }
