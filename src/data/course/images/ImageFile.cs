@@ -246,8 +246,11 @@ namespace DORDANOR.data.course.images
 						else
 						{
 							// Image.FromStream needs the stream to stay open while the image is
-							// used, but the using block closes it.
-							img = System.Drawing.Image.FromStream(stream);
+							// used, so the data is copied to a memory stream the image keeps.
+							MemoryStream memStream = new MemoryStream();
+							stream.CopyTo(memStream);
+							memStream.Position = 0;
+							img = System.Drawing.Image.FromStream(memStream);
 						}
 						stream.Close();
 					}
