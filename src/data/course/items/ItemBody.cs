@@ -533,12 +533,20 @@ namespace DORDANOR.data.course.items
         public void saveToStorage(Storage newStor)
         {
             Storage oldStor = this.storage;
+            bool wasChanged = this.changed;
             this.storage = newStor;
-			// Forces the write even when nothing was edited. Nothing is written if pageNum is 0.
-			this.changed = true;
-            this.save();
-            // Puts back the original storage, so later saves go to the old location.
-            this.storage = oldStor;
+            try
+            {
+                // Forces the write even when nothing was edited. Nothing is written if pageNum is 0.
+                this.changed = true;
+                this.save();
+            }
+            finally
+            {
+                // Puts back the original storage, so later saves go to the old location.
+                this.storage = oldStor;
+                this.changed = wasChanged;
+            }
         }
 
         /// <summary>
