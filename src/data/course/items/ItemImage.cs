@@ -24,11 +24,11 @@ namespace DORDANOR.data.course.items {
 		public void load(XmlReader reader){
 			String aaa;
 			aaa = reader.GetAttribute("id");
-			// A missing attribute leaves the field as it was. A value outside the Int16 range
+			// A missing attribute leaves the field as it was. A value outside the Int32 range
 			// makes XmlConvert throw.
-			if (aaa!=null) this.id = XmlConvert.ToInt16(aaa);
+			if (aaa!=null) this.id = XmlConvert.ToInt32(aaa);
 			aaa = reader.GetAttribute("group-id");
-			if (aaa!=null) this.groupId = XmlConvert.ToInt16(aaa);
+			if (aaa!=null) this.groupId = XmlConvert.ToInt32(aaa);
 			aaa = reader.GetAttribute("shuffle");
 			if (aaa!=null) this.shuffle = XmlConvert.ToBoolean(aaa);
 		}
