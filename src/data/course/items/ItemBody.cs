@@ -374,7 +374,12 @@ namespace DORDANOR.data.course.items
                 // No resolver, so external DTDs and entities are not fetched while reading.
                 xmlReader.XmlResolver = null;
                 // process root node
-                while (xmlReader.Read())
+                // ReadInnerXml leaves the reader on the node after the element, so that node is
+                // taken next without another Read.
+                bool positioned = false;
+                while (positioned || xmlReader.Read())
+                {
+                    positioned = false;
                     switch (xmlReader.NodeType)
                     {
                         case XmlNodeType.Element:
@@ -385,11 +390,11 @@ namespace DORDANOR.data.course.items
                             switch (xpath)
                             {
                                 case "item": break;
-                                case "lesson-title": _lesson = xmlReader.ReadInnerXml(); break;
-                                case "chapter-title": _chapter = xmlReader.ReadInnerXml(); break;
-                                case "question-title": _command = xmlReader.ReadInnerXml(); break;
-                                case "question": _question = xmlReader.ReadInnerXml(); break;
-                                case "answer": _answer = xmlReader.ReadInnerXml(); break;
+                                case "lesson-title": _lesson = xmlReader.ReadInnerXml(); positioned = true; break;
+                                case "chapter-title": _chapter = xmlReader.ReadInnerXml(); positioned = true; break;
+                                case "question-title": _command = xmlReader.ReadInnerXml(); positioned = true; break;
+                                case "question": _question = xmlReader.ReadInnerXml(); positioned = true; break;
+                                case "answer": _answer = xmlReader.ReadInnerXml(); positioned = true; break;
                                 case "gfx-1": _gfx1 = new ItemImage(); _gfx1.load(xmlReader); break;
                                 case "gfx-2": _gfx2 = new ItemImage(); _gfx2.load(xmlReader); break;
                                 case "gfx-3": _gfx3 = new ItemImage(); _gfx3.load(xmlReader); break;
@@ -423,7 +428,8 @@ namespace DORDANOR.data.course.items
                             }
                             break;
 
-                    }	// next read / end of body
+                    }
+                }	// next read / end of body
             }
             catch (FileNotFoundException e)
             {

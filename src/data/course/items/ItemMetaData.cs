@@ -98,8 +98,10 @@ namespace DORDANOR.data.course.items
             elements.Clear();
 
             //Read xml elements by one, if element is metadata then add it to dictionary
-            while (r.Read())
+            bool positioned = false;
+            while (positioned || r.Read())
             {
+                positioned = false;
                 switch (r.NodeType)
                 {
                     case XmlNodeType.Element:
@@ -111,6 +113,7 @@ namespace DORDANOR.data.course.items
                                 // ReadInnerXml moves past this element's end tag. Empty values are
                                 // dropped, matching what WriteXml leaves out.
                                 string value = r.ReadInnerXml().Trim();
+                                positioned = true;
                                 if (value != string.Empty)
                                 {
                                     Add(elementName, data.files.helpers.XmlHelper.unescapeEntities(value));
