@@ -150,7 +150,12 @@ public class ItemNode: IEquatable<ItemNode> {
     /// </summary>
     public int[] Subsets {
         get { return _subsetNums; }
-        set { _subsetNums= value; }
+        set {
+            if (_subsetNums != value) {
+                changed= true;
+            }
+            _subsetNums= value;
+        }
     }
 
     #endregion
