@@ -33,9 +33,8 @@ namespace DORDANOR.data.course.items
                 }
                 num++;
             }
-            // A node that is not found also returns 0, which cannot be told apart from the first
-            // position.
-            return 0;
+            // A node that is not found returns -1.
+            return -1;
         }
 
         public void Insert(int index, ItemNode item)
