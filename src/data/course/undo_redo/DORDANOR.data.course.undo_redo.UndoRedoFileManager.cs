@@ -175,7 +175,7 @@ namespace DORDANOR.data.course.undo_redo
 
             // dodaje
 
-            if (firstEntry != null && (off2 + bytes.Length < firstEntry.ElementOffset))
+            if (firstEntry != null && (off2 + bytes.Length <= firstEntry.ElementOffset || firstEntry.ElementOffset == 0))
                 epos = off2;
             else
                 epos = 0;
