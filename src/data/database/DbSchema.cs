@@ -81,13 +81,17 @@ namespace DORDANOR.data.database
                 if (prefetch) preloadCache();
             }
 
-            // Any failure to read the version is treated as version 0, which rebuilds all tables
-            // and drops their data.
+            // A missing Version table is treated as version 0, which rebuilds all tables and
+            // drops their data; any other failure to read the version is passed on.
             try
             {
                 dbVer = getDbVersion();
             }
-            catch { }
+            catch
+            {
+                if (versionTableExists())
+                    throw;
+            }
 
             switch (dbVer)
             {
@@ -417,6 +421,17 @@ namespace DORDANOR.data.database
                     version += dr.GetInt32(1);
                 }
             return version;
+        }
+
+        /// <summary>
+        /// True when the database holds a table named Version.
+        /// </summary>
+        private static bool versionTableExists()
+        {
+            SQLite db = SQLite.getInstance();
+            db.prepareQuery("SELECT COUNT(*) FROM sqlite_master WHERE type = 'table' AND name = 'Version'");
+            using (SQLiteDataReader dr = db.executeReader())
+                return dr.Read() && dr.GetInt64(0) > 0;
         }
 
         /// <summary>
