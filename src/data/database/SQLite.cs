@@ -47,22 +47,25 @@ namespace DORDANOR.data.database
 
 
         /// <summary>
-        /// The dictionary has no lock, so two threads calling this at once for the first time can
-        /// race on Add.
+        /// The dictionary is accessed under the shared lock, so threads calling this at once for the
+        /// first time do not race on Add.
         /// </summary>
         public static SQLite getInstance()
         {
             int tid = Thread.CurrentThread.ManagedThreadId;
 
-            if (instances.ContainsKey(tid))
-                return instances[tid];
+            lock (lockObj)
+            {
+                if (instances.ContainsKey(tid))
+                    return instances[tid];
 
-            SQLite sql = new SQLite();
-            // The accent-stripping function is registered again each time a new instance is
-            // created.
-            SQLiteFunction.RegisterFunction(typeof(SQLiteStripAccentsScalar));
-            instances.Add(tid, sql);
-            return sql;
+                SQLite sql = new SQLite();
+                // The accent-stripping function is registered again each time a new instance is
+                // created.
+                SQLiteFunction.RegisterFunction(typeof(SQLiteStripAccentsScalar));
+                instances.Add(tid, sql);
+                return sql;
+            }
         }
 
 
@@ -102,14 +105,17 @@ namespace DORDANOR.data.database
             {
                 // All connections from every thread are closed; an instance that is still held
                 // keeps a null conn afterwards.
-                foreach (SQLite sql in instances.Values)
+                lock (lockObj)
                 {
-                    sql.conn.Close();
-                    sql.conn.Dispose();
-                    sql.conn = null;
-                }
+                    foreach (SQLite sql in instances.Values)
+                    {
+                        sql.conn.Close();
+                        sql.conn.Dispose();
+                        sql.conn = null;
+                    }
 
-                instances.Clear();
+                    instances.Clear();
+                }
             }
             catch (Exception)
             {
@@ -125,6 +131,8 @@ namespace DORDANOR.data.database
         public static bool Exists()
         {
             DirectoryInfo dir = new DirectoryInfo(System.IO.Path.GetDirectoryName(Path));
+            if (!dir.Exists)
+                return false;
             FileInfo[] files = dir.GetFiles(System.IO.Path.GetFileName(Path));
 
             if (files != null && files.Length > 0 && files[0].Length > 0)
@@ -243,10 +251,10 @@ namespace DORDANOR.data.database
             lock (lockObj)
             {
                 cmd.ExecuteNonQuery();
-                // This replaces the stored command, so the insert statement and its parameters are
-                // gone afterwards.
-                cmd = new SQLiteCommand("SELECT last_insert_rowid()", conn);
-                rowId = (int)((long)cmd.ExecuteScalar());
+                // A separate command reads the row id, so the insert statement and its parameters
+                // are kept.
+                using (SQLiteCommand idCmd = new SQLiteCommand("SELECT last_insert_rowid()", conn))
+                    rowId = (int)((long)idCmd.ExecuteScalar());
             }
 
             return rowId;
