@@ -81,6 +81,34 @@ namespace DORDANOR.Tests
         }
 
         [Fact]
+        public void EntryReadsToItsEndAfterSeekingBack()
+        {
+            byte[] data = new byte[20];
+            for (int i = 0; i < data.Length; i++) data[i] = (byte)(i + 1);
+            DataOutputStream dfos = new DataOutputStream(dir, false, true);
+            Write(dfos, "img/a.png", data);
+            dfos.DisposeArchive();
+
+            DataInputStream dfis = DataInputStream.createInputStream(Path.Combine(dir, DataFile.ARCH_NAME));
+            try
+            {
+                // As ImageInfo does: peek at the header, step back, then read the whole entry.
+                Assert.True(dfis.SeekEntry("img/a.png", false));
+                Assert.Equal(8, dfis.Read(new byte[8], 0, 8));
+                dfis.Seek(-8, SeekOrigin.Current);
+                using (MemoryStream ms = new MemoryStream())
+                {
+                    dfis.CopyTo(ms);
+                    Assert.Equal(data, ms.ToArray());
+                }
+            }
+            finally
+            {
+                dfis.DisposeArchive();
+            }
+        }
+
+        [Fact]
         public void PatchesOpenNewestFirstAndSecuredOnesNeedTheirPassword()
         {
             string patches = Path.Combine(dir, "patches");

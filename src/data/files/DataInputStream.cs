@@ -36,7 +36,7 @@ namespace DORDANOR.data.files
         {
             // Position is relative to the start of the current entry's data, not the archive file.
             get { return stream.Position - entry.dataOffset; }
-            set { stream.Position = entry.dataOffset + value; }
+            set { stream.Position = entry.dataOffset + value; bytesRead = (Int32)value; }
         }
 
         /// <summary> If the archive has been locked with write once property</summary>
@@ -261,7 +261,7 @@ namespace DORDANOR.data.files
             {
                 case (SeekOrigin.Begin):
                     // Begin is relative to the entry start, while Current moves the raw stream
-                    // without checking entry bounds, and neither updates bytesRead.
+                    // without checking entry bounds; bytesRead follows the new position.
                     stream.Position = entry.dataOffset + offset;
                     break;
 
@@ -272,6 +272,7 @@ namespace DORDANOR.data.files
                 case (SeekOrigin.End):
                     throw new NotSupportedException();
             }
+            bytesRead = (Int32)Position;
             return (Position);
         }
 
