@@ -107,7 +107,7 @@ namespace DORDANOR.data.files
         }
 
         protected void DisposeArchive(bool disposing) {
-            if (stream == null)
+            if (stream == null || !disposing)
                 return;
 
             Flush();
