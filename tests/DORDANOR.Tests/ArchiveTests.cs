@@ -109,6 +109,31 @@ namespace DORDANOR.Tests
         }
 
         [Fact]
+        public void OriginalNamesSurviveReopeningTheArchive()
+        {
+            DataOutputStream dfos = new DataOutputStream(dir, false, true);
+            Write(dfos, "course.xml", Encoding.UTF8.GetBytes("<course/>"));
+            dfos.DisposeArchive();
+            string path = Path.Combine(dir, DataFile.ARCH_NAME);
+
+            using (Storage storage = new Storage())
+            {
+                storage.openArchive(path);
+                storage.setOriginalName("img/a.png", "Holiday.png");
+                storage.closeArchive();
+
+                storage.openArchive(path);
+                storage.setOriginalName("img/b.png", "Beach.png");
+                storage.closeArchive();
+
+                storage.openArchive(path);
+                Assert.Equal("Holiday", storage.getOriginalName("img/a.png"));
+                Assert.Equal("Beach", storage.getOriginalName("img/b.png"));
+                storage.closeArchive();
+            }
+        }
+
+        [Fact]
         public void PatchesOpenNewestFirstAndSecuredOnesNeedTheirPassword()
         {
             string patches = Path.Combine(dir, "patches");

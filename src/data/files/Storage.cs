@@ -142,6 +142,7 @@ namespace DORDANOR.data.files {
 
       dfis = DataInputStream.createInputStream(fullPath, password);
       smdifs.Open(pathDataFile, patchPasswords);
+      readOriginalNameList();
     }
     /// <summary>
     /// Only the folder of fullPath is used. The new archive is written there through dfos, and
@@ -1283,7 +1284,7 @@ namespace DORDANOR.data.files {
 
     /// <summary>
     /// closeArchive runs only when something is open or cached. The temp folder is then removed
-    /// along with every smux_ folder. Only UnauthorizedAccessException is caught.
+    /// along with every smux_ folder. Only UnauthorizedAccessException and IOException are caught.
     /// </summary>
     protected virtual void Dispose(bool disposing) {
       try {
@@ -1295,6 +1296,8 @@ namespace DORDANOR.data.files {
         }
         removeOldTempFiles();
       } catch(UnauthorizedAccessException) {
+        //nothing :)
+      } catch(IOException) {
         //nothing :)
       }
     }
