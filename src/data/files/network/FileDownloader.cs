@@ -117,13 +117,18 @@ namespace DORDANOR.data.files.network
 
                 httpWebResponse = httpWebRequest.GetResponse();
 
+                // A server that ignores the range sends the whole file, so start over from zero.
+                if (offset > 0 && ((HttpWebResponse)httpWebResponse).StatusCode != HttpStatusCode.PartialContent) {
+                    offset = 0;
+                }
+
                 // ContentLength is the length of this response only, or -1 when the server does
-                // not send it. On a resume it is shifted by the offset so progress and the check
-                // below count the whole file.
+                // not send it. On a resume a known length is shifted by the offset so progress and
+                // the check below count the whole file.
                 long total = httpWebResponse.ContentLength;
                 if(offset > 0){
                     totalBytes = offset;
-                    total += offset;
+                    if (total >= 0) total += offset;
                 }
 
                 remoteStream = httpWebResponse.GetResponseStream();
@@ -144,8 +149,8 @@ namespace DORDANOR.data.files.network
                     }
                 }
                 // The attempt succeeds only when the bytes received match the expected total. If
-                // ContentLength was -1, the totals never match and the attempt counts as failed.
-                return (totalBytes == total);
+                // ContentLength was -1, a stream that ends without error counts as complete.
+                return (total < 0 || totalBytes == total);
             }
             catch (Exception e) {
                 // Any exception becomes a false result, so the caller retries after the interval.
