@@ -261,6 +261,16 @@ namespace DORDANOR.Tests
             Assert.Equal(1, reset.newCount);
             Assert.Equal(0, dueDay(reset));
         }
+
+        [Fact]
+        public void ADailyQuotaOfZeroSetInTheSettingsStillLoadsTheNewPages()
+        {
+            mgr.subscribe(CourseTests.Create(name, "<p>Where is the library?</p>"), name, false);
+            MemoCourse mc = Assert.Single(mgr);
+            mc.newItemsDaily = 0;
+            mc.prepareLearning(DateInDays.today, true);
+            Assert.Equal(1, mc.newCount);
+        }
     
         [Fact]
         public void TheRepsGraphPaintsTheProjectedIntervalsLeavingThePageAsGraded()

@@ -690,7 +690,7 @@ namespace DORDANOR.data.learn.course
             w.Stop("p5");
 
             // load new items (lastOrder)
-            newCount = newItemsDaily - todayItemsDone - this.newCount;
+            newCount = (newItemsDaily > 0 ? newItemsDaily : 1000) - todayItemsDone - this.newCount;
             if (newCount > 0) {
                 db.prepareQuery("SELECT PageNum FROM Items INDEXED BY i5 WHERE CourseId = $cid AND NOT Disabled AND Status = $status AND "
                     + "Type IN ($type1, $type2, $type3, $type4, $type5) AND QueueOrder >= $lastOrder AND QueueOrder <> 0 AND "
@@ -702,7 +702,7 @@ namespace DORDANOR.data.learn.course
             w.Stop("p6");
 
             // load new items (other)
-            newCount = newItemsDaily - todayItemsDone - this.newCount;
+            newCount = (newItemsDaily > 0 ? newItemsDaily : 1000) - todayItemsDone - this.newCount;
             // This last pass starts from the beginning of the queue to fill what remains.
             if (newCount > 0) {
                 db.prepareQuery("SELECT I.PageNum FROM Items I INDEXED BY i5 WHERE CourseId = $cid AND NOT Disabled AND Status = $status AND "
@@ -1127,9 +1127,13 @@ namespace DORDANOR.data.learn.course
                 if (weekDays.Count > 0) {
                     sb.Length = 0;
                     foreach (int day in weekDays) {
-                        if (sb.Length > 0)
-                            sb.Append(',');
-                        sb.Append(((int)day + 3) % 7);
+                        for (int d = today; d < today + 7; d++) {
+                            if (isDayFreeWeekDay(new List<int> { day }, d)) {
+                                if (sb.Length > 0)
+                                    sb.Append(',');
+                                sb.Append(d % 7);
+                            }
+                        }
                     }
                     db.executeNonQuery(String.Format("DELETE FROM FreeDays WHERE CourseId = {0} AND Day >= {1} AND (Day % 7) IN ({2})",
                         id, today, sb.ToString()));
