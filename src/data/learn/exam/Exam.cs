@@ -38,6 +38,7 @@ namespace DORDANOR.data.learn.exam
 			itemBody.load(parent.pageNum);
 			// Exam time is stored in minutes and kept here in seconds, so 15 becomes 900.
 			_items.examTimeTotal = itemBody.examTime * 60;
+			_items.examNumTests = itemBody.examNumTests;
 			treshold = itemBody.examTreshold;
 
 			// The item body must stay open while nodes are fetched, since each child page is
