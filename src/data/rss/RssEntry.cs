@@ -105,7 +105,9 @@ namespace DORDANOR.data.rss
 			d2 = Regex.Replace(d2, @"&raquo;", "" );
 			d2 = Regex.Replace(d2, @"<br/?>", "");
 
-			return String.Format("<p><span class=`pubDate`>{3}</span><br/><a href=\"{2}\" target=\"_blank\">{0}</a><br/><span class=`small`>{1}</span><br/>&nbsp;</p>", WebUtility.HtmlEncode(title), d2.Trim(), WebUtility.HtmlEncode(img), date);
+			// What is left is text: its entities are decoded and the whole is encoded again, so a
+			// feed's markup is shown, not run.
+			return String.Format("<p><span class=`pubDate`>{3}</span><br/><a href=\"{2}\" target=\"_blank\">{0}</a><br/><span class=`small`>{1}</span><br/>&nbsp;</p>", WebUtility.HtmlEncode(title), WebUtility.HtmlEncode(WebUtility.HtmlDecode(d2.Trim())), WebUtility.HtmlEncode(img), date);
 		}
 	}
 }
