@@ -94,6 +94,7 @@ namespace DORDANOR.data.sync
             XmlTextWriter xmlWriterIn = null;
             XmlNodeReader xmlReaderOut = null;
             TcpClient tcpClient = null;
+            learn.course.MemoCourse sentCourse = null;
 
             if (String.IsNullOrEmpty(Reg.options.serverAddress))
                 return;
@@ -132,15 +133,14 @@ namespace DORDANOR.data.sync
                     {
                         course.Serialize(xmlWriterIn);
 
-                        // Only the current course sends its full structure, and only once. After
-                        // that it is flagged and saved so later rounds skip it.
+                        // Only the current course sends its full structure, and only once. Once
+                        // the server has replied it is flagged and saved so later rounds skip it.
                         if (course.guid == data.course.guid)
                         {
                             if (!course.isFlag(learn.course.MemoCourse.ARCHFLAGS.STRUCTURE_SYNCHRONIZED))
                             {
                                 data.course.save(xmlWriterIn);
-                                course.setFlag(learn.course.MemoCourse.ARCHFLAGS.STRUCTURE_SYNCHRONIZED);
-                                course.save();
+                                sentCourse = course;
                             }
                             
                         }
@@ -175,6 +175,11 @@ namespace DORDANOR.data.sync
                 using (System.IO.Compression.DeflateStream gzi = new System.IO.Compression.DeflateStream(tcpClient.GetStream(), System.IO.Compression.CompressionMode.Decompress, false))
                 {
                     document.Load(gzi);
+                }
+                if (sentCourse != null)
+                {
+                    sentCourse.setFlag(learn.course.MemoCourse.ARCHFLAGS.STRUCTURE_SYNCHRONIZED);
+                    sentCourse.save();
                 }
                 xmlReaderOut = new XmlNodeReader(document);
 
