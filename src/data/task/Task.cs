@@ -41,6 +41,7 @@ namespace DORDANOR.data.task
 			dest.body = body;
 			dest.finishDate = finishDate;
 			dest.created = created;
+			dest.status = status;
 		}
 
 		public void load(XmlNodeReader reader)
