@@ -115,10 +115,10 @@ namespace DORDANOR.data.template {
 				n1.Tag = g.id;
 
 				n2 = tree.Nodes[tree.Nodes.Add(n1)];
-				foreach (TemplateFamily f in templates.Values) {
-					// Reads f.id from every value, so a null entry left by a non-editable load
-					// would throw here.
-					if (g.families.Contains(f.id)) {
+				foreach (KeyValuePair<int, TemplateFamily> p in templates) {
+					if (g.families.Contains(p.Key)) {
+						TemplateFamily f = p.Value;
+						if (f == null) { f = new TemplateFamily(storage); f.load(p.Key); }
 
 						n1 = new TreeNode(f.name, 12, 13);
 						n1.Tag = f.id;
@@ -136,6 +136,7 @@ namespace DORDANOR.data.template {
 
 			foreach (int id in list) {
 				TemplateFamily f = templates[id];
+				if (f == null) { f = new TemplateFamily(storage); f.load(id); }
 
 				n1 = new TreeNode(f.name, 12, 13);
 				n1.Tag = f.id;
@@ -169,8 +170,10 @@ namespace DORDANOR.data.template {
 				host.AddTemplateDropList(ts.ToArray(), null);
 
 				ts.Clear();
-				foreach (TemplateFamily f in templates.Values) {
-					if (tg.families.Contains(f.id)) {
+				foreach (KeyValuePair<int, TemplateFamily> p in templates) {
+					if (tg.families.Contains(p.Key)) {
+						TemplateFamily f = p.Value;
+						if (f == null) { f = new TemplateFamily(storage); f.load(p.Key); }
 						// A family listed in several groups appears under each one but is removed
 						// from the unassigned list once.
 						list.Remove(f.id);
@@ -193,6 +196,7 @@ namespace DORDANOR.data.template {
 			ts.Clear();
 			foreach (int id in list) {
 				TemplateFamily f = templates[id];
+				if (f == null) { f = new TemplateFamily(storage); f.load(id); }
 
 				t = new ToolStripMenuItem(f.name);
 				t.Tag = f.id;
@@ -378,6 +382,7 @@ namespace DORDANOR.data.template {
 			family.Dispose();
 			family = null;
 			storage.deleteDirectory(path);
+			rebuildTree();
 		}
 
 		public void
@@ -410,9 +415,9 @@ namespace DORDANOR.data.template {
 			// yields 1.
 			int id = 0;
 
-			foreach (TemplateFamily f in templates.Values) {
-				if (f.id > id) {
-					id = f.id;
+			foreach (int key in templates.Keys) {
+				if (key > id) {
+					id = key;
 				}
 			}
 
