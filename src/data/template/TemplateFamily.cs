@@ -241,7 +241,7 @@ namespace DORDANOR.data.template
         }
 
         /// <summary>
-        /// Деструктор сохраняет измененный шаблон.
+        /// Деструктор ничего не сохраняет; сохранение выполняет Dispose.
         /// </summary>
         ~TemplateFamily()
         {
@@ -512,6 +512,7 @@ namespace DORDANOR.data.template
                 TemplateMember member = templates[res];
                 templates.Clear();
                 templates.Add(res, member);
+                _changed = true;
                 return true;
             }
             return false;
@@ -942,10 +943,10 @@ namespace DORDANOR.data.template
             string path = Path.Combine(storage.openedPath, "override");
             path = Path.Combine(path, this.getDirName());
             string srcFile = Path.Combine(path, oldName);
-            // The old file is removed before any other check, so it is gone even when nothing is
-            // copied below.
-            if (File.Exists(srcFile)) File.Delete(srcFile);
             path = Path.Combine(path, newName);
+            // The old file is removed unless it is the source or the target, so it is gone even
+            // when nothing is copied below.
+            if (!srcFile.Equals(path) && !srcFile.Equals(srcPath) && File.Exists(srcFile)) File.Delete(srcFile);
             if (path.Equals(srcPath)) return;
             // File.Copy without the overwrite flag throws when the target exists, hence the
             // delete.
@@ -954,6 +955,7 @@ namespace DORDANOR.data.template
             // happens when they already exist.
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.Copy(srcPath, path);
+            if (srcFile.Equals(srcPath) && !srcFile.Equals(path)) File.Delete(srcFile);
         }
 
         #endregion
@@ -967,7 +969,7 @@ namespace DORDANOR.data.template
         public void Dispose()
         {
             Dispose(true);
-            // Stops the finalizer from running save a second time.
+            // The finalizer has nothing left to do.
             GC.SuppressFinalize(this);
         }
 
@@ -976,9 +978,9 @@ namespace DORDANOR.data.template
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
-            // Both Dispose and the finalizer end here, so a changed family is saved either way.
+            // Both Dispose and the finalizer end here; only Dispose saves a changed family.
             // save() still skips it when no member is defined.
-            if (changed) save();
+            if (disposing && changed) save();
         }
 
         #endregion
