@@ -47,6 +47,7 @@ namespace DORDANOR.forms
 
         private EXECUTE_MODE execMode;
         private Thread th;
+        private bool keepThread;
 
         private IContainer components = null;
         private Panel panel;
@@ -117,10 +118,9 @@ namespace DORDANOR.forms
                 if (this.progressBar.Style.Equals(ProgressBarStyle.Marquee))
                     return;
 
-                // Integer math on long, so total must be nonzero or this throws
-                // DivideByZeroException. Example: done 3, total 8 gives 300 / 8 = 37. Results over
-                // 100 are clamped to 100.
-                int percentage = (int)(done * 100 / total);
+                // Integer math on long; a zero total shows 0. Example: done 3, total 8 gives
+                // 300 / 8 = 37. Results over 100 are clamped to 100.
+                int percentage = (total != 0) ? (int)(done * 100 / total) : 0;
                 this.progressBar.Value = (percentage < 100) ? percentage : 100;
 
                 Win7Taskbar.ProgressValue = this.progressBar.Value;
@@ -226,6 +226,8 @@ namespace DORDANOR.forms
                 if (abortThread && th != null)
                     th.Abort();
 
+                keepThread = !abortThread;
+
                 // Setting DialogResult on a modal dialog closes it, which raises FormClosing and
                 // runs the OnClosingMethod handlers.
                 this.DialogResult = DialogResult.OK;
@@ -262,8 +264,10 @@ namespace DORDANOR.forms
             if (df != null)
                 df();
 
-            if (th != null)
+            if (th != null && !keepThread)
                 th.Abort();
+
+            keepThread = false;
         }
 
         private void ProgressForm_KeyDown(object sender, KeyEventArgs e)
