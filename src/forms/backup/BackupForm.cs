@@ -131,6 +131,7 @@ namespace DORDANOR.forms.backup
         {
             bBackup.Enabled = true;
             bRestore.Enabled = true;
+            bSettings.Enabled = true;
             bClose.Enabled = true;
         }
 
@@ -237,7 +238,7 @@ namespace DORDANOR.forms.backup
             // from Sunday back to Monday by resetting i to -1. For example, if today is Wednesday
             // (3) and only Friday (5) is selected, offset becomes 2 days.
             int currDayIndex = weekDays.IndexOf(weekDay);
-            for (int i = currDayIndex; i < weekDays.Count; i++)
+            for (int i = currDayIndex; selectedDays.Count > 0 && i < weekDays.Count; i++)
             {
                 if (selectedDays.Contains(i + 1))
                     break;
