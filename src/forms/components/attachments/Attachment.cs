@@ -154,14 +154,16 @@ namespace DORDANOR.forms.components.attachments
             if (usedChars.Count == 0)
                 return "b";
 
-            // Ids are tried from 'b' upward; the loop stops at 'z' even if it is taken, so a page
-            // with every id used gets 'z' again and AttachFile overwrites that file.
+            // Ids are tried from 'b' upward; the loop stops at 'z', and a page with every id
+            // used gets an exception instead of a taken id.
             char nextMediaID = 'b';
             while (usedChars.Contains(nextMediaID))
             {
                 nextMediaID = Media.getNextMediaId(nextMediaID.ToString())[0];
                 if (nextMediaID == 'z') break;
             }
+            if (usedChars.Contains(nextMediaID))
+                throw new InvalidOperationException("No free attachment id for page " + pageNum);
             return nextMediaID.ToString();
         }
 
