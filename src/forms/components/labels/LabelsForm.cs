@@ -172,6 +172,12 @@ namespace DORDANOR.forms.components.labels
                 s.Height = (s.Height * Resolutions.getWidth(host.resolution)) / result.scaleBase;
             }
             webBrowser.Size = s;
+
+            // Each loadHtml replaces the document, so the click handler is attached to the new one
+            if (webBrowser.Document != null) {
+                webBrowser.Document.Click -= new HtmlElementEventHandler(webBrowser_DocumentClick);
+                webBrowser.Document.Click += new HtmlElementEventHandler(webBrowser_DocumentClick);
+            }
         }
 
         // Clicked on the splitcontainer1.panel1 (picture side)
