@@ -227,7 +227,10 @@ namespace DORDANOR.forms.components.table
                 // Width is stored as a percentage such as "25%". The sign is removed before
                 // parsing, and a value that does not parse leaves width at 0.
                 int.TryParse(colgroup.width.Replace("%", string.Empty), out width);
-                numWidth.Value = width;
+                if (width >= numWidth.Minimum && width <= numWidth.Maximum)
+                    numWidth.Value = width;
+                else
+                    width = 0;
             }
             // The width box is ticked only for a positive stored width.
             cbWidth.Checked = width > 0;
