@@ -160,7 +160,8 @@ namespace DORDANOR.forms.controls {
 
     public override void Refresh() {
       if (graphMode == MODE.FACES ||
-        graphMode == MODE.GRAPH) {
+        graphMode == MODE.GRAPH ||
+        graphMode == MODE.TEXTS) {
         base.Refresh();
         if (playerCtrl != null && playerCtrl.Visible) {
           playerCtrl.Visible = false;
@@ -523,7 +524,8 @@ namespace DORDANOR.forms.controls {
       else
         interval = newInterval;
 
-      if (graphMode == MODE.GRAPH || graphMode == MODE.FACES)
+      if (graphMode == MODE.GRAPH || graphMode == MODE.FACES ||
+        graphMode == MODE.TEXTS)
         Refresh();
       timer1.Start();
     }
