@@ -227,10 +227,10 @@ namespace DORDANOR.forms.glossary
                 buf.AppendFormat("&nbsp;");
                 buf.AppendFormat("<img src=`{0}` class=`sfx1S` id=`{1}` style=`", storage.getTempFileRelative("blank.gif"), name);
                 buf.AppendFormat("background-image: url('{0}');`", storage.getTempFileRelative(@"gadgets/playerS1.gif"));
-                // window.external reaches PlayFile on this form because it is the
-                // ObjectForScripting. Every button calls the same PlayFile, which plays the media
-                // of the selected phrase ph, not of the sub-item the button was drawn for.
-                buf.Append(" onclick=`window.external.PlayFile();`");
+                // window.external reaches PlayPhrase on this form because it is the
+                // ObjectForScripting. Each button passes the id of the phrase it was drawn for,
+                // so sub-items play their own media.
+                buf.AppendFormat(" onclick=`window.external.PlayPhrase({0});`", ph.id);
                 buf.AppendFormat(" onmousedown=`sfxMouseDown1('{0}', event);` onmouseup=`sfxMouseOver1('{0}');`", name); 
                 buf.AppendFormat(" onmouseover=`sfxMouseOver1('{0}');` onmouseout=`sfxMouseOut('{0}');`/>", name);
                 return;
@@ -318,6 +318,12 @@ namespace DORDANOR.forms.glossary
                 // makes sure the seek still runs.
                 phrase_TextChanged(sender, e);
             }
+        }
+        
+        public void PlayPhrase(int id)
+        {
+            Phrase p = glossary.GetFromId(id);
+            Player.PlayBackground(glossary.getMediaFileAbsolute(p));
         }
         
         public void PlayFile() 
