@@ -465,9 +465,15 @@ namespace DORDANOR.forms.import
             }
             catch ( FileNotFoundException)
             {
-                // Only a missing file is handled here. Other exceptions reach the caller, and Busy
-                // is still reset by the finally block.
+                // A missing file, other I/O errors and a file that may not be read are handled
+                // here. Other exceptions reach the caller, and Busy is still reset by the finally
+                // block.
                 Txt.MessageError(string.Format(Txt.get("global.error.nofile"), chosenFile.Text));
+                return false;
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+            {
+                Txt.MessageError(ex.Message);
                 return false;
             }
             finally
