@@ -298,6 +298,7 @@ namespace DORDANOR.forms.navi.control
                 // The bar is drawn at y 66; the drag area in naviMouseDown uses the same row.
                 Rectangle position = new Rectangle(0, 66, pbar.Width, pbar.Height);
                 gfx.DrawImage(pbar, position, source, GraphicsUnit.Pixel);
+                pbar.Dispose();
                 // background of "form 1"
                 form1.AddRectangle(position);
                 // draw: Buttons
