@@ -94,7 +94,9 @@ namespace DORDANOR.forms.navi.form
                 g.CompositingMode = CompositingMode.SourceOver;
                 g.InterpolationMode = InterpolationMode.NearestNeighbor;
                 rcTarget = formRectangle;
-                g.DrawImage(Properties.Resources.zz_bar, rcTarget, rcTarget, GraphicsUnit.Pixel);
+                using (Image bar = Properties.Resources.zz_bar) {
+                    g.DrawImage(bar, rcTarget, rcTarget, GraphicsUnit.Pixel);
+                }
 				btn1.Draw(g);
 				btn2.Draw(g);
 				btn3.Draw(g);
