@@ -150,7 +150,7 @@ namespace DORDANOR.forms.sins
 
 		private void rbExam_CheckedChanged(object sender, EventArgs e)
 		{
-			if (rbExam.Checked)
+			if (rbExam.Checked && cbExam.Items.Count > 0)
 				cbExam.SelectedIndex = 0;
 		}
 	}
