@@ -170,8 +170,12 @@ namespace DORDANOR.forms.speech
             // is shown on both graphs.
             int p1 = Math.Min(offsetStart, offsetEnd);
             int p2 = Math.Max(offsetStart, offsetEnd);
+            Image oldModel = ModelGraph.Image;
+            Image oldUser = UserGraph.Image;
             ModelGraph.Image = renderSelection(say.GetGraphModel(), p1, p2, ModelGraph.Width, Color.FromArgb(128, 255, 128, 128));
             UserGraph.Image = renderSelection(say.GetGraphUser(), p1, p2, UserGraph.Width, Color.FromArgb(128, 128, 255, 128));
+            if (oldModel != null) oldModel.Dispose();
+            if (oldUser != null) oldUser.Dispose();
         }
 
         Image renderSelection(Image img, int p1, int p2, int w, Color color)
@@ -186,7 +190,7 @@ namespace DORDANOR.forms.speech
             // A copy is drawn on, so the image held by say stays unmarked and each redraw starts
             // without the previous overlay.
             System.Drawing.Image b = new Bitmap(img);
-            Graphics bgr = System.Drawing.Graphics.FromImage(b);
+            using (Graphics bgr = System.Drawing.Graphics.FromImage(b))
             using (Brush brush = new SolidBrush(color))
                 bgr.FillRectangle(brush, p1, 0, p2 - p1, img.Height);
             return b;
