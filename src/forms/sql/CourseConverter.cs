@@ -292,34 +292,38 @@ namespace DORDANOR.forms.sql {
                 }
                 form.progress(Txt.get("converter.status.finished"),done,total);
                 
-                // Commits before any files are moved. If moving fails afterwards, the rollback in
-                // the catch runs on an already committed transaction and the result is Cancel.
+                // Commits before any files are moved. If moving fails afterwards, the failure is
+                // logged and the result stays OK, since the data is already committed.
                 db.commitTransaction(trans);
                 
                 // Refreshes SQLite planner statistics after the large insert.
                 analyzeTables();
 
-                // if everything is OK -> move data files to subdirectory:
-                String subDir = Path.Combine(user.dataPath, NOT_USED);
-                if ( Directory.Exists(subDir) ) {
-                    // Removes an earlier NOT_USED folder so File.Move cannot fail on an existing
-                    // file name.
-                    Directory.Delete(subDir, true);
+                try {
+                    // if everything is OK -> move data files to subdirectory:
+                    String subDir = Path.Combine(user.dataPath, NOT_USED);
+                    if ( Directory.Exists(subDir) ) {
+                        // Removes an earlier NOT_USED folder so File.Move cannot fail on an existing
+                        // file name.
+                        Directory.Delete(subDir, true);
+                    }
+                    Directory.CreateDirectory(subDir);
+                    // move course file:
+                    path = Path.Combine(user.dataPath, FILE_NAME);
+                    moveFile(path);
+                    // move user files:
+                    String[] files = Directory.GetFiles(user.dataPath, "*.smusr");
+                    foreach ( string file in files ) {
+                        moveFile(file);
+                    }
+                    // move .bak files:
+                    files = Directory.GetFiles(user.dataPath, "*.bak");
+                    foreach ( string file in files ) {
+                        moveFile(file);
+                    }
+                } catch ( Exception e3 ) {
+                    data.Txt.logException(e3);
                 }
-                Directory.CreateDirectory(subDir);
-                // move user files:
-                String[] files = Directory.GetFiles(user.dataPath, "*.smusr");
-                foreach ( string file in files ) {
-                    moveFile(file);
-                }
-                // move .bak files:
-                files = Directory.GetFiles(user.dataPath, "*.bak");
-                foreach ( string file in files ) {
-                    moveFile(file);
-                }
-                // move course file:
-                path = Path.Combine(user.dataPath, FILE_NAME);
-                moveFile(path);
 
                 form.finished(DialogResult.OK);
             } catch (ThreadAbortException e1) {
