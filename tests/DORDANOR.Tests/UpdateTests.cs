@@ -147,6 +147,22 @@ namespace DORDANOR.Tests
             Assert.Equal(2, shown.Count);
         }
 
+        [Fact]
+        public void APatchFileThatIsNoArchiveIsReportedAndTheWindowStaysUsable()
+        {
+            string file = Path.Combine(dir, "patch.zip");
+            File.WriteAllText(file, "not an archive");
+            using (UpdateForm form = new UpdateForm(courses, false))
+            {
+                form.Show();
+                // The worker of "Update from file", given the chosen course and file as its thread is.
+                typeof(UpdateForm).GetMethod("updateFromFile", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(form, new object[] { new object[] { courses.course, file } });
+                Assert.Equal(2, ((ListView)form.Controls.Find("Messages", true)[0]).Items.Count);
+                Assert.True(((Button)form.Controls.Find("bClose", true)[0]).Enabled);
+            }
+        }
+
         // Writes every file of the course (its own and the templates') into one archive, as a
         // course is published: course.smpak in the given folder (written as course.tmp).
         static void Publish(Storage from, string folder)

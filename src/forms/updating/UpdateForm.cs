@@ -930,19 +930,26 @@ namespace DORDANOR.forms.updating
                 startStop(false);
                 if (errorOccured)
                 {
-                    ZipFile zf = new ZipFile(patchZipFile);
-                    
-                    foreach (ZipEntry entry in getSmdifEntriesFromZip(zf))
+                    try
                     {
-                        string destFilePath = Path.Combine(destDir, entry.Name);
-
-                        if (File.Exists(destFilePath))
+                        ZipFile zf = new ZipFile(patchZipFile);
+                        
+                        foreach (ZipEntry entry in getSmdifEntriesFromZip(zf))
                         {
-                            File.Delete(destFilePath);
-                        }
-                    }
+                            string destFilePath = Path.Combine(destDir, entry.Name);
 
-                    zf.Close();
+                            if (File.Exists(destFilePath))
+                            {
+                                File.Delete(destFilePath);
+                            }
+                        }
+
+                        zf.Close();
+                    }
+                    catch (Exception ex)
+                    {
+                        Txt.logException(ex);
+                    }
                 }
             }
             
