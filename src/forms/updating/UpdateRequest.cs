@@ -129,7 +129,12 @@ namespace DORDANOR.forms.updating
         private String GenerateKey()
         {
             DESCryptoServiceProvider des = (DESCryptoServiceProvider)DES.Create();
-            return Encoding.ASCII.GetString(des.Key);
+            byte[] keyBytes = des.Key;
+            for (int i = 0; i < keyBytes.Length; i++)
+            {
+                keyBytes[i] &= 0x7F;
+            }
+            return Encoding.ASCII.GetString(keyBytes);
         }
 
         private Byte[] EncryptData(String sData, String sKey)
