@@ -12,11 +12,10 @@ namespace DORDANOR.speech.DawaczeWykresow
         public RysowaczAmplitudy(short[] Plikin, int  DlugoscWykresu)
         {
             short[] wyjscie = new short[DlugoscWykresu];
-            int SampliNaBadanie =(int)( Plikin.Length / DlugoscWykresu);
+            int SampliNaBadanie = Math.Max(1, (int)( Plikin.Length / DlugoscWykresu));
             int iter = 0;
-            // Stops one block early: 1000 samples into 10 points of 100 fills only the first 9,
-            // and the last stays 0.
-            for (int i = 0; i < Plikin.Length - SampliNaBadanie; i += SampliNaBadanie)
+            // Walks whole blocks: 1000 samples into 10 points of 100 fills all 10.
+            for (int i = 0; i <= Plikin.Length - SampliNaBadanie; i += SampliNaBadanie)
             {
                 long suma = 0;
                 for (int j = 0; j < SampliNaBadanie; j++)
