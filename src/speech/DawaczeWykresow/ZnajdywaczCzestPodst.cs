@@ -121,7 +121,7 @@ namespace DORDANOR.speech.DawaczeWykresow
             int razyIleSprawdzalem = 0;
             int Suma = 0;
             int mniejszeMax = int.MaxValue;
-            int MniejszeMin = int.MinValue ; 
+            int MniejszeMin = int.MaxValue ; 
             int wiekszeMax = int.MinValue;
             int WiekszeMun = int.MinValue;
             if(maxima.Length > 3 ){
@@ -133,8 +133,8 @@ namespace DORDANOR.speech.DawaczeWykresow
                             wiekszeMax = Math.Max(wiekszeMax,   maxima[i].X - aktualny.X);
                         }
                         if(maxima[i].typ == TypMaximum.Minimum){
-                            MniejszeMin = Math.Min(mniejszeMax, maxima[i].X - aktualny.X);
-                            WiekszeMun = Math.Max(wiekszeMax,   maxima[i].X - aktualny.X);
+                            MniejszeMin = Math.Min(MniejszeMin, maxima[i].X - aktualny.X);
+                            WiekszeMun = Math.Max(WiekszeMun,   maxima[i].X - aktualny.X);
                         }
                         Suma += maxima[i].X - aktualny.X;
                         aktualny = maxima[i];
