@@ -49,10 +49,10 @@ namespace DORDANOR.speech.Dopasowywacze {
             // Borders start at 2, leaving [0,0], [1,0] and [0,1] at 0 as the only way into the
             // grid.
             for (int i = 2; i < Wykres_W.Length + 1; i++) {
-                Odleglosci[i, 0] = long.MaxValue - 1;
+                Odleglosci[i, 0] = long.MaxValue / 2;
             }
             for (int j = 2; j < Wykres_Z.Length + 1; j++) {
-                Odleglosci[0, j] = long.MaxValue - 1;
+                Odleglosci[0, j] = long.MaxValue / 2;
             }
             for (int i = 1; i < Wykres_W.Length + 1; i++) {
                 for (int j = 1; j < Wykres_Z.Length + 1; j++) {
@@ -78,13 +78,15 @@ namespace DORDANOR.speech.Dopasowywacze {
             // write, which is its smallest matched learner index, is the one kept.
             while ((Wi != 0 || Zj != 1) && (Wi != 1 || Zj != 0)) {
                 wynik[Wi - 1] = (short)(Zj - 1);
-                long Minimum = Math.Min(Odleglosci[Wi, Zj - 1], Odleglosci[Wi - 1, Zj]);
+                long lewo = Odleglosci[Wi, Zj - 1] + dajKaryOdleglosciom[Wi, Zj - 1];
+                long gora = Odleglosci[Wi - 1, Zj] + dajKaryOdleglosciom[Wi - 1, Zj];
+                long Minimum = Math.Min(lewo, gora);
                 // On a tie the step alternates between the two directions, so a flat region is
                 // crossed as a staircase.
-                if (Minimum == Odleglosci[Wi, Zj - 1] && Minimum == Odleglosci[Wi - 1, Zj]) { if (ptrue) { ptrue = false; Zj--; } else { ptrue = true; Wi--; } }
+                if (Minimum == lewo && Minimum == gora) { if (ptrue) { ptrue = false; Zj--; } else { ptrue = true; Wi--; } }
                 else {
-                    if (Minimum == Odleglosci[Wi, Zj - 1]) Zj--;
-                    if (Minimum == Odleglosci[Wi - 1, Zj]) Wi--;
+                    if (Minimum == lewo) Zj--;
+                    if (Minimum == gora) Wi--;
                 }
             }
             return wynik;
