@@ -324,14 +324,14 @@ namespace DORDANOR.speech
 
 
             //zapiszemy sobie energię obu nagrań
-            WszytsoWazne.WzorzecNumer(0).TransformujSieIStworzDane(new Int16[1], 20);
-            WszytsoWazne.ZgranyNumer(0).TransformujSieIStworzDane(new Int16[1], 20);
-            speech.Ztablicowane.Wykresy.W_wykresEnergii = WszytsoWazne.WzorzecNumer(0).Zwroc_Wygladz_();
-            speech.Ztablicowane.Wykresy.Z_wykresEnergii = WszytsoWazne.ZgranyNumer(0).Zwroc_Wygladz_();
+            WszytsoWazne.WzorzecNumer(WstepneWygladzania.Length).TransformujSieIStworzDane(new Int16[1], 20);
+            WszytsoWazne.ZgranyNumer(WstepneWygladzania.Length).TransformujSieIStworzDane(new Int16[1], 20);
+            speech.Ztablicowane.Wykresy.W_wykresEnergii = WszytsoWazne.WzorzecNumer(WstepneWygladzania.Length).Zwroc_Wygladz_();
+            speech.Ztablicowane.Wykresy.Z_wykresEnergii = WszytsoWazne.ZgranyNumer(WstepneWygladzania.Length).Zwroc_Wygladz_();
             // The same curve is smoothed again, this time warped by the final mapping. This gives
             // a before-and-after pair for display.
-            WszytsoWazne.ZgranyNumer(0).TransformujSieIStworzDane(OstateczneDopasowanie, 20);
-            speech.Ztablicowane.Wykresy.Z_wykresEnergiiPoTransformacji = WszytsoWazne.ZgranyNumer(0).Zwroc_Wygladz_();
+            WszytsoWazne.ZgranyNumer(WstepneWygladzania.Length).TransformujSieIStworzDane(OstateczneDopasowanie, 20);
+            speech.Ztablicowane.Wykresy.Z_wykresEnergiiPoTransformacji = WszytsoWazne.ZgranyNumer(WstepneWygladzania.Length).Zwroc_Wygladz_();
 
             if (rysujemy)
             {
