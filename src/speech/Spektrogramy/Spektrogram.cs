@@ -429,7 +429,7 @@ namespace DORDANOR.speech.Spektrogramy
 
 		public void NormalizujSie(int WartoscOczekiwana)
 		{
-			int[] Wartosci=new int[Int16.MaxValue];
+			int[] Wartosci=new int[Int16.MaxValue+1];
 
 			short[,] SpektroNoew=new short[Spektro.GetLength(0),Spektro.GetLength(1)];
 
