@@ -240,10 +240,9 @@ namespace DORDANOR.synchro
                                 //Check if course already exist
                                 String courseFolder = Path.Combine(Storage.defaultPath, courseTitleFile);
                                 String smpakFile = Path.Combine(courseFolder, "course.smpak");
-                                // An existing folder or package means the course is already on
-                                // disk. It is only subscribed if the database has no id for its
-                                // guid.
-                                if (Directory.Exists(courseFolder) || File.Exists(smpakFile))
+                                // An existing package means the course is already on disk. It
+                                // is only subscribed if the database has no id for its guid.
+                                if (Directory.Exists(courseFolder) && File.Exists(smpakFile))
                                 {
                                     foreach (Course courseLocal in listArgument)
                                     {

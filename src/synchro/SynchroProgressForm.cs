@@ -198,7 +198,7 @@ namespace DORDANOR.synchro {
 
 							// A course already in the common folder is not recreated. It is
 							// subscribed only if the database has no id for it yet.
-							if(Directory.Exists(commonFolder) || File.Exists(smpakFile)) {
+							if(Directory.Exists(commonFolder) && File.Exists(smpakFile)) {
 								foreach(Course courseFind in courses) {
 									if(courseFind.guid == cd.guid) {
 										courseFind.alreadyExist = true;
