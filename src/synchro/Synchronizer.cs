@@ -166,7 +166,7 @@ namespace DORDANOR.synchro
 				string mediaPath = "http://www.courses.example/";
 				string sessionId = "";
 				if (peer != null && peer is SyroTroNetPeer) {
-					mediaPath = ((SyroTroNetPeer)peer).Url.Replace("synchro", "").Replace("https:", "http:");
+					mediaPath = ((SyroTroNetPeer)peer).Url.Replace("synchro", "");
 					sessionId = ((SyroTroNetPeer)peer).SessionId;
 				}
 
@@ -196,7 +196,9 @@ namespace DORDANOR.synchro
 					foreach (XmlNode item in courseNode["requestedMedia"].SelectNodes("item")) {
 						string fileName = item.Attributes["name"].Value;
 						string fileExtension = Path.GetExtension(fileName);
-						fileName = fileName.Replace(fileExtension, "");
+						if (fileExtension.Length > 0) {
+							fileName = fileName.Replace(fileExtension, "");
+						}
 
 						string absoluteMediaFile = Path.Combine(mediaDirectory, fileName);
 						if (!IsInsideDirectory(mediaDirectory, absoluteMediaFile)) {
