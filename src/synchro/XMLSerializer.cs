@@ -74,6 +74,9 @@ namespace DORDANOR.synchro
 							Language.ToString(mc.langSource), Language.ToString(mc.langTaught));
 						foreach (KeyValuePair<int, string> d in course.descriptions)
 							sb.AppendFormat("\t\t<description language=\"{0}\">{1}</description>\n", Language.ToString(d.Key), SecurityElement.Escape(d.Value));
+
+						course.Dispose();
+						memoArchive.closeArchive();
 					}
 				}
 
