@@ -988,7 +988,7 @@ namespace DORDANOR.visualize
                         break;
                     case XmlNodeType.Text:
                     case XmlNodeType.Whitespace:
-                        String s = node.Value;
+                        String s = node.Value.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;");
                         if (mode == MODE.EDIT)
                         {
                             // In edit mode, edge spaces of each text run become &#160; so they

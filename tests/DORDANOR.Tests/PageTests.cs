@@ -105,6 +105,19 @@ namespace DORDANOR.Tests
         }
 
         [Fact]
+        public void TextThatReadsLikeMarkupStaysTextThroughEditing()
+        {
+            using (PageHost host = new PageHost())
+            using (CourseManager mgr = open(host, "<p>Type &lt;br&gt; for a new line</p>"))
+            {
+                vis.mode = Visualizer.MODE.SELECT;
+                vis.editAreaNext();
+                vis.mode = Visualizer.MODE.SELECT;
+                Assert.Contains("Type &lt;br&gt; for a new line", mgr.itemBody.question);
+            }
+        }
+
+        [Fact]
         public void EachComponentIsInsertedIntoTheEditedAreaAndRendered()
         {
             using (PageHost host = new PageHost())
