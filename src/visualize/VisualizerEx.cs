@@ -348,11 +348,11 @@ namespace DORDANOR.visualize {
          // chapter
          vd.chapter = String.Format("{0} {1}", Txt.get("learn.title.today-is"), DateTime.Now.ToLongDateString());
          // command
-         vd.command = XmlHelper.escapeEntities(data.user.login);
+         vd.command = encodeText(data.user.login);
          // With a full name the text becomes "login (full name)". It is escaped before being cut
          // to 30 characters, so the cut can split an entity.
          if (data.user.fullName != null && data.user.fullName.Length > 0)
-            vd.command = XmlHelper.escapeEntities(String.Format("{0} ({1})", data.user.login, data.user.fullName));
+            vd.command = encodeText(String.Format("{0} ({1})", data.user.login, data.user.fullName));
          vd.command = String.Format("<a class=\"plan\" href=\"#\" onclick=\"window.external.ChangeUserData(); return false;\" title=\"{1}\">{0}</a>",
             Txt.getFirstNChars(vd.command, 30), vd.command);
          vd.customStyles = renderStyles(true);
