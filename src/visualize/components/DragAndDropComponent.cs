@@ -144,22 +144,22 @@ namespace DORDANOR.visualize.components
             build.AppendFormat("<{0}", this.tag);
 
             if (this.horizontal)
-                build.Append(" orientation=`horizontal`");
+                build.Append(" orientation=\"horizontal\"");
 
             // Size is written only for the vertical layout; the horizontal layout ignores it.
             if (!this.horizontal)
-                build.AppendFormat(" size=`{0}`", this.size);
+                build.AppendFormat(" size=\"{0}\"", this.size);
 
             if (this.leaveDrag)
-                build.Append(" leavedrag=`true`");
+                build.Append(" leavedrag=\"true\"");
 
-            build.AppendFormat(" dropsign=`{0}`", this.defaultDropSign);
+            build.AppendFormat(" dropsign=\"{0}\"", this.defaultDropSign);
 
             if (this.dragHeaderText.Length != 0)
-                build.AppendFormat(" dragheader=`{0}`", AnyComponent.escapeString(this.dragHeaderText));
+                build.AppendFormat(" dragheader=\"{0}\"", AnyComponent.escapeString(this.dragHeaderText));
 
             if (this.dropHeaderText.Length != 0)
-                build.AppendFormat(" dropheader=`{0}`", AnyComponent.escapeString(this.dropHeaderText));
+                build.AppendFormat(" dropheader=\"{0}\"", AnyComponent.escapeString(this.dropHeaderText));
 
             if (appendOptions)
             {
@@ -176,10 +176,6 @@ namespace DORDANOR.visualize.components
             }
             else
                 build.AppendFormat("><drop-text></drop-text></{0}>", TAG);
-
-            // Backticks stand in for double quotes so the format strings need no escaping. Any
-            // backtick that comes from header text or option XML is turned into a quote as well.
-            build.Replace('`', '"');
 
             return build.ToString();
         }
@@ -591,7 +587,7 @@ namespace DORDANOR.visualize.components
         {
             // Targets are the gap numbers in document order, for example "a [2] b [0]" gives
             // "2,0".
-            string which = this.dropArea.InnerText;
+            string which = this.dropArea.InnerXml;
 
             MatchCollection optionsMatches = Regex.Matches(which, @"\[(\d{1,2})\]");
 
@@ -639,7 +635,7 @@ namespace DORDANOR.visualize.components
         /// </summary>
         public override byte checkAnswer()
         {
-            string dropText = this.dropArea.InnerText;
+            string dropText = this.dropArea.InnerXml;
             MatchCollection matches;
 
             string regex = @"\[\d{1,2}\]";
@@ -753,8 +749,7 @@ namespace DORDANOR.visualize.components
 
             string regex = @"\[\d{1,2}\]";
 
-            // Gaps are counted in the XML markup. The scoring and SCORM target code scan InnerText
-            // instead.
+            // Gaps are counted in the XML markup, as in the scoring and SCORM target code.
             matches = Regex.Matches(this.dropArea.InnerXml, regex);
 
             return (short)matches.Count;
