@@ -276,9 +276,9 @@ namespace DORDANOR.visualize.components
                 res.Append(" overflow: auto; border: solid 1px black;`>");
                 res.AppendFormat("<input type=`Hidden` id=`md{0}_answer`", i1);
                 string valid = "";
-                // A learner answer is assumed to have one entry per drop. A non-empty list with
-                // fewer entries than dropCount throws here.
-                if (answer.SList != null && answer.SList.Count > 0)
+                // A learner answer is expected to have one entry per drop. Drops without a stored
+                // entry are shown as empty.
+                if (answer.SList != null && answer.SList.Count > i1)
                 {
                     valid = answer.SList[i1];
                 }
@@ -297,7 +297,7 @@ namespace DORDANOR.visualize.components
                 if (host.mode != Visualizer.MODE.SELECT)
                 {
                     short[] valids = null;
-                    if (answer.SList != null && answer.SList.Count > 0)
+                    if (answer.SList != null && answer.SList.Count > i1)
                     {
                         valids = getAnswersFromString(answer.SList[i1]);
                     }
@@ -577,7 +577,7 @@ namespace DORDANOR.visualize.components
             // Rounding up means fractional shares never lose a point. For example, 2 of 3 correct
             // gives 66.67, which becomes 67, and all 3 give 100.0 or just over and still land on
             // 100.
-            return (byte)Math.Ceiling(percentValue);
+            return (byte)Math.Min(100, Math.Ceiling(percentValue));
         }
 
         public override bool FindText(string pattern, RegexOptions opts)
