@@ -118,6 +118,17 @@ namespace DORDANOR.Tests
         }
 
         [Fact]
+        public void SpellpadTextWithAnAmpersandIsWrittenAsWellFormedXml()
+        {
+            System.Xml.XmlDocument page = new System.Xml.XmlDocument();
+            page.LoadXml("<spellpad correct=\"rock &amp; roll\">Tom &amp; Jerry</spellpad>");
+            System.Xml.XmlDocument saved = new System.Xml.XmlDocument();
+            saved.LoadXml(new DORDANOR.visualize.components.SpellpadComponent(page.DocumentElement).ToString());
+            Assert.Equal("rock & roll", saved.DocumentElement.GetAttribute("correct"));
+            Assert.Equal("Tom & Jerry", saved.DocumentElement.InnerText);
+        }
+
+        [Fact]
         public void EachComponentIsInsertedIntoTheEditedAreaAndRendered()
         {
             using (PageHost host = new PageHost())

@@ -91,7 +91,7 @@ namespace DORDANOR.visualize.components
       StringBuilder res = new StringBuilder();
       res.AppendFormat("<{0}", tag);
       if (correct != null){
-       res.AppendFormat(" correct=`{0}`", escapeString(string.Join("|", correct)));
+       res.AppendFormat(" correct=`{0}`", System.Security.SecurityElement.Escape(string.Join("|", correct)).Replace("`", "&#96;"));
       }
       if (width != DEF_WIDTH)
       {
@@ -110,7 +110,7 @@ namespace DORDANOR.visualize.components
       }
       if (defValue != null && defValue.Length > 0)
       {
-        res.AppendFormat(">{0}</{1}>", defValue, tag);
+        res.AppendFormat(">{0}</{1}>", System.Security.SecurityElement.Escape(defValue).Replace("`", "&#96;"), tag);
       }
       else
       {
@@ -512,8 +512,8 @@ namespace DORDANOR.visualize.components
 
     public override bool FindText(string pattern, RegexOptions opts)
     {
-      // defValue is matched without a null check, unlike correct.
-      if (Regex.IsMatch(defValue, pattern, opts))
+      // defValue is matched only when set, like correct.
+      if (defValue != null && Regex.IsMatch(defValue, pattern, opts))
       {
         return true;
       }
