@@ -185,7 +185,7 @@ namespace DORDANOR.visualize.components {
     /// <summary>
     /// Serializes back to the tag form. Backticks stand in for quotes while building and are
     /// swapped for double quotes at the end, so a value holding a backtick is turned into a quote
-    /// too.
+    /// too; the file name is escaped, its backticks included.
     /// </summary>
     public override string ToString() {
       var res = new StringBuilder();
@@ -194,7 +194,7 @@ namespace DORDANOR.visualize.components {
         res.AppendFormat(" item-id=`{0}`", itemId);
       }
       if (file != null) {
-        res.AppendFormat(" file=`{0}`", file);
+        res.AppendFormat(" file=`{0}`", System.Security.SecurityElement.Escape(file).Replace("`", "&#96;"));
       }
       if (args.Count > 0) {
         res.AppendFormat(" args=`{0}`", this.getArguments());
