@@ -118,6 +118,20 @@ namespace DORDANOR.Tests
         }
 
         [Fact]
+        public void TextOfAnElementWithAnIdIsKeptWhenTheEditedAreaIsSaved()
+        {
+            using (PageHost host = new PageHost())
+            using (CourseManager mgr = open(host, "<p>plain</p>"))
+            {
+                vis.mode = Visualizer.MODE.SELECT;
+                vis.editAreaNext();
+                element("question").innerHTML = "<DIV id=\"intro\">kept words</DIV>";
+                vis.mode = Visualizer.MODE.SELECT;
+                Assert.Contains("kept words", mgr.itemBody.question);
+            }
+        }
+
+        [Fact]
         public void SpellpadTextWithAnAmpersandIsWrittenAsWellFormedXml()
         {
             System.Xml.XmlDocument page = new System.Xml.XmlDocument();

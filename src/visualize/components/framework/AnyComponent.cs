@@ -230,10 +230,11 @@ namespace DORDANOR.visualize.components.framework
                     idNode = null;
                     if (tmpNode.Attributes != null)
                         idNode = tmpNode.Attributes["id"];
+                    comp = null;
                     if (idNode != null)
-                    {
                         comp = data.usedComponents.find(idNode.Value);
-                        if (comp != null)
+                    if (comp != null)
+                    {
                         {
                             // When the same id appears a second time, a fresh component of the
                             // same tag is created, so each output node maps to one component and
