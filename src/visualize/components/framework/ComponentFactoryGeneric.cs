@@ -73,7 +73,7 @@ namespace DORDANOR.visualize.components.framework
                     break;
             }
             if (txt != null)
-                txt = txt.Replace("<BR>", Environment.NewLine);
+                txt = txt.Replace("<BR>", Environment.NewLine).Replace("<br/>", Environment.NewLine);
             vis.doc.execCommand("Delete", false, null);
             // The component's element id becomes the id of the inserted button, so the form can
             // find it again later.
@@ -109,6 +109,7 @@ namespace DORDANOR.visualize.components.framework
                     {
                         buf.Append(sawComp.ToString());
                         hasChilds = true;
+                        return;
                     }
                     else
                     {
