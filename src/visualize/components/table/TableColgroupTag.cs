@@ -1,4 +1,5 @@
 using System;
+using System.Security;
 using System.Text;
 using System.Xml;
 
@@ -50,13 +51,18 @@ namespace DORDANOR.visualize.components.table
 			StringBuilder sb = new StringBuilder();
 			sb.AppendFormat("<{0}", TAG);
 			// Empty values are skipped, so a fully empty tag renders as a bare colgroup.
-			if(width != string.Empty) sb.AppendFormat(" width=`{0}`", width);
-			if(align != string.Empty) sb.AppendFormat(" align=`{0}`", align);
-			if(valign != string.Empty) sb.AppendFormat(" valign=`{0}`", valign);
-			if(style != string.Empty) sb.AppendFormat(" style=`{0}`", style);
+			if(width != string.Empty) sb.AppendFormat(" width=`{0}`", EscapeAttr(width));
+			if(align != string.Empty) sb.AppendFormat(" align=`{0}`", EscapeAttr(align));
+			if(valign != string.Empty) sb.AppendFormat(" valign=`{0}`", EscapeAttr(valign));
+			if(style != string.Empty) sb.AppendFormat(" style=`{0}`", EscapeAttr(style));
 			sb.Append("/>");
 			// Backticks are converted to double quotes only after the tag is built.
 			return sb.Replace("`", "\"").ToString();
+		}
+
+		private static string EscapeAttr(string value)
+		{
+			return SecurityElement.Escape(value).Replace("`", "&#96;");
 		}
 
 		/// <summary>

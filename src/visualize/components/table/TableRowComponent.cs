@@ -1,3 +1,4 @@
+using System.Security;
 using System.Text;
 
 namespace DORDANOR.visualize.components.table
@@ -38,17 +39,22 @@ namespace DORDANOR.visualize.components.table
         public override string ToString()
         {
             // Builds only the opening tag; each attribute appears only when it is not null, and
-            // backticks are left for the caller to turn into quotes.
+            // backticks are left for the caller to turn into quotes, so values are escaped first.
             StringBuilder res = new StringBuilder();
             res.Append("<tr");
 
-            if (align != null) res.AppendFormat(" align=`{0}`", align);
-            if (valign != null) res.AppendFormat(" valign=`{0}`", valign);
-            if (style != null) res.AppendFormat(" style=`{0}`", style);
-            if (className != null) res.AppendFormat(" class=`{0}`", className);
+            if (align != null) res.AppendFormat(" align=`{0}`", EscapeAttr(align));
+            if (valign != null) res.AppendFormat(" valign=`{0}`", EscapeAttr(valign));
+            if (style != null) res.AppendFormat(" style=`{0}`", EscapeAttr(style));
+            if (className != null) res.AppendFormat(" class=`{0}`", EscapeAttr(className));
 
             res.Append(">");
             return res.ToString();
+        }
+
+        private static string EscapeAttr(string value)
+        {
+            return SecurityElement.Escape(value).Replace("`", "&#96;");
         }
     }
 }
