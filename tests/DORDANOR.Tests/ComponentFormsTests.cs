@@ -185,6 +185,15 @@ namespace DORDANOR.Tests
         }
 
         [Fact]
+        public void EachCellOfAnInsertedTableColumnIsSetOnItsOwn()
+        {
+            visualize.components.table.TableComponent table = new visualize.components.table.TableComponent(true);
+            table.InsertColumn(1);
+            table.cells[1].style = "color: red";
+            Assert.Single(Regex.Matches(table.ToString(), "color: red").Cast<Match>());
+        }
+
+        [Fact]
         public void PageMediaSetTheQuestionAndAnswerSoundsAndTheFilesOfThePage()
         {
             using (PageHost host = new PageHost())

@@ -426,11 +426,10 @@ namespace DORDANOR.visualize.components.table
                 }
             }
 
-            tmpCell = new TableCellComponent();
             foreach (int i in newCellId)
             {
-                // The same cell object is inserted at every new position, so all new cells in this
-                // column share one instance.
+                // A separate cell object is inserted at every new position.
+                tmpCell = new TableCellComponent();
                 cells.Insert(i, tmpCell);
             }
         }
@@ -535,9 +534,10 @@ namespace DORDANOR.visualize.components.table
             // need new cells.
             cId.RemoveAt(0);
 
-            TableCellComponent tmpTcc = new TableCellComponent();
+            TableCellComponent tmpTcc;
             foreach (int i in cId)
             {
+                tmpTcc = new TableCellComponent();
                 cells.Insert(i, tmpTcc);
             }
 
