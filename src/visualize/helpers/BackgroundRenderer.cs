@@ -83,7 +83,10 @@ namespace DORDANOR.visualize.helpers
                 this.fillBackground();
                 this.drawBackgroundImage();
                 // The frame is drawn fully opaque (alpha 100).
-                this.drawFrame(tmpl.background.frame, rect, 100);
+                TemplateFrame bgFrame = tmpl.background.frame;
+                this.drawFrame(bgFrame, bgFrame != null
+                    ? new Rectangle(bgFrame.thickness, bgFrame.thickness, rect.Width, rect.Height)
+                    : rect, 100);
 
                 gfx.CompositingMode = dgl.CompositingMode.SourceOver;
 
