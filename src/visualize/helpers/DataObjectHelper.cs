@@ -103,9 +103,9 @@ namespace DORDANOR.visualize.helpers
             c.FORMATETC fe = convert(pformatetcIn);
             c.STGMEDIUM med = new c.STGMEDIUM();
             obj.GetData(ref fe, out med);
-            // The last argument frees whatever structure was already at the target pointer before
+            // The last argument leaves whatever was already at the target pointer untouched before
             // the copy.
-            System.Runtime.InteropServices.Marshal.StructureToPtr(med, pRemoteMedium, true);
+            System.Runtime.InteropServices.Marshal.StructureToPtr(med, pRemoteMedium, false);
             WinAPI.ComResultSuccess();
         }
 
