@@ -195,9 +195,9 @@ namespace DORDANOR.visualize.helpers
 			sb.AppendLine("<param name=`menu` value=`false`/>");
 			if (transparent)
 			{
-				// The object param uses "window" while the embed attribute uses "transparent" for
+				// The object param and the embed attribute both use "transparent" for
 				// the same flag.
-				sb.AppendLine("<param name=`wmode` value=`window` />");
+				sb.AppendLine("<param name=`wmode` value=`transparent` />");
 			}
 			if (!autoplay)
 			{
