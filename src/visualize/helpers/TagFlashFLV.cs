@@ -175,11 +175,12 @@ namespace DORDANOR.visualize.helpers
 			}
 			string src = this.src;
 			if (!string.IsNullOrEmpty(src)) {
-				// Only paths with a separator are turned into a Uri, which needs an absolute path
-				// or else throws. AbsolutePath gives the escaped path without scheme or host.
-				if (src.Contains("\\") || src.Contains("/")) {
+				// Only absolute paths with a separator are turned into a Uri; other paths are kept
+				// as given. AbsolutePath gives the escaped path without scheme or host.
+				Uri uri;
+				if ((src.Contains("\\") || src.Contains("/")) && Uri.TryCreate(src, UriKind.Absolute, out uri)) {
 					// fix filename for URI
-					src = new Uri(src).AbsolutePath;
+					src = uri.AbsolutePath;
 				}
 			}
 			// The first object, with a classid, serves the ActiveX control. The conditional
