@@ -224,13 +224,18 @@ namespace DORDANOR.visualize.subtypes
                     string transValue_pl = transPart_pl != null ? transPart_pl.Value : string.Empty;
                     string transValue_en = transPart_en != null ? transPart_en.Value : string.Empty;
 
-                    // These values are not trimmed. When both translations are empty, nothing is
-                    // appended, not even the definition.
+                    // These values are not trimmed. When both translations are empty, the
+                    // definition is appended as raw text.
                     if (transValue_pl != string.Empty || transValue_en != string.Empty)
                     {
                         TranslationComponent c = new TranslationComponent(textValue, transValue_pl,
                             1, transValue_en, 0);
                         buf.Append(c.ToString());
+                    }
+                    else
+                    {
+                        // raw text
+                        buf.Append(textValue);
                     }                    
                 }
                 else
