@@ -89,12 +89,16 @@ namespace DORDANOR.visualize.subtypes
             {
                 string example = examplePart.Value;
                 string[] options = optionsPart.Value.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+                if (options.Length == 0)
+                {
+                    options = new string[1];
+                }
                 // Each [..] gap becomes a drop-down. Matches keep walking the original text,
                 // because the Match was taken before any Replace.
                 for (Match match = Regex.Match(example, "\\[(.*?)\\]+"); match.Success; match = match.NextMatch())
                 {
-                    // The gap's own text overwrites slot 0 of the shared options array, so the
-                    // options string must yield at least one non-empty entry.
+                    // The gap's own text overwrites slot 0 of the shared options array, which
+                    // holds at least one slot even when the options string yields no entries.
                     options[0] = match.Groups[1].Value;
                     DroplistComponent droplist = new DroplistComponent(options, 0);
                     // Replace swaps every identical gap at once, so a repeated gap text is handled
