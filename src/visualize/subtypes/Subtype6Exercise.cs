@@ -47,7 +47,7 @@ namespace DORDANOR.visualize.subtypes {
 		private void renderPhraseSpellpad() {
 			List<string> correct = new List<string>();
 			ItemPart part = itemParts.GetPart(PART_NAME.PHRASE, PART_TYPE.ALT_TEXT);
-			if (part != null) correct.AddRange(part.Value.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
+			if (part != null) correct.AddRange(part.Value.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(s => s.Trim()).Where(s => s.Length > 0));
 			// If ALT_TEXT doesn't exist, use TEXT part
 			if (correct.Count == 0) {
 				part = itemParts.GetPart(PART_NAME.PHRASE, PART_TYPE.TEXT);
