@@ -662,7 +662,8 @@ namespace DORDANOR.data.learn.course
 
             w.Stop("p3");
             // load new items
-            int newCount = newItemsDaily > 0 ? newItemsDaily - todayItemsDone : 1000 - todayItemsDone;
+            int dailyQuota = newItemsDaily > 0 ? newItemsDaily : 1000;
+            int newCount = dailyQuota - todayItemsDone;
             if (newCount > 0) {
                 db.prepareQuery("SELECT PageNum FROM Items INDEXED BY i3 WHERE CourseId = $cid AND NOT Disabled AND Status = $status AND "
                     + "Type IN ($type1, $type2, $type3, $type4, $type5) AND PendingDate NOTNULL ORDER BY PendingDate LIMIT $limit");
@@ -690,7 +691,7 @@ namespace DORDANOR.data.learn.course
             w.Stop("p5");
 
             // load new items (lastOrder)
-            newCount = (newItemsDaily > 0 ? newItemsDaily : 1000) - todayItemsDone - this.newCount;
+            newCount = dailyQuota - todayItemsDone - this.newCount;
             if (newCount > 0) {
                 db.prepareQuery("SELECT PageNum FROM Items INDEXED BY i5 WHERE CourseId = $cid AND NOT Disabled AND Status = $status AND "
                     + "Type IN ($type1, $type2, $type3, $type4, $type5) AND QueueOrder >= $lastOrder AND QueueOrder <> 0 AND "
@@ -702,7 +703,7 @@ namespace DORDANOR.data.learn.course
             w.Stop("p6");
 
             // load new items (other)
-            newCount = (newItemsDaily > 0 ? newItemsDaily : 1000) - todayItemsDone - this.newCount;
+            newCount = dailyQuota - todayItemsDone - this.newCount;
             // This last pass starts from the beginning of the queue to fill what remains.
             if (newCount > 0) {
                 db.prepareQuery("SELECT I.PageNum FROM Items I INDEXED BY i5 WHERE CourseId = $cid AND NOT Disabled AND Status = $status AND "
