@@ -115,10 +115,9 @@ namespace DORDANOR.data.template {
 				n1.Tag = g.id;
 
 				n2 = tree.Nodes[tree.Nodes.Add(n1)];
-				foreach (KeyValuePair<int, TemplateFamily> p in templates) {
-					if (g.families.Contains(p.Key)) {
-						TemplateFamily f = p.Value;
-						if (f == null) { f = new TemplateFamily(storage); f.load(p.Key); }
+				foreach (int id in templates.Keys) {
+					if (g.families.Contains(id)) {
+						TemplateFamily f = loadedFamily(id);
 
 						n1 = new TreeNode(f.name, 12, 13);
 						n1.Tag = f.id;
@@ -135,8 +134,7 @@ namespace DORDANOR.data.template {
 			n2 = tree.Nodes[tree.Nodes.Add(n1)];
 
 			foreach (int id in list) {
-				TemplateFamily f = templates[id];
-				if (f == null) { f = new TemplateFamily(storage); f.load(id); }
+				TemplateFamily f = loadedFamily(id);
 
 				n1 = new TreeNode(f.name, 12, 13);
 				n1.Tag = f.id;
@@ -148,6 +146,17 @@ namespace DORDANOR.data.template {
 			tree.EndUpdate();
 
 			rebuildStrip();
+		}
+
+		/// <summary>
+		/// The cached family, or, where a non-editable load left only its id, the family loaded
+		/// from storage without caching it.
+		/// </summary>
+		private TemplateFamily
+		loadedFamily(int id) {
+			TemplateFamily f = templates[id];
+			if (f == null) { f = new TemplateFamily(storage); f.load(id); }
+			return f;
 		}
 
 		public void
@@ -170,10 +179,9 @@ namespace DORDANOR.data.template {
 				host.AddTemplateDropList(ts.ToArray(), null);
 
 				ts.Clear();
-				foreach (KeyValuePair<int, TemplateFamily> p in templates) {
-					if (tg.families.Contains(p.Key)) {
-						TemplateFamily f = p.Value;
-						if (f == null) { f = new TemplateFamily(storage); f.load(p.Key); }
+				foreach (int id in templates.Keys) {
+					if (tg.families.Contains(id)) {
+						TemplateFamily f = loadedFamily(id);
 						// A family listed in several groups appears under each one but is removed
 						// from the unassigned list once.
 						list.Remove(f.id);
@@ -195,8 +203,7 @@ namespace DORDANOR.data.template {
 
 			ts.Clear();
 			foreach (int id in list) {
-				TemplateFamily f = templates[id];
-				if (f == null) { f = new TemplateFamily(storage); f.load(id); }
+				TemplateFamily f = loadedFamily(id);
 
 				t = new ToolStripMenuItem(f.name);
 				t.Tag = f.id;
