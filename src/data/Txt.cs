@@ -167,6 +167,27 @@ namespace DORDANOR.data {
 			return buf.ToString();
 		}
 
+		// A user's password is kept as a random salt and its PBKDF2 hash, "salt$hash" in Base64.
+		public static string passwordHash(string password) {
+			byte[] salt = new byte[16];
+			using(RandomNumberGenerator random = RandomNumberGenerator.Create())
+				random.GetBytes(salt);
+			return passwordHash(password, salt);
+		}
+
+		private static string passwordHash(string password, byte[] salt) {
+			using(Rfc2898DeriveBytes crypto = new Rfc2898DeriveBytes(password, salt, 10000, HashAlgorithmName.SHA256))
+				return Convert.ToBase64String(salt) + "$" + Convert.ToBase64String(crypto.GetBytes(32));
+		}
+
+		// True when the password gives the kept hash; a hash without a salt is the MD5 of an older users' file.
+		public static bool checkPassword(string hash, string password) {
+			int salt = hash == null ? -1 : hash.IndexOf('$');
+			if(salt < 0)
+				return hash == md5(password);
+			return hash == passwordHash(password, Convert.FromBase64String(hash.Substring(0, salt)));
+		}
+
 		public static string removeAccents(string text) {
 			if(buf == null)
 				buf = new StringBuilder();

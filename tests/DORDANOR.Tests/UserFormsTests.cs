@@ -68,7 +68,10 @@ namespace DORDANOR.Tests
                 Assert.Equal(DialogResult.OK, form.DialogResult);
                 Assert.Equal("bob", form.result.login);
                 Assert.Equal("Bob Smith", form.result.fullName);
-                Assert.Equal(Txt.md5("secret"), form.result.password);
+                // Kept salted: not the bare MD5, and another user with the same password gets another hash.
+                Assert.True(Txt.checkPassword(form.result.password, "secret"));
+                Assert.NotEqual(Txt.md5("secret"), form.result.password);
+                Assert.NotEqual(Txt.passwordHash("secret"), form.result.password);
             }
         }
 
@@ -90,7 +93,9 @@ namespace DORDANOR.Tests
 
                 Type(form, "Password2", "new");
                 Assert.Empty(Click(form, "bOK"));
-                Assert.Equal(Txt.md5("new"), form.result);
+                Assert.True(Txt.checkPassword(form.result, "new"));
+                Assert.False(Txt.checkPassword(form.result, "old"));
+                Assert.NotEqual(Txt.md5("new"), form.result);
             }
         }
 

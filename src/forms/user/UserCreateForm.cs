@@ -62,7 +62,7 @@ namespace DORDANOR.forms.user {
             result = new User();
             result.fullName = FullName.Text.Trim();
             result.login = login;
-            result.password = Txt.md5(Password1.Text);
+            result.password = Txt.passwordHash(Password1.Text);
             DialogResult = DialogResult.OK;
         }
 

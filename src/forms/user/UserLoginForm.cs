@@ -284,7 +284,7 @@ namespace DORDANOR.forms.user
                 Password.Text = "";
                 Login.Focus();
             }
-            else if (user.password != Txt.md5(Password.Text))
+            else if (!Txt.checkPassword(user.password, Password.Text))
             {
                 Txt.MessageInfo(Txt.get("user.error.password-wrong"));
                 this.DialogResult = DialogResult.None;

@@ -28,7 +28,7 @@ namespace DORDANOR.forms.user {
         }
 
 		private void bOK_Click(object sender, System.EventArgs e) {
-            if (oldPass != Txt.md5(OldPassword.Text)) {
+            if (!Txt.checkPassword(oldPass, OldPassword.Text)) {
                 Txt.MessageInfo(Txt.get("user.error.old-password-wrong"));
                 DialogResult = DialogResult.None;
                 OldPassword.Focus();
@@ -39,7 +39,7 @@ namespace DORDANOR.forms.user {
                 DialogResult = DialogResult.None;
                 return;
             }
-            result = Txt.md5(Password1.Text);
+            result = Txt.passwordHash(Password1.Text);
             DialogResult = DialogResult.OK;
 		}
 
