@@ -329,8 +329,8 @@ namespace DORDANOR.synchro
 			{
 				if (handledRequest)
 				{
-					httpListener.BeginGetContext(OnContextReceived, httpListener);
 					handledRequest = false;
+					httpListener.BeginGetContext(OnContextReceived, httpListener);
 				}
 
 				Thread.Sleep(500); // wait half a second then return to loop
