@@ -143,6 +143,17 @@ namespace DORDANOR.Tests
         }
 
         [Fact]
+        public void CrosswordPhraseWithAnAmpersandIsWrittenAsWellFormedXml()
+        {
+            System.Xml.XmlDocument page = new System.Xml.XmlDocument();
+            page.LoadXml("<crossword width=\"3\" height=\"1\"><cw-phrase x=\"0\" y=\"0\"><cw-value>R&amp;B</cw-value><cw-definition>rock &amp; `roll`</cw-definition></cw-phrase></crossword>");
+            System.Xml.XmlDocument saved = new System.Xml.XmlDocument();
+            saved.LoadXml(new DORDANOR.visualize.components.CrosswordComponent(page.DocumentElement).ToString());
+            Assert.Equal("R&B", saved.SelectSingleNode("//cw-value").InnerText);
+            Assert.Equal("rock & `roll`", saved.SelectSingleNode("//cw-definition").InnerText);
+        }
+
+        [Fact]
         public void EachComponentIsInsertedIntoTheEditedAreaAndRendered()
         {
             using (PageHost host = new PageHost())

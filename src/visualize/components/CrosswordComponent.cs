@@ -319,15 +319,16 @@ namespace DORDANOR.visualize.components
                 if (p.vertical)
                     sb.Append(" orientation=`vertical`");
                 sb.Append(">");
-                sb.AppendFormat("<cw-value>{0}</cw-value>", p.value);
-                sb.AppendFormat("<cw-definition>{0}</cw-definition>", p.definition);
+                sb.AppendFormat("<cw-value>{0}</cw-value>", System.Security.SecurityElement.Escape(p.value).Replace("`", "&#96;"));
+                sb.AppendFormat("<cw-definition>{0}</cw-definition>", System.Security.SecurityElement.Escape(p.definition ?? "").Replace("`", "&#96;"));
                 sb.Append("</cw-phrase>");
             }
 
             sb.AppendFormat("</{0}>", tag);
 
             // Backticks are used while building so quotes need no escaping, then all are turned
-            // into double quotes. A backtick inside a value or definition would be converted too.
+            // into double quotes. A backtick inside a value or definition is escaped first, so it
+            // stays a backtick.
             return sb.Replace("`", "\"").ToString();
         }
 
