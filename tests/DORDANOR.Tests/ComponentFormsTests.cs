@@ -194,6 +194,16 @@ namespace DORDANOR.Tests
         }
 
         [Fact]
+        public void BackticksOfATableCellAreWrittenAsBackticks()
+        {
+            System.Xml.XmlDocument page = new System.Xml.XmlDocument();
+            page.LoadXml("<td class=\"a`b\">say `hi` <b title=\"`x`\">now</b></td>");
+            System.Xml.XmlDocument saved = new System.Xml.XmlDocument();
+            saved.LoadXml(new visualize.components.table.TableCellComponent(page.DocumentElement).ToString());
+            Assert.Equal(page.OuterXml, saved.OuterXml);
+        }
+
+        [Fact]
         public void PageMediaSetTheQuestionAndAnswerSoundsAndTheFilesOfThePage()
         {
             using (PageHost host = new PageHost())

@@ -147,12 +147,12 @@ namespace DORDANOR.visualize.components.table
 
 			if (this.align != null)
 			{
-				sb.AppendFormat(" align=`{0}`", escapeString(this.align));
+				sb.AppendFormat(" align=`{0}`", escapeString(this.align).Replace("`", "&#96;"));
 			}
 
 			if (this.valign != null)
 			{
-				sb.AppendFormat(" valign=`{0}`", escapeString(this.valign));
+				sb.AppendFormat(" valign=`{0}`", escapeString(this.valign).Replace("`", "&#96;"));
 			}
 
 			if (this.colspan > 1)
@@ -172,21 +172,22 @@ namespace DORDANOR.visualize.components.table
 
 			if (this.style != null && this.style.Length > 0)
 			{
-				sb.AppendFormat(" style=`{0}`", escapeString(this.style));
+				sb.AppendFormat(" style=`{0}`", escapeString(this.style).Replace("`", "&#96;"));
 			}
 
 			if (this.className != null && this.className.Length > 0)
 			{
-				sb.AppendFormat(" class=`{0}`", escapeString(this.className));
+				sb.AppendFormat(" class=`{0}`", escapeString(this.className).Replace("`", "&#96;"));
 			}
 
 			sb.Append(">");
 
-			// With appendContent false, only an empty start and end tag pair is emitted.
+			// With appendContent false, only an empty start and end tag pair is emitted. Backticks
+			// in values and content are escaped, since all backticks become double quotes below.
 			if (content != null)
 			{
 				if (appendContent)
-					sb.Append(content.InnerXml);
+					sb.Append(content.InnerXml.Replace("`", "&#96;"));
 			}
 
 			sb.AppendFormat("</{0}>", tag);
