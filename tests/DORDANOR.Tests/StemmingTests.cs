@@ -28,5 +28,18 @@ namespace DORDANOR.Tests
             using (Storage storage = new Storage())
                 Assert.Equal("dog", StemmingFactory.create(storage, 1).process("dog's")[0]);
         }
+
+        // After "-ing" or "-ed" a doubled consonant is cut to one; a doubled vowel stays.
+        [Fact]
+        public void OnlyADoubledConsonantIsCutAfterTheEnding()
+        {
+            using (Storage storage = new Storage())
+            {
+                IStemming english = StemmingFactory.create(storage, 1);
+                Assert.Equal("stop", english.process("stopped")[0]);
+                Assert.Equal("see", english.process("seeing")[0]);
+                Assert.Equal("boo", english.process("booed")[0]);
+            }
+        }
     }
 }

@@ -845,8 +845,8 @@ namespace DORDANOR.controllers.stemming
 		}
 
 		/// <summary>
-		/// A trailing "s" is stripped together with the suffix, and a doubled final character is
-		/// then cut to one: "running" becomes "runn", then "run".
+		/// A trailing "s" is stripped together with the suffix, and a doubled final consonant is
+		/// then cut to one: "running" becomes "runn", then "run", while "seeing" keeps "see".
 		/// </summary>
 		private string stemWithDuplicateCharacterCheck(string word, string remove)
 		{
@@ -855,7 +855,7 @@ namespace DORDANOR.controllers.stemming
 				remove = remove + "s";
 			}
 			string result = this.remove(word, remove);
-			if (Regex.IsMatch(result, @".*(\w)\1$"))
+			if (Regex.IsMatch(result, @".*(?![aeiou])(\w)\1$"))
 			{
 				// remove uses only the length of its second argument, so "." drops exactly one
 				// character.
