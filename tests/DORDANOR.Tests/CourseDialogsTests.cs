@@ -282,6 +282,42 @@ namespace DORDANOR.Tests
             }
         }
 
+        // Without a page the template is drawn with the family's own image in its area.
+        [Fact]
+        public void TemplateWithoutAPageShowsTheFamilyImage()
+        {
+            string archive = newCourse();
+            using (PageHost host = new PageHost())
+            using (CourseManager mgr = open(host, archive))
+            {
+                string png = Path.Combine(Path.GetTempPath(), name + ".png");
+                using (System.Drawing.Bitmap red = new System.Drawing.Bitmap(128, 88))
+                {
+                    using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(red)) g.Clear(System.Drawing.Color.Red);
+                    red.Save(png);
+                }
+                mgr.storage.copyFile(png, "images/red.png");
+                File.Delete(png);
+                data.course.images.ImageFile image = mgr.course.images.createImageFile(0);
+                image.setFileName(visualize.helpers.RESOLUTION.RES_512, "red.png");
+                data.template.TemplateMember tmpl = mgr.course.templates.family.selectFirstDefined();
+                tmpl.family.setGfx(data.template.areas.AREATYPE.GFX1, new ItemImage { id = image.id });
+
+                string bg = null;
+                LearnManagerTests.Answering(DialogResult.OK, () => bg = new visualize.helpers.BackgroundRenderer(
+                    null, tmpl, mgr.storage, mgr.course.images, visualize.helpers.RESOLUTION.RES_512).render());
+                int reds = 0;
+                using (System.Drawing.Bitmap drawn = new System.Drawing.Bitmap(Path.Combine(mgr.storage.tempPath, bg)))
+                    for (int x = 0; x < drawn.Width; x++)
+                        for (int y = 0; y < drawn.Height; y++)
+                        {
+                            System.Drawing.Color c = drawn.GetPixel(x, y);
+                            if (c.R > 200 && c.G < 60 && c.B < 60) reds++;
+                        }
+                Assert.InRange(reds, 128 * 88 / 2, 128 * 88);
+            }
+        }
+
         [Fact]
         public void PagePreviewShowsAnotherPageAndGivesTheOpenPageBack()
         {

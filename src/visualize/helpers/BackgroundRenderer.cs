@@ -276,10 +276,9 @@ namespace DORDANOR.visualize.helpers
                 if (itmImg == null)
                     itmImg = tmpl.family.getGfx(area.type);
 
-                // itemBody is dereferenced here even though it was checked for null above, so a
-                // null body throws and ends up in the catch.
+                // Without a body there is no page, and page 0 stands for it.
                 imgFile = images.fromItemImage(itmImg,
-                    area.type, itemBody.pageNum);
+                    area.type, itemBody != null ? itemBody.pageNum : 0);
 
                 if (imgFile == null)
                     return;
