@@ -108,16 +108,22 @@ namespace DORDANOR.Tests
             return path;
         }
 
+        // A picture of the given size stored under the media id of page 1.
+        void image(CourseManager mgr, string id, int width, int height)
+        {
+            string png = Path.Combine(Path.GetTempPath(), name + ".png");
+            using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(width, height)) bmp.Save(png);
+            mgr.storage.copyFile(png, Media.getMediaNameNoExtension(1, id) + ".png");
+            File.Delete(png);
+        }
+
         [Fact]
         public void LabelsAddedAndEditedOnAnImageAreSavedIntoThePage()
         {
             using (PageHost host = new PageHost())
             using (CourseManager mgr = open(host, "<gfx file=\"b\"><label x=\"10\" y=\"20\">old</label></gfx>"))
             {
-                string png = Path.Combine(Path.GetTempPath(), name + ".png");
-                using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(40, 30)) bmp.Save(png);
-                mgr.storage.copyFile(png, Media.getMediaNameNoExtension(1, "b") + ".png");
-                File.Delete(png);
+                image(mgr, "b", 40, 30);
                 onForm<forms.components.GfxForm>(gfx =>
                 {
                     Whole(gfx);
@@ -134,6 +140,30 @@ namespace DORDANOR.Tests
                 edit("gfx");
                 Assert.Contains("<label x=\"10\" y=\"20\">new &amp; &lt;old&gt;</label>", mgr.itemBody.question);
                 Assert.Contains(">abc...</label>", mgr.itemBody.question);
+            }
+        }
+
+        [Fact]
+        public void PictureKeepsItsFileAndOriginalSizeWhenOnlyTheAlternateIsChosen()
+        {
+            using (PageHost host = new PageHost())
+            using (CourseManager mgr = open(host, "<gfx file=\"b\"/>"))
+            {
+                image(mgr, "b", 40, 30);
+                image(mgr, "bb", 20, 10);
+                image(mgr, "c", 80, 60);
+                string[] chosen = null;
+                onForm<forms.components.GfxForm>(gfx =>
+                {
+                    chosen = field<ListView>(gfx, "EmbFiles").SelectedItems.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+                    ListView alt = field<ListView>(gfx, "AltFiles");
+                    ((TabControl)alt.Parent.Parent.Parent).SelectedTab = (TabPage)alt.Parent.Parent;   // its tab shown first
+                    alt.Items.Cast<ListViewItem>().First(i => i.Text == "00001c.png").Selected = true;
+                    click(gfx, "bOK");
+                });
+                edit("gfx");
+                Assert.Equal(new[] { "00001b.png" }, chosen);
+                Assert.Contains("<gfx file=\"b\" altfile=\"c\" />", mgr.itemBody.question);
             }
         }
 

@@ -120,8 +120,8 @@ namespace DORDANOR.forms.components
             string selected = null;
             string altSelected = null;
 
-            // The stored name has no extension, so the list entries are matched against it with
-            // StartsWith.
+            // The stored name has no extension, so each list entry is compared with it without its
+            // extension.
             if (result.file != null) 
                 selected = Path.GetFileName(Media.getMediaNameNoExtension(itemId, result.file));
 
@@ -155,12 +155,12 @@ namespace DORDANOR.forms.components
                 string name = Path.GetFileName(fullName);
 
                 item = new ListViewItem(name);
-                if (selected != null && name.StartsWith(selected))
+                if (selected != null && Path.GetFileNameWithoutExtension(name) == selected)
                     item.Selected = true;
 
                 EmbFiles.Items.Add(item);
                 item = new ListViewItem(name);
-                if (altSelected != null && name.StartsWith(altSelected))
+                if (altSelected != null && Path.GetFileNameWithoutExtension(name) == altSelected)
                     item.Selected = true;
 
                 AltFiles.Items.Add(item);
@@ -181,6 +181,9 @@ namespace DORDANOR.forms.components
             // Labels are offered only for a real file, not for the "-" entry.
             bLabels.Enabled = n != null && n != "-";
 
+            // The original size, which the size fields and bOK_Click compare with, is the main
+            // picture's, not the alternate's.
+            if (box != this.EmbImage) return;
             Stream stream = host.data.storage.getInputStream(name, false);
             using (ImageInfo info = new ImageInfo(stream))
             {
