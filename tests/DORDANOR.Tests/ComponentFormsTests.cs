@@ -168,6 +168,41 @@ namespace DORDANOR.Tests
         }
 
         [Fact]
+        public void PictureSizeKeepsItsAspectRatioWhicheverSideIsChanged()
+        {
+            using (PageHost host = new PageHost())
+            using (CourseManager mgr = open(host, "<gfx file=\"b\"/>"))
+            {
+                image(mgr, "b", 40, 30);
+                string sizes = "";
+                onForm<forms.components.GfxForm>(gfx =>
+                {
+                    NumericUpDown w = field<NumericUpDown>(gfx, "wValue"), h = field<NumericUpDown>(gfx, "hValue");
+                    CheckBox custom = field<CheckBox>(gfx, "cbCustomSize"), aspect = field<CheckBox>(gfx, "cbAspectRatio");
+                    Action size = () => sizes += string.Format("{0:0.#}x{1:0.#} ", w.Value, h.Value);
+                    custom.Checked = true;
+                    w.Value = 80;
+                    h.Value = 90;
+                    w.Value = 160;
+                    size();
+                    custom.Checked = false;   // back to the picture's own size
+                    custom.Checked = true;
+                    w.Value = 60;
+                    size();
+                    aspect.Checked = false;
+                    w.Value = 90;
+                    aspect.Checked = true;
+                    w.Value = 180;
+                    size();
+                    click(gfx, "bOK");
+                });
+                edit("gfx");
+                Assert.Equal("160x120 60x45 180x90", sizes.Trim());
+                Assert.Contains("<gfx file=\"b\" width=\"180\" height=\"90\" />", mgr.itemBody.question);
+            }
+        }
+
+        [Fact]
         public void TableImportedFromCsvTakesItsColumnRowAndCellSettingsIntoThePage()
         {
             using (PageHost host = new PageHost())

@@ -374,6 +374,8 @@ namespace DORDANOR.forms.components
                 this.wValue.Value = this.origWidth;
                 this.hValue.Tag = 0;
                 this.wValue.Tag = 0;
+                this.currHeight = this.origHeight;
+                this.currWidth = this.origWidth;
             }
         }
 
@@ -419,9 +421,9 @@ namespace DORDANOR.forms.components
             if (wValue.Tag != null && wValue.Tag.Equals(1))
                 return;
 
-            // The first positive width becomes the reference, and the ratio is linked only once
-            // both references are set.
-            if (this.currWidth == 0 && wValue.Value > 0)
+            // The first positive width, and any width set while the ratio is unlocked, becomes the
+            // reference; the ratio is linked only once both references are set.
+            if ((this.currWidth == 0 || !cbAspectRatio.Checked) && wValue.Value > 0)
                 this.currWidth = wValue.Value;
 
             if (cbAspectRatio.Checked && this.currWidth > 0 && this.currHeight > 0 && wValue.Value > 0)
@@ -432,8 +434,9 @@ namespace DORDANOR.forms.components
                 this.hValue.Value = Math.Min(hValue.Maximum, hValue.Value * (wValue.Value / this.currWidth));
                 hValue.Tag = 0;
 
-                // The reference moves to the new width, so the next change scales from here.
+                // The references move to the new size, so the next change scales from here.
                 this.currWidth = wValue.Value;
+                this.currHeight = hValue.Value;
             }
         }
 
@@ -442,7 +445,7 @@ namespace DORDANOR.forms.components
             if (hValue.Tag != null && hValue.Tag.Equals(1))
                 return;
 
-            if (this.currHeight == 0 && hValue.Value > 0)
+            if ((this.currHeight == 0 || !cbAspectRatio.Checked) && hValue.Value > 0)
                 this.currHeight = hValue.Value;
 
             if (cbAspectRatio.Checked && this.currWidth > 0 && this.currHeight > 0 && hValue.Value > 0)
@@ -454,6 +457,7 @@ namespace DORDANOR.forms.components
                 wValue.Tag = 0;
 
                 this.currHeight = hValue.Value;
+                this.currWidth = wValue.Value;
             }
         }
 
