@@ -1026,10 +1026,11 @@ namespace DORDANOR.controllers
 
             while (it1 != null)
             {
-                if (it1.Nodes.Count > 0)
-                    removeChildren(it1);
+                // The next sibling is taken before the child is detached.
+                ItemNode next = it1.NextNode;
+                removeChildren(it1);
 
-                it1 = it1.NextNode;
+                it1 = next;
             }
 
             itemBody.load(ti.pageNum);

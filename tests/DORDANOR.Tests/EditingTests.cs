@@ -111,6 +111,40 @@ namespace DORDANOR.Tests
         }
 
         [Fact]
+        public void ADeletedChapterTakesTheBodiesOfAllItsPagesWithIt()
+        {
+            // Page 2 is a chapter holding the chapter 3 (with page 4) and the pages 5 and 6.
+            t.Start((course, storage) =>
+            {
+                ItemNode chapter = (ItemNode)course.items.Nodes[1];
+                for (int i = 0; i < 4; i++)
+                {
+                    ItemNode page = (ItemNode)course.items.Nodes[2];
+                    course.items.Nodes.Remove(page);
+                    (i == 1 ? (ItemNode)chapter.Nodes[0] : chapter).Nodes.Add(page);
+                }
+            }, "<p>a</p>", "<p>b</p>", "<p>c</p>", "<p>d</p>", "<p>e</p>", "<p>f</p>");
+            t.mgr.startLearn();
+            t.mgr.startEdit();
+            Assert.Equal("1 2(3(4) 5 6)", Tree(t.mgr.course.items));
+
+            GoTo(2);
+            LearnManagerTests.Answering(DialogResult.Yes, t.mgr.editDelete);
+            Assert.Equal("1", Tree(t.mgr.course.items));
+            for (int page = 2; page <= 6; page++)
+                Assert.False(t.mgr.storage.fileExists(ItemBody.getXmlName(page)), "page " + page);
+
+            // Undo writes the chapter back with its pages.
+            t.mgr.itemUndo();
+            Assert.Equal("1 2(3(4) 5 6)", Tree(t.mgr.course.items));
+            using (ItemBody body = new ItemBody(t.mgr.storage))
+            {
+                body.load(4);
+                Assert.Contains("d", body.question);
+            }
+        }
+
+        [Fact]
         public void APageNoteIsShownEditedSavedAndReopenedWithItsPage()
         {
             t.Start(null, "<p>first</p>", "<p>second</p>");
