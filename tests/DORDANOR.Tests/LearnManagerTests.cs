@@ -261,6 +261,18 @@ namespace DORDANOR.Tests
             Assert.NotNull(mgr.memoCourse.GetMemoItem(4));
         }
 
+        // A page that is not in the course gives no exam, and the course's tree stays.
+        [Fact]
+        public void NoExamIsMadeOfAPageNotInTheCourse()
+        {
+            Start(null, "<p>first</p>");
+            mgr.startLearn();
+            TreeCourseLearn tree = (TreeCourseLearn)mgr.TreeCourse;
+            Assert.Null(tree.setExamMode(99));
+            tree.rebuildTree();
+            Assert.Equal(1, (int)tree.Nodes[0].Tag);
+        }
+
         // An exam page with one test page under it: its introduction, the exam, and the result
         // drawn on the exam page once concluded (the learning plan's Conclude button).
         [Fact]

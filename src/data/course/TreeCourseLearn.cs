@@ -138,12 +138,11 @@ namespace DORDANOR.data.course
 
 		public Exam setExamMode(int pageId)
 		{
-			// The mode is set even when the page is not found, in which case null is returned and
-			// examDef is left unchanged.
-			examMode = true;
-
+			// When the page is not found, null is returned and the mode and examDef are left
+			// unchanged.
 			ItemNode em = _data.course.items.FindNode(pageId);
 			if (em == null) return null;
+			examMode = true;
 			examDef = new Exam(em, _data.storage);
 
 			rebuildTree();
