@@ -152,7 +152,7 @@ namespace DORDANOR.forms.user
                 focus = bCreate;
             }
         }
-        /* Coding for logins and passwords (same algorithm, different text prefix. */
+        /* Coding for the login that logs in automatically (an MD5 with a text prefix; passwords are kept salted). */
 
         private String encodeString(String text)
         {
