@@ -147,12 +147,12 @@ namespace DORDANOR.visualize.components.table
 
 			if (this.align != null)
 			{
-				sb.AppendFormat(" align=`{0}`", escapeString(this.align).Replace("`", "&#96;"));
+				sb.AppendFormat(" align=`{0}`", TableComponent.escapeAttributeValue(this.align));
 			}
 
 			if (this.valign != null)
 			{
-				sb.AppendFormat(" valign=`{0}`", escapeString(this.valign).Replace("`", "&#96;"));
+				sb.AppendFormat(" valign=`{0}`", TableComponent.escapeAttributeValue(this.valign));
 			}
 
 			if (this.colspan > 1)
@@ -172,12 +172,12 @@ namespace DORDANOR.visualize.components.table
 
 			if (this.style != null && this.style.Length > 0)
 			{
-				sb.AppendFormat(" style=`{0}`", escapeString(this.style).Replace("`", "&#96;"));
+				sb.AppendFormat(" style=`{0}`", TableComponent.escapeAttributeValue(this.style));
 			}
 
 			if (this.className != null && this.className.Length > 0)
 			{
-				sb.AppendFormat(" class=`{0}`", escapeString(this.className).Replace("`", "&#96;"));
+				sb.AppendFormat(" class=`{0}`", TableComponent.escapeAttributeValue(this.className));
 			}
 
 			sb.Append(">");

@@ -808,7 +808,7 @@ namespace DORDANOR.visualize.components.table
             GetTableArray(false);
         }
 
-        private static string escapeAttributeValue(string str)
+        internal static string escapeAttributeValue(string str)
         {
             if (str == null)
                 return null;
