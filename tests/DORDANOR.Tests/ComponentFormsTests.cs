@@ -121,7 +121,7 @@ namespace DORDANOR.Tests
         public void LabelsAddedAndEditedOnAnImageAreSavedIntoThePage()
         {
             using (PageHost host = new PageHost())
-            using (CourseManager mgr = open(host, "<gfx file=\"b\"><label x=\"10\" y=\"20\">old</label></gfx>"))
+            using (CourseManager mgr = open(host, "<gfx file=\"b\"><label x=\"10\" y=\"20\">&lt;br&gt; old</label></gfx>"))
             {
                 image(mgr, "b", 40, 30);
                 onForm<forms.components.GfxForm>(gfx =>
@@ -131,6 +131,7 @@ namespace DORDANOR.Tests
                     {
                         click(labels, "bAddNew");
                         labels.LabelClick(10, 20);   // the label's page script
+                        Assert.Equal("<br> old", field<TextBox>(labels, "tbLabelText").Text);
                         field<TextBox>(labels, "tbLabelText").Text = "new & <old>";
                         click(labels, "bOK");
                     });

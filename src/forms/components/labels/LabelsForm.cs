@@ -228,7 +228,7 @@ namespace DORDANOR.forms.components.labels
             // the Value assignment throws.
             stopRefresh = true;
             // Set form properties
-            tbLabelText.Text = TagLabel.UnescapeLabelText(lab.Text);
+            tbLabelText.Text = lab.Text;
             numLabelPadding.Value = lab.Padding;
             numLabelBorderThickness.Value = lab.Border;
             numLabelOpacity.Value = lab.Opacity;
