@@ -125,7 +125,7 @@ namespace DORDANOR.Tests
         [Fact]
         public void FindTextGivesThePagesThatHoldIt()
         {
-            create("<p>Where is the library?</p>");
+            create("<p>Where is the library?</p><crossword width=\"3\" height=\"1\"><cw-phrase x=\"0\" y=\"0\"><cw-value>CAT</cw-value></cw-phrase></crossword>");
             using (Storage storage = new Storage())
             {
                 storage.openArchive(path);

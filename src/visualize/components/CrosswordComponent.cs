@@ -687,7 +687,7 @@ namespace DORDANOR.visualize.components
                 foreach (Phrase p in this.phrases)
                 {
                     if (Regex.IsMatch(p.value, pattern, opts) ||
-                        Regex.IsMatch(p.definition, pattern, opts))
+                        Regex.IsMatch(p.definition ?? "", pattern, opts))
                         return true;
                 }
 
