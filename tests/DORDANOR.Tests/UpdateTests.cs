@@ -229,8 +229,9 @@ namespace DORDANOR.Tests
                     form.Show();
                     ((Button)form.Controls.Find("bCheck", true)[0]).PerformClick();
                     ((Button)form.Controls.Find("bDownload", true)[0]).PerformClick();
-                    Button close = (Button)form.Controls.Find("bClose", true)[0];
-                    for (DateTime end = DateTime.Now.AddSeconds(30); !close.Enabled && DateTime.Now < end; System.Threading.Thread.Sleep(10))
+                    // The update thread ends only once its last call on this thread, learning prepared again, has run.
+                    System.Threading.Thread update = (System.Threading.Thread)typeof(UpdateForm).GetField("thUpdate", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                    for (DateTime end = DateTime.Now.AddSeconds(30); update.IsAlive && DateTime.Now < end; System.Threading.Thread.Sleep(10))
                         Application.DoEvents();
                     List<string> log = ((ListView)form.Controls.Find("Messages", true)[0]).Items.Cast<ListViewItem>().Select(i => i.Text).ToList();
                     Assert.Contains(Txt.get("update.info.updating-course-finished"), log);
